@@ -83,7 +83,7 @@ public class Terminal : MonoBehaviour
 					Player.main.freeze = true;
 					Player.main.ui.SetActive(false);
 					Player.main.terminalScreen.SetActive(true);
-					Player.main.audioman.SetHighpass(value: true);
+					Player.main.audioman.SetHighpass(enabled: true);
 					Player.main.music.StopMusic();
 					// Freezes the player and swaps UI first, then waits 5 seconds before the
 					// minigame starts; the result callback restores default music either way.

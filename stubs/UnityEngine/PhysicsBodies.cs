@@ -1,0 +1,232 @@
+// Stand-in for UnityEngine's Collider family, CharacterController and Rigidbody (world-space boxes, see Physics.cs).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Collider : Component
+    {
+        public bool enabled = true;
+        public bool isTrigger;
+        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
+        // Empty when the collider is disabled or its object inactive, as in the engine.
+        public Bounds bounds
+        {
+            get
+            {
+                if (!enabled || !gameObject.activeInHierarchy) return new Bounds(Vector3.zero, Vector3.zero);
+                Shape(out Vector3 c, out Vector3 e);
+                return new Bounds(c, e * 2f);
+            }
+        }
+        public Vector3 ClosestPoint(Vector3 position) => bounds.ClosestPoint(position);
+
+        internal void GetBox(out Vector3 lo, out Vector3 hi) { Shape(out Vector3 c, out Vector3 e); lo = c - e; hi = c + e; }
+        internal virtual void Shape(out Vector3 c, out Vector3 e) { c = transform.position; e = Vector3.zero; }
+
+        // World AABB (center, extents) of a local box under this transform, rotated corners included.
+        internal void OrientedBox(Vector3 center, Vector3 half, out Vector3 c, out Vector3 e)
+        {
+            var t = transform;
+            c = t.TransformPoint(center);
+            Vector3 s = t.lossyScale; Quaternion r = t.rotation;
+            Vector3 ax = r * new Vector3(half.x * s.x, 0f, 0f), ay = r * new Vector3(0f, half.y * s.y, 0f), az = r * new Vector3(0f, 0f, half.z * s.z);
+            e = new Vector3(Math.Abs(ax.x) + Math.Abs(ay.x) + Math.Abs(az.x), Math.Abs(ax.y) + Math.Abs(ay.y) + Math.Abs(az.y),
+                Math.Abs(ax.z) + Math.Abs(ay.z) + Math.Abs(az.z));
+        }
+        internal static float MaxAbs(float a, float b) => Math.Max(Math.Abs(a), Math.Abs(b));
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center;
+        public Vector3 size = Vector3.one;
+        internal override void Shape(out Vector3 c, out Vector3 e) => OrientedBox(center, size * 0.5f, out c, out e);
+    }
+
+    public class SphereCollider : Collider
+    {
+        public Vector3 center;
+        public float radius = 0.5f;
+        internal override void Shape(out Vector3 c, out Vector3 e)
+        {
+            Vector3 s = transform.lossyScale;
+            float r = Math.Abs(radius) * MaxAbs(MaxAbs(s.x, s.y), s.z);
+            c = transform.TransformPoint(center);
+            e = new Vector3(r, r, r);
+        }
+    }
+
+    public class CapsuleCollider : Collider
+    {
+        public Vector3 center;
+        public float radius = 0.5f, height = 2f;
+        public int direction = 1;
+        internal override void Shape(out Vector3 c, out Vector3 e)
+        {
+            Vector3 s = transform.lossyScale;
+            int k = direction, j1 = (k + 1) % 3, j2 = (k + 2) % 3;
+            float r = Math.Abs(radius) * MaxAbs(s[j1], s[j2]), half = Math.Max(Math.Abs(height * s[k]) * 0.5f, r);
+            var seg = Vector3.zero;
+            seg[k] = half - r;
+            seg = transform.rotation * seg;
+            c = transform.TransformPoint(center);
+            e = new Vector3(Math.Abs(seg.x) + r, Math.Abs(seg.y) + r, Math.Abs(seg.z) + r);
+        }
+    }
+
+    // The mesh's bounds box (sharedMesh, else the MeshFilter's mesh); a unit box when neither has a size.
+    public class MeshCollider : Collider
+    {
+        public Mesh sharedMesh;
+        public bool convex;
+        internal override void Shape(out Vector3 c, out Vector3 e)
+        {
+            var m = sharedMesh != null ? sharedMesh : GetComponent<MeshFilter>()?.sharedMesh;
+            if (m != null && m.bounds.size != Vector3.zero) OrientedBox(m.bounds.center, m.bounds.extents, out c, out e);
+            else OrientedBox(Vector3.zero, Vector3.one * 0.5f, out c, out e);
+        }
+    }
+
+    // An upright capsule that moves only through Move/SimpleMove, sliding along the boxes it meets.
+    public class CharacterController : Collider
+    {
+        public Vector3 center;
+        public float height = 2f, radius = 0.5f, slopeLimit = 45f, stepOffset = 0.3f, skinWidth = 0.08f, minMoveDistance;
+        public Vector3 velocity { get; private set; }
+        public bool isGrounded { get; private set; }
+        public CollisionFlags collisionFlags { get; private set; }
+        float fall;
+
+        internal override void Shape(out Vector3 c, out Vector3 e)
+        {
+            Vector3 s = transform.lossyScale;
+            float r = Math.Abs(radius) * MaxAbs(s.x, s.z), half = Math.Max(Math.Abs(height * s.y) * 0.5f, r);
+            c = transform.TransformPoint(center);
+            e = new Vector3(r, half, r);
+        }
+
+        bool Own(Collider c)
+        {
+            for (var t = c.transform; t != null; t = t.parent) if (t == transform) return true;
+            return false;
+        }
+
+        public bool SimpleMove(Vector3 speed)
+        {
+            float dt = Time.deltaTime;
+            fall = (isGrounded ? 0f : fall) + Physics.gravity.y * dt;
+            Move(new Vector3(speed.x * dt, fall * dt, speed.z * dt));
+            return isGrounded;
+        }
+
+        // Vertical part first, then x, then z; each part stops at the first non-trigger collider in the way.
+        public CollisionFlags Move(Vector3 motion)
+        {
+            if (!enabled || !gameObject.activeInHierarchy)
+            {
+                Debug.LogError("CharacterController.Move called on inactive controller");
+                return CollisionFlags.None;
+            }
+            var obstacles = Physics.Obstacles(c => !Own(c) && !Physics.Ignored(this, c));
+            GetBox(out Vector3 lo, out Vector3 hi);
+            Vector3 start = lo;
+            var flags = CollisionFlags.None;
+            var hits = new List<(Collider c, Vector3 n)>();
+            foreach (int k in new[] { 1, 0, 2 })
+            {
+                float s = motion[k];
+                if (s == 0f) continue;
+                float m = Physics.SweepAxis(ref lo, ref hi, k, s, obstacles, out int h);
+                if (h >= 0 && k != 1)
+                {
+                    float rise = obstacles[h].hi.y - lo.y;
+                    Vector3 l2 = lo, h2 = hi;
+                    if (rise > 0f && rise <= stepOffset && Physics.SweepAxis(ref l2, ref h2, 1, rise, obstacles, out int up) == rise && up < 0)
+                    {
+                        float m2 = Physics.SweepAxis(ref l2, ref h2, k, s - m, obstacles, out int h3);
+                        if (m2 != 0f) { lo = l2; hi = h2; h = h3; }
+                    }
+                }
+                if (h < 0) continue;
+                flags |= k != 1 ? CollisionFlags.Sides : s < 0f ? CollisionFlags.Below : CollisionFlags.Above;
+                var n = Vector3.zero;
+                n[k] = s > 0f ? -1f : 1f;
+                if (!hits.Exists(x => (object)x.c == obstacles[h].c)) hits.Add((obstacles[h].c, n));
+            }
+            Vector3 delta = lo - start;
+            transform.position += delta;
+            velocity = Time.deltaTime > 0f ? delta / Time.deltaTime : Vector3.zero;
+            collisionFlags = flags;
+            isGrounded = (flags & CollisionFlags.Below) != 0;
+            Vector3 mid = (lo + hi) * 0.5f;
+            foreach (var (c, n) in hits)
+            {
+                if (c == null) continue;
+                var hit = new ControllerColliderHit { controller = this, collider = c, normal = n, moveDirection = motion.normalized,
+                    moveLength = motion.magnitude, point = c.bounds.ClosestPoint(mid) };
+                gameObject.SendMessage("OnControllerColliderHit", hit, SendMessageOptions.DontRequireReceiver);
+            }
+            return flags;
+        }
+    }
+
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity, angularVelocity;
+        public float mass = 1f, drag, angularDrag = 0.05f;
+        public bool isKinematic, useGravity = true, detectCollisions = true;
+        Vector3 accel, dv, movePos;
+        bool moving;
+        internal Vector3 preStepVelocity;
+
+        public Vector3 position { get => transform.position; set => transform.position = value; }
+
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        {
+            if (isKinematic) return;
+            switch (mode)
+            {
+                case ForceMode.Force: accel += force / mass; break;
+                case ForceMode.Acceleration: accel += force; break;
+                case ForceMode.Impulse: dv += force / mass; break;
+                default: dv += force; break;
+            }
+        }
+        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.rotation * force, mode);
+        public void MovePosition(Vector3 position) { movePos = position; moving = true; }
+
+        // Forces from AddForce act at the next step, as in the engine; then the body moves, sliding along colliders.
+        internal void Step(float dt)
+        {
+            if (moving) { transform.position = movePos; moving = false; }
+            if (isKinematic) { accel = dv = preStepVelocity = Vector3.zero; return; }
+            if (useGravity) velocity += Physics.gravity * dt;
+            velocity += accel * dt + dv;
+            accel = dv = Vector3.zero;
+            if (drag > 0f) velocity *= Math.Max(0f, 1f - drag * dt);
+            preStepVelocity = velocity;
+            Vector3 move = velocity * dt;
+            if (move.x == 0f && move.y == 0f && move.z == 0f) return;
+            bool any = false;
+            Vector3 lo = Vector3.zero, hi = Vector3.zero;
+            foreach (var c in GetComponentsInChildren<Collider>())
+            {
+                if (!c.enabled || c.isTrigger || c.attachedRigidbody != this) continue;
+                c.GetBox(out Vector3 l, out Vector3 h);
+                lo = any ? Vector3.Min(lo, l) : l; hi = any ? Vector3.Max(hi, h) : h;
+                any = true;
+            }
+            if (!detectCollisions || !any) { transform.position += move; return; }
+            int layer = gameObject.layer;
+            var obstacles = Physics.Obstacles(c => c.attachedRigidbody != this && !Physics.GetIgnoreLayerCollision(layer, c.gameObject.layer));
+            Vector3 start = lo;
+            foreach (int k in new[] { 1, 0, 2 })
+            {
+                Physics.SweepAxis(ref lo, ref hi, k, move[k], obstacles, out int h);
+                if (h >= 0) velocity[k] = 0f;
+            }
+            transform.position += lo - start;
+        }
+    }
+}

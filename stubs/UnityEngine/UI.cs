@@ -1,0 +1,218 @@
+// Stand-in for Unity's UI: RectTransform, Canvas, TextGenerator, UnityEngine.UI/.Events/.EventSystems: nothing is drawn, state is held.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    // Added with AddComponent<RectTransform>() (CORE swaps it in for the plain Transform).
+    // anchoredPosition is localPosition.xy measured from the anchor reference point in the parent's rect.
+    public class RectTransform : Transform
+    {
+        public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot = new Vector2(0.5f, 0.5f);
+        public Vector2 sizeDelta = new Vector2(100f, 100f);
+
+        Vector2 AnchorRef()
+        {
+            if (!(parent is RectTransform p)) return new Vector2(0, 0);
+            var r = p.rect;
+            return new Vector2(r.x + r.width * (anchorMin.x + (anchorMax.x - anchorMin.x) * pivot.x),
+                               r.y + r.height * (anchorMin.y + (anchorMax.y - anchorMin.y) * pivot.y));
+        }
+
+        public Vector2 anchoredPosition
+        {
+            get { var a = AnchorRef(); return new Vector2(localPosition.x - a.x, localPosition.y - a.y); }
+            set { var a = AnchorRef(); localPosition = new Vector3(value.x + a.x, value.y + a.y, localPosition.z); }
+        }
+
+        public Rect rect
+        {
+            get
+            {
+                float w = sizeDelta.x, h = sizeDelta.y;
+                if (parent is RectTransform p) { var pr = p.rect; w += pr.width * (anchorMax.x - anchorMin.x); h += pr.height * (anchorMax.y - anchorMin.y); }
+                return new Rect(-pivot.x * w, -pivot.y * h, w, h);
+            }
+        }
+
+        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
+        {
+            var r = rect;
+            if (axis == Axis.Horizontal) sizeDelta = new Vector2(sizeDelta.x + size - r.width, sizeDelta.y);
+            else sizeDelta = new Vector2(sizeDelta.x, sizeDelta.y + size - r.height);
+        }
+        public enum Axis { Horizontal, Vertical }
+    }
+
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+
+    public class Canvas : Behaviour
+    {
+        public RenderMode renderMode;
+        public Camera worldCamera;
+        public int sortingOrder;
+    }
+
+    public struct UIVertex
+    {
+        public Vector3 position;
+        public Color color;
+    }
+
+    public struct TextGenerationSettings
+    {
+        public int fontSize;
+        public float lineSpacing;
+        public float scaleFactor;
+        public Vector2 generationExtents;
+        public Vector2 pivot;
+        public bool richText;
+    }
+
+    // Lays glyphs out on a fixed grid: each cell is fontSize/2 wide and fontSize*lineSpacing high, starting at the
+    // top-left of the extents (placed by pivot). Each visible character gives 4 vertices (TL, TR, BR, BL); whitespace
+    // gives none. A glyph that would cross the right edge wraps to the next line.
+    public class TextGenerator
+    {
+        readonly List<UIVertex> vertList;
+        public TextGenerator() : this(50) { }
+        public TextGenerator(int initialCapacity) { vertList = new List<UIVertex>(initialCapacity * 4); }
+
+        public IList<UIVertex> verts => vertList;
+        public int vertexCount => vertList.Count;
+        public int characterCount { get; private set; }
+        public int lineCount { get; private set; }
+
+        public bool Populate(string str, TextGenerationSettings settings)
+        {
+            vertList.Clear();
+            str = str ?? "";
+            float size = settings.fontSize > 0 ? settings.fontSize : 14;
+            float cw = size / 2f, lh = size * (settings.lineSpacing > 0 ? settings.lineSpacing : 1f);
+            var ext = settings.generationExtents;
+            float left = -ext.x * settings.pivot.x, top = ext.y * (1f - settings.pivot.y);
+            float x = left, y = top;
+            lineCount = 1;
+            foreach (char ch in str)
+            {
+                if (ch == '\n') { x = left; y -= lh; lineCount++; continue; }
+                if (ext.x > 0 && x + cw > left + ext.x + 0.001f && x > left) { x = left; y -= lh; lineCount++; }
+                if (!char.IsWhiteSpace(ch))
+                {
+                    vertList.Add(new UIVertex { position = new Vector3(x, y, 0), color = Color.white });
+                    vertList.Add(new UIVertex { position = new Vector3(x + cw, y, 0), color = Color.white });
+                    vertList.Add(new UIVertex { position = new Vector3(x + cw, y - lh, 0), color = Color.white });
+                    vertList.Add(new UIVertex { position = new Vector3(x, y - lh, 0), color = Color.white });
+                }
+                x += cw;
+            }
+            characterCount = str.Length;
+            return true;
+        }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public class UIBehaviour : MonoBehaviour { }
+
+    // current = the most recently enabled EventSystem (cleared by StandIn.Reset()).
+    public class EventSystem : UIBehaviour
+    {
+        public static EventSystem current { get; set; }
+        public GameObject firstSelectedGameObject;
+        public GameObject currentSelectedGameObject { get; private set; }
+
+        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+
+        protected virtual void OnEnable()
+        {
+            if (current == null || !current.isActiveAndEnabled) current = this;
+            if (currentSelectedGameObject == null && firstSelectedGameObject != null) currentSelectedGameObject = firstSelectedGameObject;
+        }
+        protected virtual void OnDisable() { if (current == this) current = null; }
+    }
+}
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    // Listeners are added from code (scene builders use AddListener where the editor would wire persistent calls).
+    [Serializable]
+    public class UnityEvent
+    {
+        List<UnityAction> calls = new List<UnityAction>();
+        public int listenerCount => calls.Count;
+        public void AddListener(UnityAction call) => calls.Add(call);
+        public void RemoveListener(UnityAction call) => calls.Remove(call);
+        public void RemoveAllListeners() => calls.Clear();
+        public void Invoke() { foreach (var c in calls.ToArray()) c(); }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0>
+    {
+        List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+        public int listenerCount => calls.Count;
+        public void AddListener(UnityAction<T0> call) => calls.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
+        public void RemoveAllListeners() => calls.Clear();
+        public void Invoke(T0 arg0) { foreach (var c in calls.ToArray()) c(arg0); }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    using UnityEngine.EventSystems;
+    using UnityEngine.Events;
+
+    public class Graphic : UIBehaviour
+    {
+        static Material s_Default;
+        public static Material defaultGraphicMaterial => s_Default ??= new Material("Default UI Material");
+        internal static void ResetState() => s_Default = null;
+
+        public Color color = Color.white;
+        public bool raycastTarget = true;
+        [SerializeField] Material m_Material;
+        public virtual Material defaultMaterial => defaultGraphicMaterial;
+        public virtual Material material { get => m_Material != null ? m_Material : defaultMaterial; set => m_Material = value; }
+    }
+
+    public class MaskableGraphic : Graphic { }
+
+    public class Image : MaskableGraphic
+    {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+        public Sprite sprite;
+        public Type type;
+        public float fillAmount = 1f;
+        public bool preserveAspect;
+    }
+
+    public class Text : MaskableGraphic
+    {
+        public string text = "";
+        public int fontSize = 14;
+        public float lineSpacing = 1f;
+
+        public TextGenerationSettings GetGenerationSettings(Vector2 extents) =>
+            new TextGenerationSettings { fontSize = fontSize, lineSpacing = lineSpacing, scaleFactor = 1f, generationExtents = extents,
+                pivot = GetComponent<RectTransform>() is RectTransform rt ? rt.pivot : new Vector2(0.5f, 0.5f), richText = true };
+    }
+
+    public class Selectable : UIBehaviour
+    {
+        public bool interactable = true;
+        public Graphic targetGraphic;
+    }
+
+    public class Button : Selectable
+    {
+        [Serializable] public class ButtonClickedEvent : UnityEvent { }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+    }
+}
