@@ -53,7 +53,7 @@ namespace UnityEngine
 
         public bool isPlaying
         {
-            get { Poll(); var r = R; return !r.paused && ((r.playing && (loop || Time.time < r.end)) || Time.time < r.oneShotEnd); }
+            get { Poll(); var r = R; return !r.paused && ((r.playing && (loop || Time.unscaledTime < r.end)) || Time.unscaledTime < r.oneShotEnd); }
         }
 
         public void Play()
@@ -65,7 +65,7 @@ namespace UnityEngine
             r.playing = clip != null;
             if (!r.playing) return;
             r.playCount++;
-            r.end = Time.time + Length(clip);
+            r.end = Time.unscaledTime + Length(clip);
         }
 
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
@@ -75,12 +75,12 @@ namespace UnityEngine
             if (clip == null) return;
             if (!isActiveAndEnabled) { Debug.LogWarning("Can not play a disabled audio source"); return; }
             R.oneShots.Add(clip);
-            R.oneShotEnd = Mathf.Max(R.oneShotEnd, Time.time + Length(clip));
+            R.oneShotEnd = Mathf.Max(R.oneShotEnd, Time.unscaledTime + Length(clip));
         }
 
         public void Stop() { Poll(); R.playing = R.paused = false; R.oneShotEnd = float.NegativeInfinity; }
-        public void Pause() { if (isPlaying && R.playing) { R.paused = true; R.pausedLeft = R.end - Time.time; } }
-        public void UnPause() { if (R.paused) { R.paused = false; R.end = Time.time + R.pausedLeft; } }
+        public void Pause() { if (isPlaying && R.playing) { R.paused = true; R.pausedLeft = R.end - Time.unscaledTime; } }
+        public void UnPause() { if (R.paused) { R.paused = false; R.end = Time.unscaledTime + R.pausedLeft; } }
 
         // Notices becoming active+enabled (playOnAwake) or inactive (stop) since last look; prefabs (no scene) never play.
         void Poll()

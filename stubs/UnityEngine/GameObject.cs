@@ -54,6 +54,7 @@ namespace UnityEngine
             Component c;
             try { c = (Component)Activator.CreateInstance(type, true); }
             finally { Component.constructing = null; }
+            if (type.Assembly != typeof(Object).Assembly) FillDefaults(c, 0);
             c.gameObject = this;
             comps.Add(c);
             if (c is MonoBehaviour mb) StandIn.behaviours.Add(mb);

@@ -62,17 +62,24 @@ namespace UnityEngine
             queriesHitTriggers = true;
             Array.Clear(ignoredLayers, 0, 32);
             contacts.Clear();
+            anyNoDetect = false;
+            registry.Clear();
         }
 
-        // Enabled colliders on active objects whose rigidbody (if any) detects collisions.
+        // Every collider made (prefabs and copies included); Live() filters it, which is cheaper than a scene search.
+        internal static readonly List<Collider> registry = new List<Collider>();
+        internal static bool anyNoDetect;
+
+        // Enabled colliders on active scene objects whose rigidbody (if any) detects collisions.
         internal static List<Collider> Live()
         {
+            registry.RemoveAll(c => c.destroyed);
             var list = new List<Collider>();
-            foreach (var c in Object.FindObjectsOfType<Collider>())
+            foreach (var c in registry)
             {
-                if (!c.enabled) continue;
-                var rb = c.attachedRigidbody;
-                if (rb == null || rb.detectCollisions) list.Add(c);
+                if (!c.enabled || !c.gameObject.InScene || !c.gameObject.activeInHierarchy) continue;
+                if (anyNoDetect) { var rb = c.attachedRigidbody; if (rb != null && !rb.detectCollisions) continue; }
+                list.Add(c);
             }
             return list;
         }
@@ -178,7 +185,8 @@ namespace UnityEngine
                 {
                     if (!Touch(lo[i], hi[i], lo[j], hi[j])) continue;
                     Collider a = cols[i], b = cols[j];
-                    if (rbs[i] != null && (object)rbs[i] == rbs[j] || Ignored(a, b)) continue;
+                    // Colliders of one object or one rigidbody never meet each other.
+                    if ((object)a.gameObject == b.gameObject || rbs[i] != null && (object)rbs[i] == rbs[j] || Ignored(a, b)) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && !(rbs[i] != null && !rbs[i].isKinematic) && !(rbs[j] != null && !rbs[j].isKinematic)) continue;
                     int ia = a.GetInstanceID(), ib = b.GetInstanceID();

@@ -8,6 +8,7 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public bool isTrigger;
+        public Collider() { Physics.registry.Add(this); }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
         // Empty when the collider is disabled or its object inactive, as in the engine.
         public Bounds bounds
@@ -29,10 +30,15 @@ namespace UnityEngine
         {
             var t = transform;
             c = t.TransformPoint(center);
-            Vector3 s = t.lossyScale; Quaternion r = t.rotation;
-            Vector3 ax = r * new Vector3(half.x * s.x, 0f, 0f), ay = r * new Vector3(0f, half.y * s.y, 0f), az = r * new Vector3(0f, 0f, half.z * s.z);
-            e = new Vector3(Math.Abs(ax.x) + Math.Abs(ay.x) + Math.Abs(az.x), Math.Abs(ax.y) + Math.Abs(ay.y) + Math.Abs(az.y),
-                Math.Abs(ax.z) + Math.Abs(ay.z) + Math.Abs(az.z));
+            Vector3 s = t.lossyScale; Quaternion q = t.rotation;
+            float hx = Math.Abs(half.x * s.x), hy = Math.Abs(half.y * s.y), hz = Math.Abs(half.z * s.z);
+            if (q.x == 0f && q.y == 0f && q.z == 0f) { e = new Vector3(hx, hy, hz); return; }
+            // |R| applied to the half sizes, R being the rotation matrix of q.
+            float xx = q.x * q.x, yy = q.y * q.y, zz = q.z * q.z, xy = q.x * q.y, xz = q.x * q.z, yz = q.y * q.z, wx = q.w * q.x, wy = q.w * q.y, wz = q.w * q.z;
+            e = new Vector3(
+                Math.Abs(1f - 2f * (yy + zz)) * hx + Math.Abs(2f * (xy - wz)) * hy + Math.Abs(2f * (xz + wy)) * hz,
+                Math.Abs(2f * (xy + wz)) * hx + Math.Abs(1f - 2f * (xx + zz)) * hy + Math.Abs(2f * (yz - wx)) * hz,
+                Math.Abs(2f * (xz - wy)) * hx + Math.Abs(2f * (yz + wx)) * hy + Math.Abs(1f - 2f * (xx + yy)) * hz);
         }
         internal static float MaxAbs(float a, float b) => Math.Max(Math.Abs(a), Math.Abs(b));
     }
@@ -175,7 +181,9 @@ namespace UnityEngine
     {
         public Vector3 velocity, angularVelocity;
         public float mass = 1f, drag, angularDrag = 0.05f;
-        public bool isKinematic, useGravity = true, detectCollisions = true;
+        public bool isKinematic, useGravity = true;
+        bool detect = true;
+        public bool detectCollisions { get => detect; set { detect = value; if (!value) Physics.anyNoDetect = true; } }
         Vector3 accel, dv, movePos;
         bool moving;
         internal Vector3 preStepVelocity;
