@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-public static class Scenes
+public static partial class Scenes
 {
     public static readonly string[] Sectors = { "Sector1", "Sector2", "Sector3", "Sector4", "Sector5", "SectorA", "SectorB", "SectorC", "SectorD", "SectorZ", "Part2Teaser" };
 
