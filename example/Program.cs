@@ -1,6 +1,8 @@
 // The start: does the engine's part (build settings, the frame loop, a short scripted input through the
-// Rewired stand-in) and prints, line by line, what the game's own scripts did.
+// Rewired stand-in) and prints, line by line, what the game's own scripts did. Lines starting with "> "
+// are the scripted input; the others are read back from the game after each frame.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using BayatGames.SaveGameFree;
 using Rewired;
@@ -9,112 +11,110 @@ using UnityEngine.SceneManagement;
 
 public static class Program
 {
-    static Room room;
-    static bool locked;
-    static int gems, keys;
-    static GameObject enemy, heart;
-
     public static void Main()
     {
         StandIn.Reset();
-        StandIn.Echo = true;
-        StandIn.PersistentDataPath = Path.Combine(Path.GetTempPath(), "room-game-example");
-        Directory.CreateDirectory(StandIn.PersistentDataPath);
-        SaveGame.Delete("Game.Save");
+        said.Clear();
+        watched.Clear();
+        StandIn.Echo = true; // the game's own log lines (Debug.Log) go to the console too
+        string saves = Directory.CreateTempSubdirectory("room-game-example").FullName;
+        StandIn.PersistentDataPath = saves;
         Scenes.Register();
         SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("scene loaded: " + scene.name);
         SceneManager.LoadScene(0);
         Run(1);
-        Console.WriteLine("title: press Submit");
+
+        Console.WriteLine("> Submit on the title");
         for (int i = 0; i < 6 && SceneManager.GetActiveScene().name == "Title"; i++)
         {
-            Tap("UISubmit");
+            Hold("UISubmit", 0.1f);
             Run(1.5f);
         }
-        Until(() => GameManager.main != null && !GameManager.main.loadScreen.activeSelf, 10);
+        Until(() => GameManager.main != null && !GameManager.main.loadScreen.activeSelf);
         Console.WriteLine("boot finished, new game: " + GameManager.main.newGame);
 
-        Console.WriteLine("walk north through the corridor");
+        Console.WriteLine("> walk north through the corridor");
         ReInput.SetAxis("MoveY", 1);
-        Until(() => Player.main.currentRoom != null && Player.main.currentRoom.uuid == "room-b" && Player.main.transform.position.z > 96, 10);
+        Until(() => Player.main.currentRoom.uuid == "room-b" && Player.main.transform.position.z > 96);
         ReInput.SetAxis("MoveY", 0);
-        Console.WriteLine("shoot");
-        ReInput.Press("Fire");
-        Until(() => !room.locked, 5);
-        ReInput.Release("Fire");
-        Run(1);
-        Console.WriteLine("walk onto the data key, then the checkpoint");
+        Console.WriteLine("> shoot");
+        Hold("Fire", 3);
+        Console.WriteLine("> walk onto the data key, then the checkpoint");
         ReInput.SetAxis("MoveX", 1);
-        Until(() => Player.main.dataKeys > 0, 5);
+        Until(() => Player.main.dataKeys > 0);
         ReInput.SetAxis("MoveX", -1);
-        Until(() => SaveGame.Exists("Game.Save"), 5);
+        Until(() => SaveGame.Exists(SaveManager.saveKey));
         ReInput.SetAxis("MoveX", 0);
         Run(1);
-        if (SaveGame.Exists("Game.Save"))
-            Console.WriteLine("save written: room " + SaveManager.currentGame.currentRoom + ", data keys " + SaveManager.currentGame.dataKeys);
+        Directory.Delete(saves, true);
     }
 
-    static void Until(Func<bool> done, float seconds)
-    {
-        for (int i = 0; i < seconds * 60 && !done(); i++)
-        {
-            StandIn.Frame();
-            Report();
-        }
-    }
-
-    static void Tap(string action)
+    static void Hold(string action, float seconds)
     {
         ReInput.Press(action);
-        Run(0.1f);
+        Run(seconds);
         ReInput.Release(action);
     }
 
     static void Run(float seconds)
     {
         for (int i = 0; i < seconds * 60; i++)
-        {
-            StandIn.Frame();
-            Report();
-        }
+            Frame();
     }
 
-    // What changed in the game this frame, read back from its own state.
-    static void Report()
+    static void Until(Func<bool> done, float seconds = 10)
     {
-        var p = Player.main;
-        if (p == null)
+        for (int i = 0; i < seconds * 60 && !done(); i++)
+            Frame();
+    }
+
+    static readonly Dictionary<string, string> said = new Dictionary<string, string>();
+    static readonly Dictionary<string, GameObject> watched = new Dictionary<string, GameObject>();
+
+    // One frame, then what changed in the game's state.
+    static void Frame()
+    {
+        StandIn.Frame();
+        var player = Player.main;
+        if (player == null)
             return;
-        if (p.currentRoom != room && p.currentRoom != null)
+        var room = player.currentRoom;
+        if (room != null)
         {
-            room = p.currentRoom;
-            locked = room.locked;
-            Console.WriteLine("room entered: " + room.uuid + (room.locked ? " (locked)" : ""));
+            Say("room", "room entered: " + room.uuid);
+            if (room.locked || said.ContainsKey(room.uuid))
+                Say(room.uuid, "room " + room.uuid + (room.locked ? " locked" : " unlocked"));
+            if (room.doors.Count > 0)
+                Say("doors", "doors of " + room.uuid + (room.doors.TrueForAll(d => d.open) ? " open" : " closed"));
         }
-        if (room != null && room.locked != locked)
+        Gone("Enemy", "enemy killed");
+        Gone("Heart", "heart taken: health " + player.health);
+        if (player.gems > 0)
+            Say("gems", "gem taken: " + player.gems);
+        if (player.dataKeys > 0)
+            Say("keys", "data key taken: " + player.dataKeys);
+        if (SaveGame.Exists(SaveManager.saveKey))
+            Say("save", "save written: room " + SaveManager.currentGame.currentRoom + ", data keys " + SaveManager.currentGame.dataKeys);
+    }
+
+    static void Say(string topic, string line)
+    {
+        if (said.TryGetValue(topic, out var last) && last == line)
+            return;
+        said[topic] = line;
+        Console.WriteLine(line);
+    }
+
+    // An object the game destroys: found once it is active, reported once it is gone.
+    static void Gone(string name, string line)
+    {
+        watched.TryGetValue(name, out var go);
+        if (ReferenceEquals(go, null))
+            watched[name] = GameObject.Find(name);
+        else if (go == null)
         {
-            locked = room.locked;
-            Console.WriteLine("room " + room.uuid + (locked ? " locked" : " unlocked"));
+            Console.WriteLine(line);
+            watched.Remove(name);
         }
-        if (ReferenceEquals(enemy, null))
-            enemy = GameObject.Find("Enemy");
-        else if (enemy == null)
-        {
-            Console.WriteLine("enemy killed");
-            enemy = GameObject.Find("Enemy");
-        }
-        if (ReferenceEquals(heart, null))
-            heart = GameObject.Find("Heart");
-        else if (heart == null)
-        {
-            Console.WriteLine("heart taken: health " + p.health + " of " + p.hitPoints);
-            heart = GameObject.Find("Heart");
-        }
-        if (p.gems > gems)
-            Console.WriteLine("gem taken: gems " + p.gems);
-        if (p.dataKeys > keys)
-            Console.WriteLine("data key taken: " + p.dataKeys);
-        gems = p.gems;
-        keys = p.dataKeys;
     }
 }

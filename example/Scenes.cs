@@ -18,7 +18,7 @@ public static partial class Scenes
         StandIn.RegisterScene("Game", 1, Game);
         foreach (var name in Sectors)
             StandIn.RegisterScene(name, GameManager.sceneIndex(name), name == "Sector1" ? (Action)Sector1 : () => EmptySector(name));
-        StandIn.RegisterScene("Minigame", 13, () => { });
+        StandIn.RegisterScene("Minigame", 13, Minigame);
         StandIn.RegisterScene("Ending", 14, () => { });
     }
 
@@ -140,6 +140,7 @@ public static partial class Scenes
         player.sounds.AddRange(new[] { "energy", "ultready", "pickup", "switch", "secret", "coin", "open", "close", "type", "err", "victory", "upgrade" }.Select(n => Sound(n, 0.2f)));
 
         var ui = Obj("UI");
+        Add<Canvas>(ui);
         player.ui = ui;
         player.weapons = Weapons(head.transform, ui.transform);
         player.ultAttack = Ult(go.transform);
@@ -198,6 +199,7 @@ public static partial class Scenes
         selector.primary = blaster;
         selector.hud = Child<Image>("WeaponHud", ui);
         selector.ammoMeter = AmmoMeter(ui);
+        selector.menu = Child<ShotMenu>("ShotMenu", ui, m => m.selector = selector);
         return selector;
     }
 

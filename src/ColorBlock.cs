@@ -71,6 +71,7 @@ public class ColorBlock : MonoBehaviour
                     this.Match();
                     // Both blocks sink and each sends SwitchPressed, so a room gets two presses
                     // per pair.
+                    block.matchedPair = this;
                     matchedPair.Match();
                 }
             }

@@ -41,17 +41,16 @@ public class Compass : MonoBehaviour {
         Vector3 southEastPos = SouthEast.transform.localPosition;
 
         if (pcAngle <= 180) {
-            // Facing 90 degrees gives offset 16, so N sits 16 to the right. The sub-markers are
-            // placed relative to 0, not to middlePos.
+            // Facing 90 degrees gives offset 16, so N sits 16 to the right.
             float offsetAngle = ((180 - pcAngle) / 180) * 32;
             northPos.x = middlePos + offsetAngle;
             southPos.x = northPos.x - 32;
             westPos.x = northPos.x - 16;
 
-            northEastPos.x = offsetAngle + 8;
-            northWestPos.x = offsetAngle - 8;
-            southEastPos.x = offsetAngle + 24;
-            southWestPos.x = offsetAngle - 24;
+            northEastPos.x = middlePos + offsetAngle + 8;
+            northWestPos.x = middlePos + offsetAngle - 8;
+            southEastPos.x = middlePos + offsetAngle + 24;
+            southWestPos.x = middlePos + offsetAngle - 24;
 
             // When a marker would scroll past the edge, it is moved 64 units (a full turn) to the
             // other side so the strip wraps.
@@ -59,7 +58,7 @@ public class Compass : MonoBehaviour {
                 eastPos.x = northPos.x + 16;
             } else {
                 eastPos.x = northPos.x - 48;
-                southEastPos.x = offsetAngle - 40;
+                southEastPos.x = middlePos + offsetAngle - 40;
             }
         } else {
             float offsetAngle = ((pcAngle - 180) / 180) * 32;
@@ -67,16 +66,16 @@ public class Compass : MonoBehaviour {
             southPos.x = northPos.x + 32;
             eastPos.x = northPos.x + 16;
 
-            northEastPos.x = -offsetAngle - 8;
-            northWestPos.x = -offsetAngle + 8;
-            southWestPos.x = -offsetAngle - 24;
-            southEastPos.x = -offsetAngle + 24;
+            northEastPos.x = middlePos - offsetAngle - 8;
+            northWestPos.x = middlePos - offsetAngle + 8;
+            southWestPos.x = middlePos - offsetAngle - 24;
+            southEastPos.x = middlePos - offsetAngle + 24;
 
             if (offsetAngle < 16) {
                 westPos.x = northPos.x - 16;
             } else {
                 westPos.x = northPos.x + 48;
-                southWestPos.x = -offsetAngle + 40;
+                southWestPos.x = middlePos - offsetAngle + 40;
             }
         }
 

@@ -155,9 +155,9 @@ public class DialogueSystem : MonoBehaviour {
         Vector2 extents = text.gameObject.GetComponent<RectTransform>().rect.size;
         tgen.Populate(t, text.GetGenerationSettings(extents));
 
-        // Each character produces 4 vertices, and their average is the glyph centre. Characters
-        // that produce no quad, such as whitespace, shift these indices.
-        int vertidx = idx * 4;
+        // Each character produces 4 vertices, and their average is the glyph centre. Spaces and
+        // newlines produce no quad, so only the other characters before idx are counted.
+        int vertidx = t.Substring(0, idx).Replace(" ", "").Replace("\n", "").Length * 4;
         if (vertidx < tgen.vertexCount) {
             return (tgen.verts[vertidx].position + tgen.verts[vertidx+1].position + tgen.verts[vertidx+2].position + tgen.verts[vertidx+3].position) / 4f;
         }
@@ -177,7 +177,7 @@ public class DialogueSystem : MonoBehaviour {
         text.enabled = true;
         text.text = string.Empty;
         // A space before a newline is removed first so that newlines split cleanly into separate
-        // tokens. Only the first two parts around a newline are kept.
+        // tokens; every part around a newline is kept, and empty parts stand for blank lines.
         string[] prewords = line.Replace(" \n", "\n").Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
         List<string> words = new List<string>();
         foreach (string word in prewords) {
@@ -186,11 +186,10 @@ public class DialogueSystem : MonoBehaviour {
                 words.Add(word);
                 continue;
             }
-            string[] splt = word.Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);
-            words.Add(splt[0]);
-            words.Add("\n");
-            if (splt.Length > 1) {
-                words.Add(splt[1]);
+            string[] splt = word.Split(new string[] { "\n" }, StringSplitOptions.None);
+            for (int j = 0; j < splt.Length; j++) {
+                if (j > 0) words.Add("\n");
+                if (splt[j].Length > 0) words.Add(splt[j]);
             }
         }
 
@@ -370,11 +369,11 @@ public class DialogueSystem : MonoBehaviour {
             if (typeCo != null) {
                 StopCoroutine(typeCo);
             }
+            skip = false;
             typeCo = StartCoroutine(typeLine(piece.text, 0.2f, character.pitch, animator));
             while (true) {
                 yield return new WaitForEndOfFrame();
-                // Holding AnswerCall skips typing and moves to the next piece. skip stays set, so
-                // later pieces type instantly until a press resets it.
+                // Holding AnswerCall skips typing and moves to the next piece, which types anew.
                 if (input.GetButtonLongPress("AnswerCall")) {
                     skip = true;
                     yield return new WaitForSeconds(0.25f);

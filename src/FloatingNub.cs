@@ -17,6 +17,7 @@ public class FloatingNub : BaseEnemy {
     }
 
     public override void Start() {
+        base.Start();
         // Spins at 50 to 100 degrees per second; the second term is -1 or 1 and picks the
         // direction.
         spinSpeed = UnityEngine.Random.Range(50f, 100f) * (UnityEngine.Random.Range(0, 2) * 2 - 1);

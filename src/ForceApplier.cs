@@ -8,8 +8,7 @@ public class ForceApplier : MonoBehaviour {
     rigidbody = GetComponent<Rigidbody> ();
   }
 
-  void Update () {
-    // Runs per rendered frame, so total push grows with frame rate.
+  void FixedUpdate () {
     rigidbody.AddForce (force, ForceMode.VelocityChange);
   }
 }

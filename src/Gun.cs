@@ -93,10 +93,10 @@ public class Gun : MonoBehaviour {
 		var minY = -half2;
 		var maxY = half2;
 		if (evenSpread) {
-			// With even spread, bullet idx sits at minX + spread*idx. Width 10 with 5 bullets
-			// gives -5, -3, -1, 1 and 3, never +5.
+			// With even spread, bullet idx sits in the middle of slot idx. Width 10 with 5 bullets
+			// gives -4, -2, 0, 2 and 4.
 			var spread = randomSpread.x / bulletCount;
-			Target.transform.localPosition = new Vector3(minX + spread * idx, Random.Range(maxY, minY), 0);
+			Target.transform.localPosition = new Vector3(minX + spread * (idx + 0.5f), Random.Range(maxY, minY), 0);
 		} else {
 			Target.transform.localPosition = new Vector3(Random.Range(maxX, minX), Random.Range(maxY, minY), 0);
 		}
@@ -155,7 +155,7 @@ public class Gun : MonoBehaviour {
 				}
 				bullet.Fire();
 				// The target is moved after each bullet so the next one aims elsewhere.
-				NextTarget(i);
+				NextTarget(i + 1);
 			}
 		}
 	}

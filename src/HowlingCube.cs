@@ -39,7 +39,6 @@ public class HowlingCube : MonoBehaviour {
                 // Inside lowerRadius the cube sinks from its starting height toward lowerHeight.
                 float h = Mathf.Lerp(startHeight, lowerHeight, 1f - dist / lowerRadius);
                 transform.position = transform.position.WithY(h);
-                if (dist <= lowerRadius) {
                     // The fade to black starts at 0.0625 at the edge of lowerRadius, since (0 +
                     // 0.25) squared is 0.0625, and rises as the cube closes in.
                     Player.main.black.SetAlpha(Mathf.Pow((1f - dist / lowerRadius + 0.25f), 2f));
@@ -49,7 +48,6 @@ public class HowlingCube : MonoBehaviour {
                 } else {
                     Player.main.black.SetAlpha(0f);
                 }
-            }
         }
         // The shadow stays on the ground under the cube even when the cube is idle.
         shadow.position = transform.position.WithY(0.01f);

@@ -236,9 +236,6 @@ public class MenuScreen : MonoBehaviour
 	public void DialogYes()
 	{
 		CancelDialog();
-		// Runs after CancelDialog queued lastSelected. Because toSelect is overwritten, both
-		// deferred selections set nothing selected.
-		Select(null);
 	}
 
 	public void DialogNo()

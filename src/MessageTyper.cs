@@ -7,6 +7,7 @@ public class MessageTyper : MonoBehaviour
 {
 	private Text message;
 	private Coroutine co;
+	private Finished ending;
 
 	public bool typeExistingText;
 
@@ -23,8 +24,8 @@ public class MessageTyper : MonoBehaviour
 
 	public void DisplayMessage(string text, Finished cb = null, bool lockMove = false)
 	{
-		// Restarting stops the previous message. Its callback then never runs, and a lockMove it
-		// set stays set.
+		// Restarting stops the previous message, so its ending (lockMove released, callback) runs now.
+		if (ending != null) ending();
 		if (co != null) StopCoroutine(co);
 		co = StartCoroutine(displayMessage(text, cb, lockMove));
 	}
@@ -61,12 +62,14 @@ public class MessageTyper : MonoBehaviour
 		{
 			Player.main.lockMove = true;
 		}
+		ending = delegate { ending = null; if (lockMove) Player.main.lockMove = false; if (cb != null) cb(); };
 
 		yield return typeMessage(text, 0.05f);
 
 		// The text stays up two seconds before hiding. The callback fires only after that.
 		yield return new WaitForSeconds(2);
 		message.enabled = false;
+		ending = null;
 
 		if (lockMove)
 		{

@@ -28,8 +28,8 @@ public class MixerSetting : MonoBehaviour
 	private void OnSettingChanged()
 	{
 		if (!started) return;
-		// Maps intValue 0..100 linearly to -80..0. For example, 50 gives -40, and 100 gives 0.
-		float volume = setting.intValue * 80.0f / 100.0f - 80;
+		// Maps intValue 0..100 linearly to -50..0, as AudioManager does at start. For example, 50 gives -25, and 100 gives 0.
+		float volume = setting.intValue * 50.0f / 100.0f - 50;
 		mixer.SetFloat(exposedFloat, volume);
 	}
 }

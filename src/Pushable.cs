@@ -81,9 +81,8 @@ public class Pushable : MonoBehaviour {
 
 	public bool Push() {
 		if (!pushable) return false;
-		rigid.isKinematic = false;
-		// With no face direction the push fails, but the body is already non-kinematic.
 		if (dir == null) return false;
+		rigid.isKinematic = false;
 
 		// A push from rest moves at quarter speed for 0.5 s, so the block starts slowly.
 		if (stopped && !ice) frictionTime = Time.time + 0.5f;

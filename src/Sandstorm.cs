@@ -87,7 +87,7 @@ public class Sandstorm : MonoBehaviour
         while (Time.time < endTime) {
             // Progress is floored to multiples of 1/30, so level changes in steps rather than
             // every frame.
-            float progress = Mathf.Floor((Time.time - startTime) / (endTime - Time.time) * 30) / 30;
+            float progress = Mathf.Floor((Time.time - startTime) / (endTime - startTime) * 30) / 30;
             level = Mathf.Lerp(start, end, progress);
             yield return null;
         }

@@ -247,9 +247,13 @@ public static class SaveManager
         save.weapons.Clear();
         if (player.weapons != null)
         {
+            // Special guns only: they were picked up and FoundWeapon replays the pickup on load.
             foreach (Gun gun in player.weapons.foundGuns)
             {
-                save.weapons.Add(gun.name);
+                if (gun.special)
+                {
+                    save.weapons.Add(gun.name);
+                }
             }
         }
 

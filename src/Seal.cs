@@ -34,7 +34,7 @@ public class Seal : MonoBehaviour
             GetComponent<BoxCollider>().enabled = false;
             // Detach from the room before detonating.
             GetComponent<RoomEntity>().room.seal = null;
-            GetComponent<RoomEntity>().SendMessage("OnSectorEnter", SendMessageOptions.DontRequireReceiver);
+            GetComponent<RoomEntity>().room.SendMessage("OnSectorEnter", SendMessageOptions.DontRequireReceiver);
             StartCoroutine(detonate());
         }
     }

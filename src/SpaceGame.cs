@@ -201,8 +201,7 @@ public class SpaceGame : MonoBehaviour
 			}
 			Rewired.Player input = Rewired.ReInput.players.GetPlayer(0);
 
-			// Fire is read while held, not on press, so this can run on several frames in a row.
-			if (input.GetButton("Fire"))
+			if (input.GetButtonDown("Fire"))
 			{
 				if(continueChoice)
 				{

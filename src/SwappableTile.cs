@@ -33,9 +33,9 @@ public class SwappableTile : MonoBehaviour
 
 	private void Update()
 	{
-		// swapAt is never reset after Unswap, so Unswap runs every frame once the time has passed.
 		if (swapAt > 0f && Time.time > swapAt)
 		{
+			swapAt = 0f;
 			Unswap();
 		}
 	}

@@ -41,9 +41,7 @@ public class Trap : BaseEnemy
             else
             {
                 Vector3 moveDirection = resetPosition - transform.position;
-                // Normalises the direction; this divides by zero if the trap sits exactly on
-                // resetPosition.
-                moveDirection /= moveDirection.magnitude;
+                moveDirection = moveDirection.normalized;
                 controller.Move(moveDirection * resetSpeed * Time.deltaTime);
 
                 if (Vector3.Distance(resetPosition, transform.position) < .5f)

@@ -11,7 +11,7 @@ namespace UnityEngine
         public static string persistentDataPath { get; internal set; } = Path.Combine(Path.GetTempPath(), "StandIn");
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isFocused => true;
+        public static bool isFocused => StandIn.Focused;
         public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
         public static string version => "1.0";

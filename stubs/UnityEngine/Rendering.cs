@@ -28,6 +28,7 @@ namespace UnityEngine
         internal Renderer owner;
 
         public Material(string name = "Material") { this.name = name; }
+        Material() : this("Material") { } // for Instantiate(material)
         public Material(Material source) { name = source.name; props = source.props; }
 
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }

@@ -55,6 +55,8 @@ namespace UnityEngine
 
         public Transform Find(string n)
         {
+            // A leading slash names a path from a root object, as in the engine.
+            if (n.StartsWith("/")) return GameObject.Find(n)?.transform;
             var t = this;
             foreach (var part in n.Split('/'))
             {

@@ -1,0 +1,114 @@
+using UnityEngine;
+using Xunit;
+
+public class PlayerTests : GameTest
+{
+    static Player BootInYard()
+    {
+        var player = Boot();
+        Scenes.Yard();
+        Run(1);
+        return player;
+    }
+
+    [Fact]
+    public void WalkingMovesThePlayerUntilAWallStopsIt()
+    {
+        var player = BootInYard();
+        Walk("MoveX", 1, () => false, 0.25f);
+        Assert.Equal(5f, player.transform.position.x, 1);
+        Walk("MoveX", 1, () => false, 1);
+        Assert.Equal(9f, player.transform.position.x, 2);
+    }
+
+    [Fact]
+    public void AFloorHazardClampsTheSpeedAndHurtsOnceASecond()
+    {
+        var player = BootInYard();
+        Assert.True(Walk("MoveX", -1, () => player.clampSpeed > 0));
+        Assert.Equal(10f, player.health);
+        float x = player.transform.position.x;
+        Walk("MoveX", -1, () => false, 0.5f);
+        Assert.Equal(-2.5f, player.transform.position.x - x, 1);
+        Run(0.4f);
+        Assert.Equal(10f, player.health);
+        Run(0.2f);
+        Assert.Equal(8f, player.health);
+        Assert.True(Walk("MoveX", 1, () => player.clampSpeed == 0));
+    }
+
+    [Fact]
+    public void DamageToZeroOpensTheGameOverScreen()
+    {
+        var player = Boot();
+        player.gameObject.SendMessage("OnDamage", 12f);
+        StandIn.Frame();
+        Assert.True(player.gameOver.gameObject.activeSelf);
+        Assert.True(player.freeze && player.paused);
+        Walk("MoveY", 1, () => false, 0.5f);
+        Assert.Equal(Vector3.up, player.transform.position);
+    }
+
+    [Theory]
+    [InlineData(false, false, 6)]
+    [InlineData(true, false, 9)]
+    [InlineData(false, true, 12)]
+    public void ArmorHalvesDamageAndGodModeTakesNone(bool armor, bool godMode, float health)
+    {
+        var player = Boot();
+        player.powerArmor = armor;
+        player.godMode = godMode;
+        player.OnDamage(6, Vector3.right);
+        Assert.Equal(health, player.health);
+    }
+
+    [Fact]
+    public void ADroppedHeartIsAttractedAndHeals()
+    {
+        var player = Boot();
+        player.OnDamage(4);
+        var heart = Scenes.DropHeart(new Vector3(4, 0, 0));
+        Assert.True(StandIn.RunUntil(() => heart == null, 3));
+        Assert.Equal(10f, player.health);
+        Assert.Equal("pickup", player.audio.lastOneShot.name);
+    }
+
+    [Fact]
+    public void AnsweringARingingCallPlaysItsScript()
+    {
+        var player = BootInYard();
+        Object.FindObjectOfType<DialogueCall>().Call();
+        Assert.True(player.cell.activeSelf);
+        Tap("AnswerCall");
+        Assert.True(player.freeze);
+        Assert.True(StandIn.RunUntil(() => player.dialogue.isPlaying, 1));
+        for (int i = 0; i < 5 && player.freeze; i++)
+        {
+            Run(1);
+            Tap("UISubmit");
+        }
+        Run(0.5f);
+        Assert.False(player.freeze);
+        Assert.False(player.cell.activeSelf);
+    }
+
+    [Fact]
+    public void MapOpensAndClosesWithTheMapAction()
+    {
+        var player = Boot();
+        Tap("Map");
+        Assert.True(player.map.gameObject.activeSelf && player.freeze);
+        Tap("Map");
+        Assert.False(player.map.gameObject.activeSelf || player.freeze);
+    }
+
+    [Fact]
+    public void AFullUltIsTriggeredByTheUltAction()
+    {
+        var player = Boot();
+        player.ult = player.ultPoints;
+        Tap("Ult");
+        Assert.Equal(0, player.ult);
+        Assert.True(player.ultAttack.isUlting());
+    }
+}
