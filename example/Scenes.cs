@@ -56,11 +56,14 @@ public static partial class Scenes
         return s;
     }
 
+    /// <summary>A prefab asset, built asleep so none of its scripts runs before a copy is made.</summary>
     public static GameObject Prefab(string name, Action<GameObject> build)
     {
         var go = new GameObject(name);
+        go.SetActive(false);
         build(go);
         StandIn.MarkPrefab(go);
+        go.SetActive(true);
         return go;
     }
 

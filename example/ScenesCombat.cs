@@ -30,7 +30,6 @@ public static partial class Scenes
     {
         var drop = Prefab(name, g =>
         {
-            g.SetActive(false);
             Add<SphereCollider>(g, s => s.isTrigger = true);
             Add<SpriteRenderer>(g);
             Add<RoomEntity>(g);
@@ -38,7 +37,6 @@ public static partial class Scenes
             Add<Droppable>(g);
             Add<BlinkDestroy>(g);
         });
-        drop.SetActive(true);
         return drop;
     }
 

@@ -4,13 +4,6 @@ using UnityEngine;
 public static partial class Scenes
 {
     /// <summary>A prefab asset built while inactive, so its scripts wake only in the copies, as an asset's do.</summary>
-    public static GameObject Asset(string name, System.Action<GameObject> build)
-    {
-        var go = Prefab(name, g => { g.SetActive(false); build(g); });
-        go.SetActive(true);
-        return go;
-    }
-
     /// <summary>An inactive enemy body in a running room: tagged Enemy, a tall hit box, a "Sprite" child with a
     /// renderer in a "skin" material, an AudioSource and a RoomEntity the room holds. The caller adds its scripts, then activates it.</summary>
     public static GameObject Foe(string name, Room room, Vector3 pos)
@@ -33,9 +26,9 @@ public static partial class Scenes
     {
         var room = Room(sector, "boss", pos, true);
         room.boss = true;
-        var shot = Asset("BossShot", g => { Add<Rigidbody>(g); Add<Bullet>(g, b => { b.EnemyBullet = true; b.FireForce = 20; }); });
-        var boom = Asset("Boom", g => { });
-        var heart = Asset("BossHeart", g => Add<Heart>(g));
+        var shot = Prefab("BossShot", g => { Add<Rigidbody>(g); Add<Bullet>(g, b => { b.EnemyBullet = true; b.FireForce = 20; }); });
+        var boom = Prefab("Boom", g => { });
+        var heart = Prefab("BossHeart", g => Add<Heart>(g));
         var boss = Obj("Boss", room.transform);
         boss.SetActive(false);
         var muzzle = Obj("Muzzle", boss.transform, new Vector3(0, 4, 1));

@@ -18,7 +18,7 @@ public static partial class Scenes
     }
 
     /// <summary>An explosion: a trigger sphere that lasts 0.4 s with its growing "Blast" sphere.</summary>
-    public static GameObject ExplosionPrefab(float radius = 8) => Asset("Explosion", g =>
+    public static GameObject ExplosionPrefab(float radius = 8) => Prefab("Explosion", g =>
     {
         Add<RoomEntity>(g);
         Add<SphereCollider>(g, s => { s.radius = radius; s.isTrigger = true; });
@@ -30,7 +30,7 @@ public static partial class Scenes
     public static Crate Crate(Room room, Vector3 pos, GameObject drop = null) => Piece(room, "Crate", pos, g =>
     {
         Box(g, new Vector3(4, 4, 4), false);
-        Add<Crate>(g, c => { c.piecesPrefab = Asset("Pieces", p => { }); c.dropPrefab = drop; });
+        Add<Crate>(g, c => { c.piecesPrefab = Prefab("Pieces", p => { }); c.dropPrefab = drop; });
     }).GetComponent<Crate>();
 
     public static Exploder Barrel(Room room, Vector3 pos, GameObject explosion) => Piece(room, "Barrel", pos, g =>

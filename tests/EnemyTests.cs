@@ -9,7 +9,7 @@ using static Scenes;
 public class EnemyTests : GameTest
 {
     static Room RoomA => Player.main.currentRoom;
-    static GameObject Loot(string name) => Asset(name, g => { Add<SphereCollider>(g, s => s.isTrigger = true); Add<RoomEntity>(g); });
+    static GameObject Loot(string name) => Prefab(name, g => { Add<SphereCollider>(g, s => s.isTrigger = true); Add<RoomEntity>(g); });
     static int Count(string name) => Object.FindObjectsOfType<RoomEntity>().Count(e => e.name.StartsWith(name));
     static SpriteRenderer Sprite(GameObject go) => go.transform.Find("Sprite").GetComponent<SpriteRenderer>();
     static Bullet Shot() => Add<Bullet>(Add<Rigidbody>(new GameObject("shot")).gameObject);
@@ -148,7 +148,7 @@ public class EnemyTests : GameTest
         Assert.InRange(go.transform.position.z, 9.5f, 10.5f);
     }
 
-    static GameObject EnemyShot() => Asset("EnemyShot", g =>
+    static GameObject EnemyShot() => Prefab("EnemyShot", g =>
     {
         Add<Rigidbody>(g, r => r.useGravity = false);
         Add<RoomEntity>(g);
@@ -211,8 +211,8 @@ public class EnemyTests : GameTest
         Entity(go, RoomA.sector, new Vector3(5, 0, 5), "spawner").room = RoomA;
         var spawner = Add<Spawner>(go, s =>
         {
-            s.spawnLimit = 2; s.spawnRate = 2; s.fadePrefab = Asset("Fade", g => { });
-            s.spawnObject = Asset("Spawn", g => Add<RoomEntity>(g));
+            s.spawnLimit = 2; s.spawnRate = 2; s.fadePrefab = Prefab("Fade", g => { });
+            s.spawnObject = Prefab("Spawn", g => Add<RoomEntity>(g));
         });
         go.SendMessage("OnRoomEnter");
         StandIn.Frame();
@@ -359,5 +359,25 @@ public class EnemyTests : GameTest
         Assert.Equal(taken, cores.Count(c => c == null));
         Assert.Equal(taken == 4, wall == null);
         Assert.Equal(taken == 4 ? "D" : "", player.dialogue.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text);
+    }
+
+    [Fact] // J45: the snake's parts trail the head's sampled path at minDistance steps.
+    public void SnakePartsTrailTheHead()
+    {
+        Boot();
+        var go = Obj("Snake", RoomA.sector.transform, new Vector3(0, 1, 10));
+        go.SetActive(false);
+        var head = Add<DentedPixel.LTEditor.LeanTweenVisual>(Obj("Head", go.transform));
+        Obj("Part1", go.transform);
+        Obj("Part2", go.transform);
+        var snake = Activate<Snake>(go, s => { s.followHead = true; s.minDistance = 1; s.headOffset = 0; });
+        for (int i = 0; i < 60; i++)
+        {
+            head.transform.Translate(10 * Time.deltaTime, 0, 0, Space.World);
+            StandIn.Frame();
+        }
+        float x = head.transform.localPosition.x;
+        Assert.Equal(x - 1, go.transform.Find("Part1").localPosition.x, 0);
+        Assert.Equal(x - 2, go.transform.Find("Part2").localPosition.x, 0);
     }
 }

@@ -96,7 +96,7 @@ public class HazardTests : GameTest
             Box(g, new Vector3(10, 2, 10), true);
             var fat = Obj("Fat", g.transform);
             Box(fat, new Vector3(2, 2, 2), true);
-            Add<Fat>(fat, f => f.fatPop = Asset("Pop", p => { }));
+            Add<Fat>(fat, f => f.fatPop = Prefab("Pop", p => { }));
         });
         Run(0.1f);
         Assert.Equal(player.moveSpeed * 0.8f, player.clampSpeed);
@@ -128,7 +128,7 @@ public class HazardTests : GameTest
         {
             Box(g, new Vector3(8, 2, 8), true);
             Still(g);
-            Add<SplashTrigger>(g, s => s.sandBurst = Asset("Burst", b => { }));
+            Add<SplashTrigger>(g, s => s.sandBurst = Prefab("Burst", b => { }));
         });
         foreach (var tag in new[] { "Untagged", "Enemy", "Enemy" })
         {

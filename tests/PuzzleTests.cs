@@ -21,7 +21,7 @@ public class PuzzleTests : GameTest
     public void ShotCrateBreaksAndLeavesItsDropInTheRoom()
     {
         var room = Start().currentRoom;
-        var crate = Crate(room, new Vector3(0, 5, 15), Asset("Key", g => { Add<RoomEntity>(g); Add<Dropped>(g); }));
+        var crate = Crate(room, new Vector3(0, 5, 15), Prefab("Key", g => { Add<RoomEntity>(g); Add<Dropped>(g); }));
         Tap("Fire");
         Run(0.5f);
         Assert.True(crate == null);
@@ -36,7 +36,7 @@ public class PuzzleTests : GameTest
     public void RespawnedCrateDropsOnlyOnceUnlessAlwaysDrop(bool alwaysDrop, int drops)
     {
         var room = Boot().currentRoom;
-        var crate = Crate(room, new Vector3(10, 1, 10), Asset("Key", g => Add<RoomEntity>(g)));
+        var crate = Crate(room, new Vector3(10, 1, 10), Prefab("Key", g => Add<RoomEntity>(g)));
         crate.alwaysDrop = alwaysDrop;
         crate.respawner = Piece(room, "Respawner", Vector3.zero, g => { Obj("Template", g.transform).SetActive(false); Add<Respawner>(g); }).GetComponent<Respawner>();
         crate.respawner.used = true;
