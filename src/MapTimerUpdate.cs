@@ -9,8 +9,8 @@ public class MapTimerUpdate : MonoBehaviour
 	private void Update()
 	{
 		var t = TimeSpan.FromSeconds(Player.main.playTime);
-		// TimeSpan.Hours wraps at 24, so 90061 seconds (one day, one hour, one minute, one second)
-		// shows 01:01:01.
-		text.text = string.Format("{0:D2}:{1:D2}:{2:D2}", t.Hours, t.Minutes, t.Seconds);
+		// Hours count on past 24, so 90061 seconds (one day, one hour, one minute, one second)
+		// shows 25:01:01.
+		text.text = string.Format("{0:D2}:{1:D2}:{2:D2}", (int)t.TotalHours, t.Minutes, t.Seconds);
 	}
 }

@@ -6,6 +6,9 @@ public class Quicksand : MonoBehaviour {
 	/// The count is shared by all patches, so the player is freed only on leaving the last one.
 	/// </summary>
 	private static int instances = 0;
+
+	// The count outlives a scene reload (a restart while inside), so it is cleared with the patches.
+	void OnDestroy() { instances = 0; }
 	
 	void OnTriggerEnter(Collider col) {
 		if (Player.main.powerBoots) return;

@@ -1,0 +1,128 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using static Scenes;
+
+/// <summary>Jobs whose main result no other test reached (see /work/notes/AUDIT.md), and two slips mended.</summary>
+public class JobTests : GameTest
+{
+    [Fact] // J4: the corridor's "Secret" child plays its sound once on entry and is tombstoned
+    public void CorridorSecretPlaysOnceAndIsTombstoned()
+    {
+        var p = Boot();
+        var corridor = GameObject.Find("Room room-b").GetComponent<Room>().corridors[0];
+        var secret = Child<AudioSource>("Secret", corridor.transform, s => { s.playOnAwake = false; s.clip = Sound("secret", 1); });
+        Add<RoomEntity>(secret.gameObject, e => e.uuid = "secret-b");
+        Assert.True(Walk("MoveY", 1, () => secret.isPlaying, 5));
+        Assert.Contains("secret-b", GameManager.main.tombstones);
+        Run(2.1f);
+        Assert.True(secret == null);
+    }
+
+    [Fact] // J7: an underwater sector turns on exp² fog and the camera's four audio filters; leaving it turns them off
+    public void UnderwaterRoomFogsAndMufflesTheCamera()
+    {
+        var p = Boot();
+        var cam = Camera.main.gameObject;
+        var filters = new Behaviour[] { Add<AudioLowPassFilter>(cam), Add<AudioReverbFilter>(cam), Add<AudioHighPassFilter>(cam), Add<AudioChorusFilter>(cam) };
+        foreach (var f in filters) f.enabled = false;
+        p.water.SetActive(false);
+        Add<Water>(p.water, w => w.fogLevel = 0.02f);
+        var room = p.currentRoom;
+        room.sector.weather = Sector.Weather.Underwater;
+        room.SendMessage("OnRoomPreEnter");
+        Assert.True(RenderSettings.fog && RenderSettings.fogMode == FogMode.ExponentialSquared && filters.All(f => f.enabled));
+        room.sector.weather = Sector.Weather.None;
+        room.SendMessage("OnRoomPreEnter");
+        Assert.False(RenderSettings.fog || filters.Any(f => f.enabled));
+    }
+
+    [Theory] // J8: a hidden wall shows on room entry only with the visor
+    [InlineData(false)]
+    [InlineData(true)]
+    public void HiddenWallShowsOnlyWithTheVisor(bool visor)
+    {
+        var p = Boot();
+        p.powerVisor = visor;
+        var wall = Piece(p.currentRoom, "HiddenWall", new Vector3(0, 1, 10), g => { Obj("Wall", g.transform); Add<HiddenWall>(g); });
+        p.currentRoom.SendMessage("OnRoomEnter");
+        Assert.Equal(visor, wall.transform.GetChild(0).gameObject.activeSelf);
+    }
+
+    [Fact] // J9: the map timer counts hours past a day (TimeSpan.Hours wrapped at 24)
+    public void MapTimerCountsHoursPastADay()
+    {
+        var p = Boot();
+        var timer = Child<MapTimerUpdate>("Timer", p.ui.transform, t => t.text = t.gameObject.AddComponent<Text>());
+        p.playTime = 90061;
+        StandIn.Frame();
+        Assert.Equal("25:01:01", timer.text.text);
+    }
+
+    [Theory] // J11: a full ult rings the ult tutorial call, or queues it while enemies remain
+    [InlineData(false)]
+    [InlineData(true)]
+    public void FullUltRingsTheTutorialCallOrQueuesIt(bool enemy)
+    {
+        var p = Boot();
+        var go = Entity(Obj("UltCall"), p.currentRoom.sector, Vector3.zero, "ult-call").gameObject;
+        var call = Add<DialogueCall>(go, c => c.primaryScript = Script("ship\nUse the ult."));
+        Add<UltCall>(go);
+        if (enemy) Foe(new Vector3(15, 1, 15), 9);
+        StandIn.Frame();
+        p.ult = p.ultPoints;
+        StandIn.Frame();
+        Assert.Equal(!enemy, p.cell.activeSelf);
+        Assert.Equal(enemy ? call : null, p.currentRoom.pendingCall);
+    }
+
+    [Fact] // J47: the octo boss starts on room entry with the boss bar, drops a dropper every 3 s; its death clears up
+    public void OctoBossDropsDroppersUntilItDies()
+    {
+        var p = Boot();
+        var go = Foe("Octo", p.currentRoom, new Vector3(0, 1, 15));
+        Box(go.transform.Find("Sprite").gameObject, new Vector3(4, 4, 4), false);
+        Obj("Muzzle", go.transform);
+        Add<BossOcto>(go, o => { o.hitPoints = 2; o.energyCount = o.gemCount = 0; o.explosionPrefab = Prefab("Boom", g => { }); o.dropperPrefab = Prefab("Dropper", g => Add<RoomEntity>(g)); });
+        go.SetActive(true);
+        p.currentRoom.SendMessage("OnRoomEnter");
+        Assert.True(p.bossMeter.gameObject.activeSelf);
+        Run(3.1f);
+        var dropper = GameObject.Find("Dropper(Clone)");
+        Assert.NotNull(dropper);
+        go.SendMessage("OnHit", 2f);
+        Assert.True(p.freeze);
+        Run(2.1f);
+        Assert.True(go == null && dropper == null);
+        Assert.False(p.freeze || p.bossMeter.gameObject.activeSelf);
+        Assert.Contains("Octo", GameManager.main.tombstones);
+    }
+
+    static void Quicksand(Player p) =>
+        Piece(p.currentRoom, "Quicksand", new Vector3(-10, 0, 0), g => { Box(g, new Vector3(8, 4, 8), true); Add<Quicksand>(g); });
+
+    [Theory] // J34: quicksand slows and sinks the player until they step out, also after a restart inside it
+    [InlineData(false)]
+    [InlineData(true)]
+    public void QuicksandHoldsThePlayerUntilTheyStepOut(bool restartedInside)
+    {
+        var p = Boot();
+        if (restartedInside)
+        {
+            Quicksand(p);
+            Assert.True(Walk("MoveX", -1, () => p.quicksand, 3));
+            var old = p;
+            SceneManager.LoadScene(1); // as Continue, a vortex or the howling cube restarts
+            Assert.True(StandIn.RunUntil(() => Player.main != old && Player.main != null && !GameManager.main.loadScreen.activeSelf, 10));
+            StandIn.Frame();
+            p = Player.main;
+        }
+        Quicksand(p);
+        Assert.True(Walk("MoveX", -1, () => p.quicksand, 3));
+        Assert.Equal(p.moveSpeed * 0.8f, p.clampSpeed);
+        Assert.True(Walk("MoveX", 1, () => !p.quicksand, 3));
+        Assert.Equal(0, p.clampSpeed);
+    }
+}
