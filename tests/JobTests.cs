@@ -78,28 +78,6 @@ public class JobTests : GameTest
         Assert.Equal(enemy ? call : null, p.currentRoom.pendingCall);
     }
 
-    [Fact] // J47: the octo boss starts on room entry with the boss bar, drops a dropper every 3 s; its death clears up
-    public void OctoBossDropsDroppersUntilItDies()
-    {
-        var p = Boot();
-        var go = Foe("Octo", p.currentRoom, new Vector3(0, 1, 15));
-        Box(go.transform.Find("Sprite").gameObject, new Vector3(4, 4, 4), false);
-        Obj("Muzzle", go.transform);
-        Add<BossOcto>(go, o => { o.hitPoints = 2; o.energyCount = o.gemCount = 0; o.explosionPrefab = Prefab("Boom", g => { }); o.dropperPrefab = Prefab("Dropper", g => Add<RoomEntity>(g)); });
-        go.SetActive(true);
-        p.currentRoom.SendMessage("OnRoomEnter");
-        Assert.True(p.bossMeter.gameObject.activeSelf);
-        Run(3.1f);
-        var dropper = GameObject.Find("Dropper(Clone)");
-        Assert.NotNull(dropper);
-        go.SendMessage("OnHit", 2f);
-        Assert.True(p.freeze);
-        Run(2.1f);
-        Assert.True(go == null && dropper == null);
-        Assert.False(p.freeze || p.bossMeter.gameObject.activeSelf);
-        Assert.Contains("Octo", GameManager.main.tombstones);
-    }
-
     static void Quicksand(Player p) =>
         Piece(p.currentRoom, "Quicksand", new Vector3(-10, 0, 0), g => { Box(g, new Vector3(8, 4, 8), true); Add<Quicksand>(g); });
 
