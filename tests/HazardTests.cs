@@ -24,7 +24,7 @@ public class HazardTests : GameTest
         return go.GetComponent<ParticleSystem>();
     }
 
-    static OilFire Oil(Room room, float x) => Piece(room, "Oil", new Vector3(x, 0, 10), g =>
+    internal static OilFire Oil(Room room, float x) => Piece(room, "Oil", new Vector3(x, 0, 10), g =>
     {
         Box(g, new Vector3(8, 6, 8), true);
         Add<FloorHazard>(g, f => f.enabled = false);

@@ -103,4 +103,39 @@ public class JobTests : GameTest
         Assert.True(Walk("MoveX", 1, () => !p.quicksand, 3));
         Assert.Equal(0, p.clampSpeed);
     }
+
+    [Fact] // J21: flames set a barrel off 1 s after they touch it and light the oil of a quicksand patch
+    public void FlamesSetOffABarrelAfterASecondAndLightQuicksandOil()
+    {
+        var p = Boot();
+        var flames = Flamethrower().Particles.gameObject;
+        var barrel = Barrel(p.currentRoom, new Vector3(10, 1, 10), ExplosionPrefab());
+        var oil = HazardTests.Oil(p.currentRoom, -10);
+        Add<Quicksand>(oil.transform.parent.gameObject);
+        flames.SendMessage("OnParticleCollision", barrel.gameObject);
+        flames.SendMessage("OnParticleCollision", oil.transform.parent.gameObject);
+        Assert.True(oil.GetComponent<ParticleSystem>().isPlaying);
+        Run(0.9f);
+        Assert.True(barrel != null);
+        Run(0.2f);
+        Assert.True(barrel == null);
+    }
+
+    [Fact] // J33: an octo mine's Explode event blasts where it lies; touching it hurts and knocks the player back along their facing
+    public void OctoMineBlastsInPlaceAndKnocksThePlayerBack()
+    {
+        var p = Boot();
+        var mine = Piece(p.currentRoom, "Mine", new Vector3(6, 1, 0), g =>
+            { Box(g, new Vector3(2, 2, 2), true); Add<OctoMine>(g, m => { m.damage = 1; m.explosionPrefab = ExplosionPrefab(); }); }).GetComponent<OctoMine>();
+        float health = p.health;
+        mine.Explode();
+        var blast = Object.FindObjectOfType<Explosion>().transform;
+        Assert.True(blast.parent == mine.transform.parent && blast.position == mine.transform.position);
+        Run(0.2f);
+        Assert.Equal(health - 2, p.health);
+        mine.transform.position = new Vector3(1.5f, 1, 0);
+        Run(0.2f);
+        Assert.Equal(health - 3, p.health);
+        Assert.True(p.transform.position.z < -5 && Mathf.Abs(p.transform.position.x) < 1);
+    }
 }
