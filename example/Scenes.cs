@@ -134,7 +134,7 @@ public static partial class Scenes
         var cam = Obj("Camera", head.transform);
         cam.tag = "MainCamera";
         Add<Camera>(cam);
-        Add<HeatwaveEffect>(cam, h => h.enabled = false);
+        Add<HeatwaveEffect>(cam, h => { h.enabled = false; h.material = new Material("heatwave"); });
         var magnet = Obj("Attractor", go.transform);
         Add<SphereCollider>(magnet, s => { s.radius = 6; s.isTrigger = true; });
         Add<Attractor>(magnet);

@@ -87,6 +87,7 @@ namespace UnityEngine
                 Safe(global::LeanTween.Update);
                 Safe(ParticleSystem.TickAll);
                 Each("LateUpdate");
+                RenderImages();
                 RunCoroutines(true);
                 FlushDestroy();
             }
@@ -167,13 +168,13 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo[]> messages = new Dictionary<(Type, string), MethodInfo[]>();
         const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        // The parameterless instance method of that name, private or inherited, or null.
-        static MethodInfo Method(Type type, string name)
+        // The instance method of that name taking that many parameters (none by default), private or inherited, or null.
+        static MethodInfo Method(Type type, string name, int arity = 0)
         {
             if (calls.TryGetValue((type, name), out var m)) return m;
             for (var t = type; t != null && m == null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject); t = t.BaseType)
                 foreach (var mi in t.GetMethods(All))
-                    if (mi.Name == name && mi.GetParameters().Length == 0 && !mi.IsGenericMethodDefinition) { m = mi; break; }
+                    if (mi.Name == name && mi.GetParameters().Length == arity && !mi.IsGenericMethodDefinition) { m = mi; break; }
             return calls[(type, name)] = m;
         }
 
@@ -210,6 +211,25 @@ namespace UnityEngine
                 if (!mb.started || !mb.enabledCalled || mb.destroyed) continue;
                 var m = Method(mb.GetType(), name);
                 if (m != null) Invoke(mb, m, null);
+            }
+        }
+
+        // After drawing, each enabled camera on an active object passes its image through the OnRenderImage of its enabled
+        // scripts in component order, each destination the next source; the last writes the camera's target (null: the
+        // screen). The textures are placeholders: nothing is drawn.
+        static void RenderImages()
+        {
+            foreach (var cam in Object.FindObjectsOfType<Camera>())
+            {
+                if (!cam.enabled) continue;
+                var effects = cam.gameObject.comps.FindAll(c => c is MonoBehaviour mb && mb.enabledCalled && !mb.destroyed && Method(mb.GetType(), "OnRenderImage", 2) != null);
+                var source = new RenderTexture(Screen.width, Screen.height, 24);
+                for (int i = 0; i < effects.Count; i++)
+                {
+                    var dest = i == effects.Count - 1 ? cam.targetTexture : new RenderTexture(source.width, source.height, 0);
+                    Invoke(effects[i], Method(effects[i].GetType(), "OnRenderImage", 2), new object[] { source, dest });
+                    source = dest;
+                }
             }
         }
 
