@@ -15,11 +15,7 @@ public class Captive : MonoBehaviour
 
     string uuid
     {
-        get
-        {
-            RoomEntity entity = GetComponent<RoomEntity>();
-            return entity != null ? entity.uuid : string.Empty;
-        }
+        get { return GetComponent<RoomEntity>().uuid; }
     }
 
     void OnTriggerEnter(Collider col)

@@ -118,21 +118,14 @@ public static class SaveManager
         player.powerVisor = save.powerVisor;
         player.powerBlaster = save.powerBlaster;
         player.playTime = save.playTime;
-        if (player.weapons != null)
+        foreach (string weapon in save.weapons)
         {
-            foreach (string weapon in save.weapons)
-            {
-                player.weapons.FoundWeapon(weapon, false);
-            }
+            player.weapons.FoundWeapon(weapon, false);
         }
     }
 
     static void LoadMap(MapManager map, SaveData save)
     {
-        if (map == null || map.map == null || map.map.Length == 0)
-        {
-            return;
-        }
         foreach (SaveData.RoomState state in save.rooms)
         {
             MapManager.MapRoom mapRoom = map.GetRoom(state.uuid);
@@ -209,10 +202,6 @@ public static class SaveManager
     /// </summary>
     public static void Save(Vector3 position)
     {
-        if (currentGame == null)
-        {
-            currentGame = NewGame();
-        }
         SaveData save = currentGame;
         Player player = Player.main;
 
@@ -220,14 +209,11 @@ public static class SaveManager
         save.currentRoom = player.currentRoom != null ? player.currentRoom.uuid : string.Empty;
 
         GameManager gm = GameManager.main;
-        if (gm != null)
-        {
-            save.sectorReached = gm.sectorReached;
-            save.tombstones = new List<string>(gm.tombstones);
-            save.terminals = new List<string>(gm.terminals);
-            save.captives = new List<string>(gm.captives);
-            save.gemSeals = new Dictionary<string, int>(gm.gemSeals);
-        }
+        save.sectorReached = gm.sectorReached;
+        save.tombstones = new List<string>(gm.tombstones);
+        save.terminals = new List<string>(gm.terminals);
+        save.captives = new List<string>(gm.captives);
+        save.gemSeals = new Dictionary<string, int>(gm.gemSeals);
 
         save.health = player.health;
         save.hitPoints = player.hitPoints;
@@ -245,15 +231,12 @@ public static class SaveManager
         save.powerBlaster = player.powerBlaster;
         save.playTime = player.playTime;
         save.weapons.Clear();
-        if (player.weapons != null)
+        // Special guns only: they were picked up and FoundWeapon replays the pickup on load.
+        foreach (Gun gun in player.weapons.foundGuns)
         {
-            // Special guns only: they were picked up and FoundWeapon replays the pickup on load.
-            foreach (Gun gun in player.weapons.foundGuns)
+            if (gun.special)
             {
-                if (gun.special)
-                {
-                    save.weapons.Add(gun.name);
-                }
+                save.weapons.Add(gun.name);
             }
         }
 

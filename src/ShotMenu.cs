@@ -11,13 +11,6 @@ public class ShotMenu : MonoBehaviour {
     public Material disabledMaterial;
 
     public void UpdateSelection () {
-        // Found on first use when the scene leaves it unset.
-        if (selector == null) {
-            selector = FindObjectOfType<WeaponSelector> ();
-        }
-        if (selector == null) {
-            return;
-        }
         foreach (Gun gun in selector.guns) {
             Transform slot = gun != null ? transform.Find (gun.gameObject.name) : null;
             if (slot == null) {

@@ -29,7 +29,6 @@ namespace UnityEngine
         public bool loop, mute;
         public bool playOnAwake = true;
         public float pitch = 1f, volume = 1f;
-        public float spatialBlend;
 
         sealed class Run
         {
@@ -80,7 +79,6 @@ namespace UnityEngine
 
         public void Stop() { Poll(); R.playing = R.paused = false; R.oneShotEnd = float.NegativeInfinity; }
         public void Pause() { if (isPlaying && R.playing) { R.paused = true; R.pausedLeft = R.end - Time.unscaledTime; } }
-        public void UnPause() { if (R.paused) { R.paused = false; R.end = Time.unscaledTime + R.pausedLeft; } }
 
         // Notices becoming active+enabled (playOnAwake) or inactive (stop) since last look; prefabs (no scene) never play.
         void Poll()
@@ -122,6 +120,5 @@ namespace UnityEngine.Audio
         public AudioMixer(string name = "AudioMixer") { this.name = name; }
         public bool SetFloat(string name, float value) { values[name] = value; return true; }
         public bool GetFloat(string name, out float value) => values.TryGetValue(name, out value);
-        public bool ClearFloat(string name) => values.Remove(name);
     }
 }

@@ -33,9 +33,7 @@ namespace UnityEngine
         public bool activeInHierarchy => active && (transform.parentT == null || transform.parentT.gameObject.activeInHierarchy);
         public string tag { get => tagName; set => tagName = value ?? "Untagged"; }
         public int layer { get; set; }
-        public bool isStatic { get; set; }
         public Scene scene => new Scene(sceneData);
-        public bool CompareTag(string tag) => tagName == tag;
 
         public void SetActive(bool value)
         {
@@ -80,13 +78,8 @@ namespace UnityEngine
                 old.destroyed = true;
                 return nt;
             }
-            if (type.IsDefined(typeof(DisallowMultipleComponent), true) && GetComponent(type) != null)
-            {
-                Debug.LogError("Can't add component " + type.Name + " because it already exists on " + name); return null;
-            }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && GetComponent(req) == null) AddComponent(req);
+                if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             var comp = Attach(type);
             if (comp is MonoBehaviour mb && sceneData != null && activeInHierarchy && StandIn.suspend == 0)
             {
@@ -99,7 +92,6 @@ namespace UnityEngine
         public T GetComponent<T>() { foreach (var c in comps) if (c is T t) return t; return default; }
         public Component GetComponent(Type type) { foreach (var c in comps) if (type.IsInstanceOfType(c)) return c; return null; }
         public Component GetComponent(string type) { foreach (var c in comps) if (c.GetType().Name == type) return c; return null; }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() { var l = new List<T>(); foreach (var c in comps) if (c is T t) l.Add(t); return l.ToArray(); }
         public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
         public Component[] GetComponents(Type type) => Collect(type, false, false, false).ToArray();
@@ -152,17 +144,10 @@ namespace UnityEngine
                 if (go.InScene && go.activeInHierarchy && (name.Contains("/") ? go.transform.MatchesPath(name) : go.name == name)) return go;
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag)
         {
             foreach (var go in StandIn.objects) if (go.InScene && go.activeInHierarchy && go.tagName == tag) return go;
             return null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var r = new List<GameObject>();
-            foreach (var go in StandIn.objects) if (go.InScene && go.activeInHierarchy && go.tagName == tag) r.Add(go);
-            return r.ToArray();
         }
 
         internal bool InScene => !destroyed && sceneData != null && sceneData.loaded;

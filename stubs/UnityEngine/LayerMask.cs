@@ -29,11 +29,6 @@ namespace UnityEngine
                 return nextLayer++;
             }
         }
-        public static string LayerToName(int layer)
-        {
-            lock (layers) foreach (var kv in layers) if (kv.Value == layer) return kv.Key;
-            return "";
-        }
         public static int GetMask(params string[] names)
         {
             int mask = 0;

@@ -48,7 +48,6 @@ namespace UnityEngine
     {
         public static int width = 1920, height = 1080;
         public static bool fullScreen = true;
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
 
     public static class Gizmos

@@ -9,14 +9,8 @@ namespace UnityEngine
         internal bool awoken, enabledCalled, started;
         internal readonly List<(string name, float due, float repeat)> invokes = new List<(string, float, float)>();
 
-        public bool useGUILayout { get; set; } = true;
 
         public void Invoke(string methodName, float time) => invokes.Add((methodName, StandIn.time + time, -1f));
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => invokes.Add((methodName, StandIn.time + time, repeatRate));
-        public void CancelInvoke() => invokes.Clear();
-        public void CancelInvoke(string methodName) => invokes.RemoveAll(i => i.name == methodName);
-        public bool IsInvoking() => invokes.Count > 0;
-        public bool IsInvoking(string methodName) => invokes.Exists(i => i.name == methodName);
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {

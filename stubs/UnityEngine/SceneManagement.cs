@@ -27,8 +27,6 @@ namespace UnityEngine.SceneManagement
         public int buildIndex => data?.buildIndex ?? -1;
         public bool isLoaded => data != null && data.loaded;
         public int handle => data?.handle ?? 0;
-        public int rootCount => GetRootGameObjects().Length;
-        public bool IsValid() => data != null;
         public GameObject[] GetRootGameObjects()
         {
             var r = new List<GameObject>();
@@ -53,15 +51,7 @@ namespace UnityEngine.SceneManagement
         internal static void RaiseActiveChanged(Scene a, Scene b) => activeSceneChanged?.Invoke(a, b);
 
         public static int sceneCount => StandIn.scenes.Count;
-        public static int sceneCountInBuildSettings => StandIn.registry.Count;
         public static Scene GetActiveScene() => new Scene(StandIn.active);
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded || scene.data == StandIn.ddol) return false;
-            var old = StandIn.active; StandIn.active = scene.data;
-            RaiseActiveChanged(new Scene(old), scene);
-            return true;
-        }
         public static Scene GetSceneAt(int index) => new Scene(StandIn.scenes[index]);
         public static Scene GetSceneByName(string name) => new Scene(StandIn.scenes.Find(s => s.name == name));
         public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene(StandIn.scenes.Find(s => s.buildIndex == buildIndex));

@@ -10,11 +10,7 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static float unscaledTime => StandIn.frames * frameTime;
-        public static float unscaledDeltaTime => frameTime;
         public static float realtimeSinceStartup => StandIn.frames * frameTime;
-        public static float timeSinceLevelLoad => StandIn.time - StandIn.levelLoadTime;
-        public static float smoothDeltaTime => deltaTime;
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static int frameCount => StandIn.frames;
     }
 }
