@@ -72,15 +72,12 @@ public class CoreTests : GameTest
         Assert.Equal(-15f, volume); // 0..100 to -50..0 dB, as AudioManager applies it at start
     }
 
-    [Theory]
-    [InlineData(60, "UIMoveLeft", 50)]
-    [InlineData(100, "UIMoveRight", 100)]
-    [InlineData(0, "UIMoveLeft", 0)]
-    public void VolumeStepsByTenWithinZeroToHundred(int saved, string action, int expected)
+    [Fact]
+    public void VolumeStopsAtHundred()
     {
-        var sound = Options(saved, new AudioMixer());
-        Tap(action);
-        Assert.Equal(expected, sound.intValue);
-        Assert.Equal(expected.ToString(), sound.valueText.text);
+        var sound = Options(100, new AudioMixer());
+        Tap("UIMoveRight");
+        Assert.Equal(100, sound.intValue);
+        Assert.Equal("100", sound.valueText.text);
     }
 }

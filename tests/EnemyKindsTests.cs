@@ -271,7 +271,10 @@ public class EnemyKindsTests : GameTest
         var stream = Add<ParticleSystem>(Obj("Stream", set.transform), p => { var m = p.main; m.duration = 0.5f; m.loop = false; });
         Add<ParticleStopProxy>(stream.gameObject, p => p.target = set);
         Add<BubbleSet>(set);
+        StandIn.Frame();
+        var at = set.transform.position;
         Run(0.6f);
+        Assert.NotEqual(at, set.transform.position);
         Assert.True(stream.isPlaying);
     }
 }

@@ -31,7 +31,8 @@ public class EnemyTests : GameTest
         Assert.True(StandIn.RunUntil(() => GameObject.Find("Enemy") == null, 5));
         ReInput.Release("Fire");
         Run(0.5f);
-        Assert.False(player.currentRoom.locked);
+        Assert.False(player.currentRoom.locked || player.map.GetRoom("room-b").locked);
+        Assert.True(player.currentRoom.doors.TrueForAll(d => d.open));
         Assert.Contains(player.currentRoom.entities, e => e != null && e.GetComponent<Gem>() != null);
         Assert.Contains("enemy-b", GameManager.main.tombstones);
     }

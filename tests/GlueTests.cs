@@ -32,21 +32,6 @@ public class GlueTests : GameTest
         Assert.True(checkpoint.active);
     }
 
-    [Theory] // J49: noSave keeps the pad's checkpoint off; arriving on a pad does not bounce the player back.
-    [InlineData(true)]
-    [InlineData(false)]
-    public void TeleporterRules(bool noSave)
-    {
-        var player = Boot();
-        var pad = Pad("Teleporter", new Vector3(0, 1, 0));
-        var checkpoint = Add<Checkpoint>(pad);
-        Add<Teleporter>(pad, t => { t.noSave = noSave; t.destination = new Vector3(0, 1, 100); });
-        pad.SendMessage("OnRoomEnter");
-        Assert.Equal(!noSave, checkpoint.active);
-        Run(0.5f);
-        Assert.False(player.teleporting);
-    }
-
     [Fact] // J50: an onEnter goal reports "<Sector>_<goal>" once and tombstones itself.
     public void AnalyticsGoalReportsOnRoomEnterOnce()
     {

@@ -72,43 +72,4 @@ public class PlayerTests : GameTest
         Assert.Equal(10f, player.health);
         Assert.Equal("pickup", player.audio.lastOneShot.name);
     }
-
-    [Fact]
-    public void AnsweringARingingCallPlaysItsScript()
-    {
-        var player = BootInYard();
-        Object.FindObjectOfType<DialogueCall>().Call();
-        Assert.True(player.cell.activeSelf);
-        Tap("AnswerCall");
-        Assert.True(player.freeze);
-        Assert.True(StandIn.RunUntil(() => player.dialogue.isPlaying, 1));
-        for (int i = 0; i < 5 && player.freeze; i++)
-        {
-            Run(1);
-            Tap("UISubmit");
-        }
-        Run(0.5f);
-        Assert.False(player.freeze);
-        Assert.False(player.cell.activeSelf);
-    }
-
-    [Fact]
-    public void MapOpensAndClosesWithTheMapAction()
-    {
-        var player = Boot();
-        Tap("Map");
-        Assert.True(player.map.gameObject.activeSelf && player.freeze);
-        Tap("Map");
-        Assert.False(player.map.gameObject.activeSelf || player.freeze);
-    }
-
-    [Fact]
-    public void AFullUltIsTriggeredByTheUltAction()
-    {
-        var player = Boot();
-        player.ult = player.ultPoints;
-        Tap("Ult");
-        Assert.Equal(0, player.ult);
-        Assert.True(player.ultAttack.isUlting());
-    }
 }

@@ -76,23 +76,6 @@ public class RoomTests : GameTest
         Assert.Equal(-1, p.map.signal.x);
     }
 
-    [Fact]
-    public void KillingTheEnemyUnlocksTheRoomAndOpensItsDoor()
-    {
-        var p = Boot();
-        var b = RoomOf("room-b");
-        int unlocks = 0;
-        b.OnUnlockEvent.AddListener(() => unlocks++);
-        var door = EntityOf(b, "Door").GetComponent<Door>();
-        Assert.True(WalkInto(p, "room-b", 96, 1));
-        Rewired.ReInput.Press("Fire");
-        Assert.True(StandIn.RunUntil(() => !b.locked, 5));
-        Rewired.ReInput.Release("Fire");
-        Assert.True(StandIn.RunUntil(() => door.open, 2));
-        Assert.False(p.map.GetRoom("room-b").locked);
-        Assert.Equal(1, unlocks);
-    }
-
     [Theory]
     [InlineData(false, false)]
     [InlineData(true, true)]
