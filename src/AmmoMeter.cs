@@ -194,7 +194,7 @@ public class AmmoMeter : MonoBehaviour {
         if (refillTimer >= 0) {
             refillTimer -= Time.deltaTime;
             if (refillAmt > Player.main.ammo) {
-                refillTimer = 0;
+                refillTimer = -1;
             }
             UpdateMeterAmmo ();
             refillUI.SetActive (refilling);

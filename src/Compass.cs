@@ -66,8 +66,8 @@ public class Compass : MonoBehaviour {
             southPos.x = northPos.x + 32;
             eastPos.x = northPos.x + 16;
 
-            northEastPos.x = middlePos - offsetAngle - 8;
-            northWestPos.x = middlePos - offsetAngle + 8;
+            northEastPos.x = middlePos - offsetAngle + 8;
+            northWestPos.x = middlePos - offsetAngle - 8;
             southWestPos.x = middlePos - offsetAngle - 24;
             southEastPos.x = middlePos - offsetAngle + 24;
 

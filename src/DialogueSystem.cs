@@ -309,6 +309,8 @@ public class DialogueSystem : MonoBehaviour {
 
     IEnumerator playScript(DialogueScript script, Finished cb = null) {
         Show();
+        // A skip left from the last conversation is cleared, so this one types anew.
+        skip = false;
         Rewired.Player input = ReInput.players.GetPlayer(0);
         RectTransform textRect = text.GetComponent<RectTransform>();
         for (int i = 0; i < script.pieces.Count; i++) {
@@ -369,11 +371,11 @@ public class DialogueSystem : MonoBehaviour {
             if (typeCo != null) {
                 StopCoroutine(typeCo);
             }
-            skip = false;
             typeCo = StartCoroutine(typeLine(piece.text, 0.2f, character.pitch, animator));
             while (true) {
                 yield return new WaitForEndOfFrame();
-                // Holding AnswerCall skips typing and moves to the next piece, which types anew.
+                // Holding AnswerCall skips typing and moves to the next piece. skip stays set, so
+                // later pieces type instantly until a press resets it.
                 if (input.GetButtonLongPress("AnswerCall")) {
                     skip = true;
                     yield return new WaitForSeconds(0.25f);

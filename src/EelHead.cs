@@ -90,7 +90,10 @@ public class EelHead : BaseEnemy {
         var blood = Instantiate(BloodPrefab, transform.position + spriteOffset, transform.rotation, transform.parent.parent);
         Destroy(blood, 1.0f);
         if (!selfDeath) {
+            int kept = snake.transform.childCount;
             Drop();
+            // Drop puts the loot under the Snake, destroyed below, so it is moved up beside the Snake.
+            while (snake.transform.childCount > kept) snake.transform.GetChild(kept).SetParent(transform.parent.parent);
         }
         base.OnDeath();
         // Destroying the Snake object removes the head together with the rest of the body.

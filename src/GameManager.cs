@@ -62,7 +62,8 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Loads a sector additively behind the load screen; a scene that is already loaded is skipped.
+    /// Loads a sector additively behind the load screen, which lifts (and frees the player) once it has
+    /// loaded; a scene that is already loaded is skipped.
     /// </summary>
     public void LoadScene(string name, bool freeze = false)
     {
@@ -78,7 +79,10 @@ public class GameManager : MonoBehaviour
         loadScreen.SetActive(true);
         Player.main.freeze = freeze;
         loadTime = Time.realtimeSinceStartup;
-        SceneManager.LoadSceneAsync(index, LoadSceneMode.Additive);
+        SceneManager.LoadSceneAsync(index, LoadSceneMode.Additive).completed += _ => {
+            loadScreen.SetActive(false);
+            Player.main.freeze = false;
+        };
     }
 
     /// <summary>

@@ -18,6 +18,8 @@ public class OilFire : MonoBehaviour {
 
 	public void Ignite ()
 	{
+		// Clearing the flag stops Update from calling Ignite again.
+		delayIgnite = false;
 		// A tile that is already burning is not lit again, so the spread cannot loop back.
 		if (particles.isPlaying) return;
 
@@ -49,9 +51,6 @@ public class OilFire : MonoBehaviour {
 		particles.Play();
 
 		floor.enabled = true;
-
-		// Clearing the flag stops Update from calling Ignite again.
-		delayIgnite = false;
 	}
 
 	private void OnDisable ()

@@ -255,6 +255,14 @@ public class Player : MonoBehaviour
     }
 
     /// <summary>
+    /// Sent by an enemy Bullet that hits the player; it costs the bullet's damage like any other hit.
+    /// </summary>
+    void OnBulletHit(Bullet bullet)
+    {
+        OnDamage(bullet.Damage);
+    }
+
+    /// <summary>
     /// Power armor halves each hit; hitDir is a knockback velocity that fades out quickly. At 0 health
     /// the game-over screen opens, and it freezes and pauses the player.
     /// </summary>

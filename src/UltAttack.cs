@@ -107,7 +107,8 @@ public class UltAttack : MonoBehaviour
 		}
 
 		GameObject boss = Player.main.currentRoom.bossObj;
-		if(enemy != null && enemy.gameObject != boss)
+		// An enemy whose collider is on itself gets its death from the call below, once.
+		if(enemy != null && enemy.gameObject != boss && enemy.gameObject != col.gameObject)
 		{
 			enemy.SendMessage("OnDeath", SendMessageOptions.DontRequireReceiver);
 		}

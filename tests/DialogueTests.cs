@@ -82,7 +82,9 @@ public class DialogueTests : GameTest
         bool done = false;
         d.PlayScript(Scenes.Script("ship\nA long story.\n\nWith more."), () => done = true);
         ReInput.Press("AnswerCall");
-        Run(2);
+        Assert.True(StandIn.RunUntil(() => Line(d).text.StartsWith("WITH"), 2));
+        Assert.Equal("WITH MORE.", Line(d).text); // later pieces appear whole while it is held
+        Run(0.5f);
         ReInput.Release("AnswerCall");
         Run(0.1f);
         Assert.True(done);

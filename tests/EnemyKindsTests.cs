@@ -188,7 +188,7 @@ public class EnemyKindsTests : GameTest
         Add<SpriteAngleSwapper>(sprite.gameObject);
         Sprite[] calm = { Art("n0"), Art("n1") }, angry = { Art("g0"), Art("g1") };
         var clink = Sound("clink");
-        Add<EelHead>(head, e => { e.clinkSound = clink; e.aggroTime = 1; e.normalSprites = calm.ToList(); e.aggroSprites = angry.ToList(); e.BloodPrefab = Loot("Blood"); });
+        Add<EelHead>(head, e => { e.clinkSound = clink; e.aggroTime = 1; e.normalSprites = calm.ToList(); e.aggroSprites = angry.ToList(); e.BloodPrefab = Loot("Blood"); e.gemPrefab = Loot("Gem"); e.gemCount = 3; });
         var part = Obj("Part1", go.transform);
         Obj("Part2", go.transform);
         Add<Snake>(go);
@@ -210,6 +210,7 @@ public class EnemyKindsTests : GameTest
         Run(0.1f);
         Assert.True(go == null);
         Assert.Equal(1, Count("Blood"));
+        Assert.Equal(3, Count("Gem"));
     }
 
     [Fact] // J46/J51: a thrown capsule, and a mouth told of a landing by its collision proxy, each become their enemy at y = 0.

@@ -83,6 +83,8 @@ public class HazardTests : GameTest
         Assert.True(oil[1].GetComponentInParent<FloorHazard>().enabled);
         Run(0.4f);
         Assert.True(oil.All(o => o.GetComponent<ParticleSystem>().isPlaying));
+        Run(10); // each burns 5 to 10 s and is not lit again by its neighbours
+        Assert.DoesNotContain(oil, o => o.GetComponent<ParticleSystem>().isPlaying);
     }
 
     [Fact]

@@ -157,7 +157,7 @@ public class HudTests : GameTest
         float n = compass.Find("N").localPosition.x;
         Assert.Equal(yaw <= 180 ? 10 + (180 - yaw) / 180 * 32 : 10 - (yaw - 180) / 180 * 32, n, 3);
         Assert.Equal(southEast, compass.Find("SE").localPosition.x - n, 3);
-        Assert.Equal(8, System.Math.Abs(compass.Find("NE").localPosition.x - n), 3);
+        Assert.Equal(8, compass.Find("NE").localPosition.x - n, 3);
     }
 
     [Fact]

@@ -34,7 +34,7 @@ public class MinigameTests : GameTest
         Assert.Equal(game.gemsCollected + "/100", game.text.text);
         Assert.Contains(Object.FindObjectsOfType<Bullet>(), b => b.name.StartsWith("Shot"));
         Walk("MoveX", 1, () => false, 2);
-        Assert.Equal(30, Ship.transform.position.x, 3);
+        Assert.Equal(new Vector3(30, 1000, 0), Ship.transform.position); // moves in world space, keeping its height
         Assert.True(Player.main.freeze);
         Assert.Equal(player, Player.main.transform.position);
     }
