@@ -327,7 +327,7 @@ public static partial class Scenes
         Add<Door>(door, d => d.frames = new[] { Art("door0"), Art("door1") });
         Entity(door, sector, new Vector3(0, 0, 85), "door-b");
 
-        var gem = Prefab("Gem", g => { Add<SphereCollider>(g, s => s.isTrigger = true); Add<RoomEntity>(g); Add<Gem>(g); });
+        var gem = Prefab("Gem", g => { Add<SphereCollider>(g, s => s.isTrigger = true); Add<Rigidbody>(g, r => r.isKinematic = true); Add<RoomEntity>(g); Add<Gem>(g); });
         var enemy = Obj("Enemy");
         enemy.tag = "Enemy";
         Box(enemy, new Vector3(2, 16, 2), false);
@@ -337,6 +337,7 @@ public static partial class Scenes
         var heart = Obj("Heart", sector.transform);
         heart.transform.position = new Vector3(0, 1, 50);
         Add<SphereCollider>(heart, s => s.isTrigger = true);
+        Add<Rigidbody>(heart, r => r.isKinematic = true);
         Add<Heart>(heart);
 
         var key = Obj("DataKey");

@@ -31,6 +31,7 @@ public static partial class Scenes
         var drop = Prefab(name, g =>
         {
             Add<SphereCollider>(g, s => s.isTrigger = true);
+            Add<Rigidbody>(g, r => r.isKinematic = true);
             Add<SpriteRenderer>(g);
             Add<RoomEntity>(g);
             Add<T>(g);

@@ -19,6 +19,7 @@ public static partial class Scenes
     {
         var go = Obj("Heart", null, pos);
         Add<SphereCollider>(go, s => s.isTrigger = true);
+        Add<Rigidbody>(go, r => r.isKinematic = true);
         Add<Droppable>(go);
         return Add<Heart>(go);
     }

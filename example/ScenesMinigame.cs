@@ -66,6 +66,7 @@ public static partial class Scenes
         var gem = Prefab("SpaceGem", g =>
         {
             Add<SphereCollider>(g, s => { s.radius = 0.5f; s.isTrigger = true; });
+            Add<Rigidbody>(g, r => r.isKinematic = true);
             Add<SpaceObject>(g, o => o.speed = -40);
             Add<SpaceGem>(g, s => s.clip = Sound("gem", 0.1f));
         });
@@ -76,6 +77,7 @@ public static partial class Scenes
             var segments = Obj("Segments", sector.transform);
             var rocks = Obj("Rocks", segments.transform);
             Add<SpaceSegment>(rocks, s => s.priority = 10);
+            Add<Rigidbody>(rocks, r => r.isKinematic = true);
             var rock = Obj("Rock", rocks.transform, new Vector3(-27, 0, 0));
             rock.transform.localScale = new Vector3(6, 24, 2);
             Add<MeshCollider>(rock);

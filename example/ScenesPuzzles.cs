@@ -22,6 +22,7 @@ public static partial class Scenes
     {
         Add<RoomEntity>(g);
         Add<SphereCollider>(g, s => { s.radius = radius; s.isTrigger = true; });
+        Add<Rigidbody>(g, r => r.isKinematic = true);
         Add<MeshRenderer>(Obj("Blast", g.transform)).material = new Material("blast");
         Add<BlastSphere>(g.transform.Find("Blast").gameObject);
         Add<Explosion>(g, e => { e.damage = 1; e.playerDamage = 2; });

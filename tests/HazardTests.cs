@@ -42,6 +42,7 @@ public class HazardTests : GameTest
             var sphere = Obj("Sphere", g.transform);
             Add<MeshRenderer>(sphere).material = new Material("ice");
             Add<SphereCollider>(sphere, s => { s.radius = 0.5f; s.isTrigger = true; });
+            Add<Rigidbody>(sphere, r => r.isKinematic = true);
             Add<AudioSource>(sphere);
             Add<IceBlast>(sphere);
         }).GetComponentInChildren<IceBlast>();
@@ -132,7 +133,7 @@ public class HazardTests : GameTest
         });
         foreach (var tag in new[] { "Untagged", "Enemy", "Enemy" })
         {
-            var walker = Piece(room, "Walker", new Vector3(10, 1, 10), g => Box(g, new Vector3(1, 1, 1), false));
+            var walker = Piece(room, "Walker", new Vector3(10, 1, 10), g => { Box(g, new Vector3(1, 1, 1), false); Add<Rigidbody>(g, r => r.isKinematic = true); });
             walker.tag = tag;
             Run(0.1f);
             Assert.Equal(tag == "Enemy", sand.GetComponent<ParticleSystem>().isPlaying);

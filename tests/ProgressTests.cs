@@ -256,9 +256,6 @@ public class ProgressTests : GameTest
     public void DockEscapesToTheFinalBattleAndTheEnding()
     {
         Start();
-        // The stand-in sends trigger messages between two bodiless triggers (the engine does not), so the
-        // attractor would enter the dock too and load the scene twice.
-        p.GetComponentInChildren<Attractor>().GetComponent<Collider>().enabled = false;
         Countdown(600).Begin();
         Dock(new Vector3(0, 1, 6));
         Tap("UISubmit");

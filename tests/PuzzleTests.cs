@@ -146,7 +146,7 @@ public class PuzzleTests : GameTest
             Box(Obj("Surface", g.transform), new Vector3(4, 2, 20), true).gameObject.AddComponent<Belt>().speed = 5;
         }).GetComponentInChildren<Belt>();
         Piece(room, "Exit", new Vector3(10, 0, 12), g => { Box(g, new Vector3(4, 2, 2), true); Add<BeltExit>(g, e => e.loopTo = entrance.GetComponent<BeltEntrance>()); });
-        var box = Piece(room, "Box", new Vector3(10, 1, -5), g => { Box(g, new Vector3(1, 1, 1), false); Add<BeltMovable>(g); });
+        var box = Piece(room, "Box", new Vector3(10, 1, -5), g => { Box(g, new Vector3(1, 1, 1), false); Add<Rigidbody>(g, r => r.isKinematic = true); Add<BeltMovable>(g); });
         Run(1);
         Assert.Equal(0, box.transform.position.z, 0.2f);
         Assert.True(StandIn.RunUntil(() => box.transform.position.z < -8, 4));

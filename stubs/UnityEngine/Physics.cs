@@ -188,6 +188,8 @@ namespace UnityEngine
                     // Colliders of one object or one rigidbody never meet each other.
                     if ((object)a.gameObject == b.gameObject || rbs[i] != null && (object)rbs[i] == rbs[j] || Ignored(a, b)) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
+                    // A trigger pair meets only when a side has a rigidbody (its own or a parent's) or is a CharacterController.
+                    if (trigger && rbs[i] == null && rbs[j] == null && !(a is CharacterController) && !(b is CharacterController)) continue;
                     if (!trigger && !(rbs[i] != null && !rbs[i].isKinematic) && !(rbs[j] != null && !rbs[j].isKinematic)) continue;
                     int ia = a.GetInstanceID(), ib = b.GetInstanceID();
                     var key = ia < ib ? (ia, ib, trigger) : (ib, ia, trigger);
