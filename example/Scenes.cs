@@ -164,8 +164,11 @@ public static partial class Scenes
         player.alarm = ui.transform.Find("Alarm").gameObject;
         player.darkness = ui.transform.Find("Darkness").gameObject;
         player.terminalScreen = ui.transform.Find("TerminalScreen").gameObject;
-        player.gameOver = Child<GameOverScreen>("GameOver", ui.transform);
-        player.gameOver.gameObject.SetActive(false);
+        var over = player.gameOver = Child<GameOverScreen>("GameOver", ui.transform);
+        over.firstSelected = Child<Button>("Continue", over.transform, b => b.onClick.AddListener(over.ContinueGame)).gameObject;
+        Add<Button>(Obj("Quit", over.transform, new Vector3(0, -40, 0)), b => b.onClick.AddListener(over.QuitGame));
+        Add<GameObjectEvents>(over.gameObject, e => e.onEnable.AddListener(over.EnableMenu)); // as its open animation's event
+        over.gameObject.SetActive(false);
 
         player.snow = Obj("Snow");
         player.sandstorm = Obj("Sandstorm");

@@ -58,14 +58,12 @@ public class MenuTests : GameTest
         Assert.Same(sound.gameObject, selected.currentSelectedGameObject);
         Assert.Equal("SOUND EFFECTS VOLUME\nDEFAULT 100", menu.tooltip.text);
         var reset = menu.items.Find("Reset").GetComponent<Button>();
-        menu.SetLastSelected(reset.gameObject);
-        reset.onClick.Invoke();
-        Run(0.1f);
+        Assert.True(Walk("UIVertical", -1, () => selected.currentSelectedGameObject == reset.gameObject, 1));
+        Tap("UISubmit");
         var yes = menu.dialogs.Find("Reset/Yes").GetComponent<Button>();
         Assert.Same(yes.gameObject, selected.currentSelectedGameObject);
         Assert.False(sound.GetComponent<Button>().interactable);
-        yes.onClick.Invoke();
-        Run(0.1f);
+        Tap("UISubmit");
         Assert.Equal(100, SaveGame.Load<int>("Options.Sound"));
         Assert.True(mixer.GetFloat("VolumeSounds", out float volume) && volume == 0);
         Assert.False(yes.gameObject.activeInHierarchy);

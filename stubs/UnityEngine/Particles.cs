@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's ParticleSystem (+ modules) and ParticleSystemRenderer: no particles, only play state on game time.
+// Stand-in for UnityEngine's ParticleSystem (+ modules) and ParticleSystemRenderer: no particles drawn, play state on game time, collision messages.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -6,6 +6,9 @@ namespace UnityEngine
     // A playing non-looping system stops main.duration seconds (scaled game time) after Play; when a playing system stops
     // (by time or Stop()) the next TickAll sends "OnParticleSystemStopped" to its GameObject. Plays when it becomes
     // active with playOnAwake (seen lazily and each frame); deactivation stops it silently. Play/Stop include children.
+    // Each frame a playing system's particles fly along its forward from its position, up to startSpeed x startLifetime:
+    // the first non-trigger collider they reach gets "OnParticleCollision" (the system's GameObject) and the system's
+    // own scripts get it with that collider's GameObject, as the collision module with "send collision messages" does.
     public class ParticleSystem : Component
     {
         public struct MinMaxCurve
@@ -26,6 +29,7 @@ namespace UnityEngine
             public bool loop { get => ps.m_Loop; set => ps.m_Loop = value; }
             public bool playOnAwake { get => ps.playOnAwake; set => ps.playOnAwake = value; }
             public MinMaxCurve startLifetime { get => ps.m_StartLifetime; set => ps.m_StartLifetime = value; }
+            public MinMaxCurve startSpeed { get => ps.m_StartSpeed; set => ps.m_StartSpeed = value; }
             public Color startColor { get => ps.m_StartColor; set => ps.m_StartColor = value; }
         }
 
@@ -57,7 +61,7 @@ namespace UnityEngine
         public bool playOnAwake = true;
         [SerializeField] float m_Duration = 5f, m_Rate = 10f;
         [SerializeField] bool m_Loop = true, m_EmissionEnabled = true, m_VelEnabled;
-        [SerializeField] MinMaxCurve m_StartLifetime = 5f, m_VelX, m_VelY, m_VelZ;
+        [SerializeField] MinMaxCurve m_StartLifetime = 5f, m_StartSpeed = 5f, m_VelX, m_VelY, m_VelZ;
         [SerializeField] Color m_StartColor = Color.white;
         [SerializeField] Vector3 m_ShapePosition;
 
@@ -132,6 +136,13 @@ namespace UnityEngine
                 if (r.playing && !r.paused && !ps.m_Loop && Time.time >= r.end) { r.playing = false; r.stopPending = true; }
                 if (r.stopPending) { r.stopPending = false; stopped.Add(ps); }
             }
+            foreach (var ps in new List<ParticleSystem>(live))
+                if (ps != null && ps.isPlaying && Physics.Raycast(ps.transform.position, ps.transform.forward, out RaycastHit hit,
+                        ps.m_StartSpeed.constant * ps.m_StartLifetime.constant, Physics.AllLayers, QueryTriggerInteraction.Ignore))
+                {
+                    hit.collider.gameObject.SendMessage("OnParticleCollision", ps.gameObject, SendMessageOptions.DontRequireReceiver);
+                    ps.gameObject.SendMessage("OnParticleCollision", hit.collider.gameObject, SendMessageOptions.DontRequireReceiver);
+                }
             foreach (var ps in stopped)
                 if (ps != null && ps.gameObject.activeInHierarchy)
                     ps.gameObject.SendMessage("OnParticleSystemStopped", SendMessageOptions.DontRequireReceiver);

@@ -115,16 +115,51 @@ namespace UnityEngine
 
 namespace UnityEngine.EventSystems
 {
+    using Rewired;
+    using UnityEngine.Events;
+    using UnityEngine.UI;
+
     public class UIBehaviour : MonoBehaviour { }
 
-    // current = the most recently enabled EventSystem (cleared by StandIn.Reset()).
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { }
+    }
+
+    public enum EventTriggerType { Select = 9 }
+
+    // Receives the events the EventSystem sends to its object and invokes the entries listening for them.
+    public class EventTrigger : MonoBehaviour
+    {
+        [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
+        [Serializable] public class Entry { public EventTriggerType eventID = EventTriggerType.Select; public TriggerEvent callback = new TriggerEvent(); }
+        public List<Entry> triggers = new List<Entry>();
+
+        public virtual void OnSelect(BaseEventData eventData)
+        {
+            foreach (var e in triggers) if (e.eventID == EventTriggerType.Select) e.callback.Invoke(eventData);
+        }
+    }
+
+    // current = the most recently enabled EventSystem (cleared by StandIn.Reset()). Its Update does the part of
+    // Rewired's UI input module the game uses: UISubmit clicks the selected active, interactable Button; the axis
+    // UIVertical moves the selection to the nearest active, interactable Selectable above (positive) or below
+    // (negative), once when pushed, again after 0.5 s held and then 10 times a second (the module's defaults).
+    // A new selection sends Select to the selected object's EventTriggers.
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current { get; set; }
         public GameObject firstSelectedGameObject;
         public GameObject currentSelectedGameObject { get; private set; }
+        float nextMove = -1f; // -1 while UIVertical rests
 
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+        public void SetSelectedGameObject(GameObject selected)
+        {
+            if (selected == currentSelectedGameObject) return;
+            currentSelectedGameObject = selected;
+            if (selected == null) return;
+            foreach (var t in selected.GetComponents<EventTrigger>()) if (t.isActiveAndEnabled) t.OnSelect(new BaseEventData(this));
+        }
 
         protected virtual void OnEnable()
         {
@@ -132,6 +167,32 @@ namespace UnityEngine.EventSystems
             if (currentSelectedGameObject == null && firstSelectedGameObject != null) currentSelectedGameObject = firstSelectedGameObject;
         }
         protected virtual void OnDisable() { if (current == this) current = null; }
+
+        void Update()
+        {
+            if (current != this) return;
+            var input = ReInput.players.GetPlayer(0);
+            var selected = currentSelectedGameObject;
+            if (input.GetButtonDown("UISubmit") && selected != null && selected.GetComponent<Button>() is Button button && Usable(button))
+                button.onClick.Invoke();
+            float v = input.GetAxis("UIVertical");
+            if (v == 0f) nextMove = -1f;
+            else if (Time.unscaledTime >= nextMove && selected != null)
+            {
+                nextMove = Time.unscaledTime + (nextMove < 0f ? 0.5f : 0.1f);
+                Selectable next = null;
+                Vector3 here = selected.transform.position;
+                foreach (var s in FindObjectsOfType<Selectable>())
+                {
+                    float dy = s.transform.position.y - here.y;
+                    if (s.gameObject == selected || !Usable(s) || dy * v <= 0f) continue;
+                    if (next == null || Vector3.Distance(s.transform.position, here) < Vector3.Distance(next.transform.position, here)) next = s;
+                }
+                if (next != null) SetSelectedGameObject(next.gameObject);
+            }
+        }
+
+        static bool Usable(Selectable s) => s.isActiveAndEnabled && s.interactable;
     }
 }
 
