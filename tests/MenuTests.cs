@@ -126,9 +126,7 @@ public class MenuTests : GameTest
     public void GameOverKeepsItsFirstButtonSelected()
     {
         var screen = Boot().gameOver;
-        screen.firstSelected = Scenes.Obj("Continue", screen.transform);
         screen.gameObject.SetActive(true);
-        screen.EnableMenu();
         StandIn.Frame();
         Assert.Same(screen.firstSelected, EventSystem.current.currentSelectedGameObject);
         EventSystem.current.SetSelectedGameObject(null);

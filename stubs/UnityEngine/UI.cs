@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI: RectTransform, Canvas, TextGenerator, UnityEngine.UI/.Events/.EventSystems: nothing is drawn, state is held.
+// Stand-in for Unity's UI: RectTransform, Canvas, TextGenerator, UnityEngine.UI/.Events/.EventSystems: nothing is drawn, state is held; the EventSystem does the UI input module's part.
 using System;
 using System.Collections.Generic;
 
