@@ -164,8 +164,11 @@ public static partial class Scenes
         player.alarm = ui.transform.Find("Alarm").gameObject;
         player.darkness = ui.transform.Find("Darkness").gameObject;
         player.terminalScreen = ui.transform.Find("TerminalScreen").gameObject;
-        player.gameOver = Child<GameOverScreen>("GameOver", ui.transform);
-        player.gameOver.gameObject.SetActive(false);
+        var over = player.gameOver = Child<GameOverScreen>("GameOver", ui.transform);
+        over.firstSelected = Child<Button>("Continue", over.transform, b => b.onClick.AddListener(over.ContinueGame)).gameObject;
+        Add<Button>(Obj("Quit", over.transform, new Vector3(0, -40, 0)), b => b.onClick.AddListener(over.QuitGame));
+        Add<GameObjectEvents>(over.gameObject, e => e.onEnable.AddListener(over.EnableMenu)); // as its open animation's event
+        over.gameObject.SetActive(false);
 
         player.snow = Obj("Snow");
         player.sandstorm = Obj("Sandstorm");
@@ -327,7 +330,7 @@ public static partial class Scenes
         Add<Door>(door, d => d.frames = new[] { Art("door0"), Art("door1") });
         Entity(door, sector, new Vector3(0, 0, 85), "door-b");
 
-        var gem = Prefab("Gem", g => { Add<SphereCollider>(g, s => s.isTrigger = true); Add<RoomEntity>(g); Add<Gem>(g); });
+        var gem = Prefab("Gem", g => { Add<SphereCollider>(g, s => s.isTrigger = true); Add<Rigidbody>(g, r => r.isKinematic = true); Add<RoomEntity>(g); Add<Gem>(g); });
         var enemy = Obj("Enemy");
         enemy.tag = "Enemy";
         Box(enemy, new Vector3(2, 16, 2), false);
@@ -337,6 +340,7 @@ public static partial class Scenes
         var heart = Obj("Heart", sector.transform);
         heart.transform.position = new Vector3(0, 1, 50);
         Add<SphereCollider>(heart, s => s.isTrigger = true);
+        Add<Rigidbody>(heart, r => r.isKinematic = true);
         Add<Heart>(heart);
 
         var key = Obj("DataKey");
