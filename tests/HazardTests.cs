@@ -109,17 +109,13 @@ public class HazardTests : GameTest
         Assert.Equal(0, player.clampSpeed);
     }
 
-    [Theory]
-    [InlineData(false, true)]
-    [InlineData(true, false)]
-    public void VapourFreezesThePlayerWithoutBoots(bool boots, bool frozen)
+    [Fact] // the plume without boots: PlayTests
+    public void VapourDoesNotFreezeThePlayerWithBoots()
     {
         var player = Boot();
-        player.powerBoots = boots;
+        player.powerBoots = true;
         var vent = Piece(player.currentRoom, "Vent", new Vector3(0, 0, 10), g => Add<VaporVent>(g, v => v.freezeTime = 2));
         vent.SendMessage("OnParticleCollision", player.gameObject);
-        Assert.Equal(frozen, player.iceFreeze);
-        Run(2.1f);
         Assert.False(player.iceFreeze);
     }
 
