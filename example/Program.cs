@@ -33,9 +33,9 @@ public static class Program
         Until(() => GameManager.main != null && !GameManager.main.loadScreen.activeSelf);
         Console.WriteLine("boot finished, new game: " + GameManager.main.newGame);
 
-        Console.WriteLine("> walk north through the corridor");
+        Console.WriteLine("> walk north out of the start corridor, through room A and the corridor to room B");
         ReInput.SetAxis("MoveY", 1);
-        Until(() => Player.main.currentRoom.uuid == "room-b" && Player.main.transform.position.z > 96);
+        Until(() => Player.main.currentRoom?.uuid == "room-b" && Player.main.transform.position.z > 96);
         ReInput.SetAxis("MoveY", 0);
         Console.WriteLine("> shoot");
         Hold("Fire", 3);
@@ -87,6 +87,8 @@ public static class Program
             if (room.doors.Count > 0)
                 Say("doors", "doors of " + room.uuid + (room.doors.TrueForAll(d => d.open) ? " open" : " closed"));
         }
+        if (GameManager.main.sectorReached > 0)
+            Say("sector", "sector reached: " + GameManager.main.sectorReached + ", music " + player.music.GetComponent<AudioSource>().clip.name);
         Gone("Enemy", "enemy killed");
         Gone("Heart", "heart taken: health " + player.health);
         if (player.gems > 0)

@@ -118,7 +118,8 @@ public static partial class Scenes
         });
     }
 
-    /// <summary>Scene 1: GameManager with its load screen, the player with the HUD parts it reaches.</summary>
+    /// <summary>Scene 1: GameManager with its load screen, and under it the player with the HUD parts it reaches (the
+    /// minigame switches that object off). The player stands in room A's sector corridor, where a new game starts.</summary>
     public static void Game()
     {
         Add<EventSystem>(Obj("EventSystem"));
@@ -126,9 +127,10 @@ public static partial class Scenes
         var loadScreen = Obj("LoadScreen", gm.transform);
         Add<GameManager>(gm, g => g.loadScreen = loadScreen);
 
-        var go = Obj("Player", null, new Vector3(0, 1, 0));
+        var go = Obj("Player", gm.transform, new Vector3(0, 1, -24));
         go.tag = "Player";
-        Add<CharacterController>(go, c => { c.height = 2; c.radius = 0.5f; });
+        // The body stands on the floor, 1 below the origin, and reaches the eye at the player's height 6 above it.
+        Add<CharacterController>(go, c => { c.height = 7; c.center = new Vector3(0, 2.5f, 0); c.radius = 0.5f; });
         Add<AudioSource>(go);
         var head = Obj("Head", go.transform, new Vector3(0, 6, 0));
         var cam = Obj("Camera", head.transform);
@@ -136,13 +138,14 @@ public static partial class Scenes
         Add<Camera>(cam);
         Add<HeatwaveEffect>(cam, h => h.enabled = false);
         var magnet = Obj("Attractor", go.transform);
+        magnet.layer = LayerMask.NameToLayer("Ignore Raycast");
         Add<SphereCollider>(magnet, s => { s.radius = 6; s.isTrigger = true; });
         Add<Attractor>(magnet);
         var player = Add<Player>(go);
         player.head = head.transform;
         player.sounds.AddRange(new[] { "energy", "ultready", "pickup", "switch", "secret", "coin", "open", "close", "type", "err", "victory", "upgrade" }.Select(n => Sound(n, 0.2f)));
 
-        var ui = Obj("UI");
+        var ui = Obj("UI", gm.transform);
         Add<Canvas>(ui);
         player.ui = ui;
         player.weapons = Weapons(head.transform, ui.transform);
@@ -154,6 +157,15 @@ public static partial class Scenes
         Health(ui.transform);
         player.bossMeter = Child<BossMeter>("BossMeter", ui.transform, b => b.healthBar = Add<RectTransform>(Obj("Bar", b.transform)));
         player.bossMeter.gameObject.SetActive(false);
+        var countdown = Child<Text>("SelfDestruct", ui.transform);
+        countdown.gameObject.SetActive(false);
+        Add<SelfDestruct>(go, s => { s.timer = countdown; s.timeLeft = 300; s.music = Sound("selfdestruct", 60); });
+        player.selfDestructCall = Script("ship\nThe station will self-destruct!\n\nGet to the dock, now!");
+        player.firstCoreCall = Script("ship\nThat was a sector core.\n\nThe others must go too.");
+        player.coreCalls = new[] { "One core down, three to go.", "Two down, two to go.", "Three down, one to go.", "All four cores are down. The wall is open!" }
+            .Select(t => Script("ship\n" + t)).ToArray();
+        player.keyCalls = new[] { "A container key! Find the container it opens.", "Another key, another container.", "A third key.", "The last key." }
+            .Select(t => Script("ship\n" + t)).ToArray();
         player.dataKeyText = Child<Text>("DataKeys", ui.transform);
         player.minimap = Obj("Minimap", ui.transform).transform;
         player.map = Map(ui.transform);
@@ -307,8 +319,8 @@ public static partial class Scenes
         return Add<RoomEntity>(go, e => e.uuid = uuid);
     }
 
-    /// <summary>Sector 1: room A (open) joined by a corridor to room B, locked until its enemy dies, with a heart
-    /// on the way, a data key and a checkpoint in B. The map grid holds both rooms, as the scene's map would.</summary>
+    /// <summary>Sector 1: room A (open, entered from the sector corridor where a new game starts) joined by a corridor
+    /// to room B, locked until its enemy dies, with a heart on the way, a data key and a checkpoint in B. The map grid holds both rooms, as the scene's map would.</summary>
     public static void Sector1()
     {
         var sector = EmptySector("Sector1");
@@ -319,6 +331,7 @@ public static partial class Scenes
         b.enemiesNeeded = 1;
         Corridor(a, new Vector3(0, 0, 24), global::Corridor.Direction.North);
         Corridor(b, new Vector3(0, 0, 80), global::Corridor.Direction.South);
+        Corridor(a, new Vector3(0, 0, -24), global::Corridor.Direction.North).sectorTransition = true; // the player starts in it
 
         var door = Obj("Door");
         Add<SpriteRenderer>(door);

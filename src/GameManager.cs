@@ -104,6 +104,7 @@ public class GameManager : MonoBehaviour
         if (loadingScenes)
             loadedSceneCount++;
         if ( scene.name == "Minigame") {
+            Player.main.freeze = false;
             Player.main.ui.SetActive(true);
             Player.main.terminalScreen.SetActive(false);
         }

@@ -155,13 +155,11 @@ public class DialogueTests : GameTest
         Assert.True(player.cell.activeSelf);
     }
 
-    [Fact] // J15: Sector.TryFirstCore and ColorKeyCall
+    [Fact] // J15, J28, J48: Sector.TryFirstCore and ColorKeyCall play the Game scene's story calls
     public void StoryCallsPlayForTheFirstCoreAndTheLatestKey()
     {
         var player = Boot();
         var sector = GameObject.Find("Sector1").GetComponent<Sector>();
-        player.firstCoreCall = Scenes.Script("ship\nA core!");
-        player.keyCalls = new[] { Scenes.Script("ship\nRed key."), Scenes.Script("ship\nBlue key.") };
         player.cores.AddRange(new[] { "c1", "c2" });
         sector.TryFirstCore();
         Run(0.1f);
@@ -169,10 +167,10 @@ public class DialogueTests : GameTest
         player.cores.RemoveAt(1);
         sector.TryFirstCore();
         Run(0.1f);
-        Assert.Equal("A", Line(player.dialogue).text);
+        Assert.Equal("THAT", Line(player.dialogue).text);
         player.keys.AddRange(new[] { "red", "blue" });
         sector.ColorKeyCall();
         Run(0.1f);
-        Assert.Equal("BLUE", Line(player.dialogue).text);
+        Assert.Equal("ANOTHER", Line(player.dialogue).text);
     }
 }

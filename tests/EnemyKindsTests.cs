@@ -113,9 +113,7 @@ public class EnemyKindsTests : GameTest
     [Fact] // J43: an eye wall spawns one eye when the player crosses its ray, and re-arms only once regrown and the eye is gone.
     public void EyeWallSpawnsAnEyeAndReArms()
     {
-        var player = Boot();
-        Physics.queriesHitTriggers = false;
-        player.transform.position = new Vector3(0, 5.5f, 0); // into the wall's ray at height 6
+        Boot();
         var go = Obj("EyeWall");
         go.transform.rotation = Quaternion.Euler(0, 180, 0);
         Entity(go, RoomA.sector, new Vector3(0, 0, 20), "eye-wall").room = RoomA;

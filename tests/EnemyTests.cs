@@ -342,7 +342,6 @@ public class EnemyTests : GameTest
         var player = Boot();
         var sectors = new[] { "SectorA", "SectorB", "SectorC", "SectorD" };
         player.cores.AddRange(sectors.Take(taken));
-        player.coreCalls = sectors.Select(s => Script("ship\n" + s[6])).ToArray();
         var room = Room(GameObject.Find("Sector5").GetComponent<Sector>(), "core-wall", new Vector3(0, 0, -400), false);
         StandIn.Frame();
         var cores = sectors.Select((s, i) =>
@@ -358,7 +357,7 @@ public class EnemyTests : GameTest
         Run(3);
         Assert.Equal(taken, cores.Count(c => c == null));
         Assert.Equal(taken == 4, wall == null);
-        Assert.Equal(taken == 4 ? "D" : "", player.dialogue.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal(taken == 4 ? "ALL" : "", player.dialogue.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text);
     }
 
     [Fact] // J45: the snake's parts trail the head's sampled path at minDistance steps.

@@ -17,8 +17,8 @@ public class ExampleTests : GameTest
         string text = output.ToString();
         int at = 0;
         foreach (var line in new[] { "scene loaded: Title", "scene loaded: Game", "scene loaded: Sector1", "room entered: room-a",
-            "heart taken", "room entered: room-b", "room room-b locked", "doors of room-b closed", "room room-b unlocked",
-            "enemy killed", "data key taken: 1", "save written: room room-b" })
+            "sector reached: 1, music sector1", "heart taken", "room entered: room-b", "room room-b locked",
+            "doors of room-b closed", "room room-b unlocked", "enemy killed", "data key taken: 1", "save written: room room-b" })
         {
             at = text.IndexOf(line, at);
             Assert.True(at >= 0, line + " missing in:\n" + text);

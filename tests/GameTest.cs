@@ -28,12 +28,15 @@ public abstract class GameTest : IDisposable
         Directory.Delete(saves, true);
     }
 
-    /// <summary>Loads the game scene and runs until GameManager has streamed the sectors in and hidden the load screen.</summary>
+    /// <summary>Loads the game scene and runs until GameManager has streamed the sectors in and hidden the load screen;
+    /// a new game then walks from the sector corridor to the middle of room A.</summary>
     protected static Player Boot()
     {
         SceneManager.LoadScene(1);
         Assert.True(StandIn.RunUntil(() => GameManager.main != null && !GameManager.main.loadScreen.activeSelf, 10));
         StandIn.Frame();
+        if (GameManager.main.newGame)
+            Assert.True(Walk("MoveY", 1, () => Player.main.transform.position.z > -0.1f, 2));
         return Player.main;
     }
 

@@ -96,6 +96,7 @@ public class JobTests : GameTest
             Assert.True(StandIn.RunUntil(() => Player.main != old && Player.main != null && !GameManager.main.loadScreen.activeSelf, 10));
             StandIn.Frame();
             p = Player.main;
+            Walk("MoveY", 1, () => p.transform.position.z > -0.1f);
         }
         Quicksand(p);
         Assert.True(Walk("MoveX", -1, () => p.quicksand, 3));

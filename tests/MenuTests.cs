@@ -107,7 +107,7 @@ public class MenuTests : GameTest
         Run(0.1f);
         var quit = AnalyticsEvent.Sent.Last(e => e.name == "level_quit");
         Assert.Equal(room, quit.data["room"]);
-        Assert.Equal(0, quit.data["level_index"]);
+        Assert.Equal(1, quit.data["level_index"]);
         Assert.Equal("Title", SceneManager.GetActiveScene().name);
     }
 

@@ -22,7 +22,7 @@ public class MinigameTests : GameTest
     static Ship Ship => Object.FindObjectOfType<Ship>();
 
     [Fact]
-    public void ShipFliesFiresAndGathersGemsWhileThePlayerStaysFrozen()
+    public void ShipFliesFiresAndGathersGemsWhileThePlayerStaysPut()
     {
         var game = Start();
         var player = Player.main.transform.position;
@@ -35,7 +35,6 @@ public class MinigameTests : GameTest
         Assert.Contains(Object.FindObjectsOfType<Bullet>(), b => b.name.StartsWith("Shot"));
         Walk("MoveX", 1, () => false, 2);
         Assert.Equal(30, Ship.transform.position.x, 3);
-        Assert.True(Player.main.freeze);
         Assert.Equal(player, Player.main.transform.position);
     }
 

@@ -41,12 +41,13 @@ public class PlayerTests : GameTest
     public void DamageToZeroOpensTheGameOverScreen()
     {
         var player = Boot();
+        var at = player.transform.position;
         player.gameObject.SendMessage("OnDamage", 12f);
         StandIn.Frame();
         Assert.True(player.gameOver.gameObject.activeSelf);
         Assert.True(player.freeze && player.paused);
         Walk("MoveY", 1, () => false, 0.5f);
-        Assert.Equal(Vector3.up, player.transform.position);
+        Assert.Equal(at, player.transform.position);
     }
 
     [Theory]

@@ -193,10 +193,9 @@ public class ProgressTests : GameTest
 
     SelfDestruct Countdown(float seconds)
     {
-        p.selfDestructCall = Scenes.Script("ship\nRun!");
-        var timer = Scenes.Child<Text>("Timer", p.ui.transform);
-        timer.gameObject.SetActive(false);
-        return Scenes.Add<SelfDestruct>(p.gameObject, s => { s.timer = timer; s.timeLeft = seconds; s.music = Scenes.Sound("hurry", 60); });
+        var countdown = p.GetComponent<SelfDestruct>();
+        countdown.timeLeft = seconds;
+        return countdown;
     }
 
     [Fact]

@@ -197,9 +197,11 @@ namespace UnityEngine
                 }
             var old = contacts;
             contacts = now;
-            // Exits first, so moving from one trigger into the next leaves the first before entering the second.
+            // Exits first, so moving from one trigger into the next leaves the first before entering the second. A
+            // collider disabled, deactivated or destroyed while touching gets no exit, as the engine documents.
+            var live = new HashSet<Collider>(cols);
             foreach (var kv in old)
-                if (!now.ContainsKey(kv.Key) && kv.Value.a != null && kv.Value.b != null) Send(kv.Value, "Exit");
+                if (!now.ContainsKey(kv.Key) && live.Contains(kv.Value.a) && live.Contains(kv.Value.b)) Send(kv.Value, "Exit");
             foreach (var c in enter) Send(c, "Enter");
             foreach (var c in stay) Send(c, "Stay");
         }
