@@ -193,10 +193,9 @@ public class ProgressTests : GameTest
 
     SelfDestruct Countdown(float seconds)
     {
-        p.selfDestructCall = Scenes.Script("ship\nRun!");
-        var timer = Scenes.Child<Text>("Timer", p.ui.transform);
-        timer.gameObject.SetActive(false);
-        return Scenes.Add<SelfDestruct>(p.gameObject, s => { s.timer = timer; s.timeLeft = seconds; s.music = Scenes.Sound("hurry", 60); });
+        var countdown = p.GetComponent<SelfDestruct>();
+        countdown.timeLeft = seconds;
+        return countdown;
     }
 
     [Fact]
@@ -258,8 +257,7 @@ public class ProgressTests : GameTest
         Start();
         Countdown(600).Begin();
         Dock(new Vector3(0, 1, 6));
-        Tap("UISubmit");
-        Tap("UISubmit");
+        for (int i = 0; i < 6 && p.dialogue.isPlaying; i++) Tap("UISubmit");
         Assert.True(Walk("MoveY", 1, () => p.lockMove, 1));
         Assert.True(SaveGame.Exists("Game.Save"));
         Assert.True(StandIn.RunUntil(() => Object.FindObjectOfType<SpaceGame>() != null, 5));
@@ -270,6 +268,7 @@ public class ProgressTests : GameTest
         var ship = Object.FindObjectOfType<Ship>();
         var freeze = game.transform.Find("Final/Skull/Freeze").gameObject;
         ReInput.Press("AnswerCall");
+        Random.InitState(1); // the skull's spread (FinalBossBullets) then misses the ship standing still
         Assert.True(StandIn.RunUntil(() => freeze.activeInHierarchy, 60));
         Assert.True(ship.gameObject.activeInHierarchy);
         Walk("MoveX", 1, () => ship.transform.position.x > 21, 2);
