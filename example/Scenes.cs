@@ -67,7 +67,7 @@ public static partial class Scenes
         return go;
     }
 
-    /// <summary>A dialogue box with the children DialogueSystem looks up.</summary>
+    /// <summary>A dialogue box with the children DialogueSystem looks up, and a portrait for every speaker the scripts use.</summary>
     public static DialogueSystem Dialogue(Transform parent, Player player)
     {
         var go = Obj("Dialogue", parent);
@@ -87,7 +87,8 @@ public static partial class Scenes
         return Add<DialogueSystem>(go, d =>
         {
             d.player = player;
-            d.characters.Add(new DialogueSystem.Character { name = "ship", displayName = "SHIP", frames = new[] { Art("ship") }, pitch = 1 });
+            foreach (var name in new[] { "ship", "shopkeeper", "captive", "you" })
+                d.characters.Add(new DialogueSystem.Character { name = name, displayName = name.ToUpper(), frames = new[] { Art(name) }, pitch = 1 });
         });
     }
 
@@ -135,12 +136,14 @@ public static partial class Scenes
         cam.tag = "MainCamera";
         Add<Camera>(cam);
         Add<HeatwaveEffect>(cam, h => h.enabled = false);
+        foreach (var filter in new Behaviour[] { cam.AddComponent<AudioLowPassFilter>(), cam.AddComponent<AudioReverbFilter>(), cam.AddComponent<AudioHighPassFilter>(), cam.AddComponent<AudioChorusFilter>() })
+            filter.enabled = false;
         var magnet = Obj("Attractor", go.transform);
         Add<SphereCollider>(magnet, s => { s.radius = 6; s.isTrigger = true; });
         Add<Attractor>(magnet);
         var player = Add<Player>(go);
         player.head = head.transform;
-        player.sounds.AddRange(new[] { "energy", "ultready", "pickup", "switch", "secret", "coin", "open", "close", "type", "err", "victory", "upgrade" }.Select(n => Sound(n, 0.2f)));
+        player.sounds.AddRange(new[] { "energy", "ultready", "pickup", "switch", "secret", "coin", "open", "close", "type", "err", "victory", "upgrade", "tone1", "tone2", "tone3", "tone4" }.Select(n => Sound(n, 0.2f)));
 
         var ui = Obj("UI");
         Add<Canvas>(ui);
@@ -155,7 +158,7 @@ public static partial class Scenes
         player.bossMeter = Child<BossMeter>("BossMeter", ui.transform, b => b.healthBar = Add<RectTransform>(Obj("Bar", b.transform)));
         player.bossMeter.gameObject.SetActive(false);
         player.dataKeyText = Child<Text>("DataKeys", ui.transform);
-        player.minimap = Obj("Minimap", ui.transform).transform;
+        player.minimap = Minimap(ui.transform);
         player.map = Map(ui.transform);
         foreach (var name in new[] { "Cell", "Flash", "Alarm", "Darkness", "TerminalScreen" })
             Obj(name, ui.transform).SetActive(false);
@@ -170,6 +173,7 @@ public static partial class Scenes
         player.snow = Obj("Snow");
         player.sandstorm = Obj("Sandstorm");
         player.water = Obj("Water");
+        Add<Water>(player.water, w => w.fogLevel = 0.02f);
         player.bubbles = Obj("Bubbles");
         foreach (var weather in new[] { player.snow, player.sandstorm, player.water, player.bubbles })
             weather.SetActive(false);
@@ -179,24 +183,26 @@ public static partial class Scenes
         player.debugMode = Child<Canvas>("DebugMode", go.transform, c => c.enabled = false);
     }
 
+    /// <summary>The blaster beside the WeaponSelector, as its primary; the selector's children are the special guns only.</summary>
     static WeaponSelector Weapons(Transform head, Transform ui)
     {
         var sparks = Prefab("Sparks", g => { });
         var bullet = Prefab("Bullet", g =>
         {
+            g.layer = LayerMask.NameToLayer("Bullets");
             Add<Rigidbody>(g, r => r.useGravity = false);
             Box(g, new Vector3(0.5f, 0.5f, 0.5f), false);
             Add<Bullet>(g, b => { b.FireForce = 120; b.sparksPrefab = sparks; });
         });
         var selector = Obj("Weapons", head).AddComponent<WeaponSelector>();
-        var blaster = Obj("Blaster", selector.transform);
+        var blaster = Obj("Blaster", head);
         Add<AudioSource>(blaster);
         var muzzle = Obj("Muzzle", blaster.transform, new Vector3(0, -1, 2));
         var aim = Obj("Aim", blaster.transform, new Vector3(0, -1, 60));
         var target = Obj("Target", aim.transform);
-        selector.gun = Add<Gun>(blaster, g =>
+        Add<Gun>(blaster, g =>
         {
-            g.found = true; g.special = false; g.bulletPrefab = bullet; g.Muzzle = muzzle; g.Target = target;
+            g.special = false; g.bulletPrefab = bullet; g.Muzzle = muzzle; g.Target = target;
             g.ShootSound = Sound("shoot", 0.1f);
         });
         selector.primary = blaster;
@@ -222,16 +228,23 @@ public static partial class Scenes
             a.refillUI = refill;
             a.ultMeter = Add<RectTransform>(Obj("Ult", go.transform));
             a.ultBlinker = Obj("UltBlinker", go.transform);
-            a.levelBars.AddRange(new[] { Art("bars0"), Art("bars1"), Art("bars2") });
+            a.levelBars.AddRange(new[] { Art("bars0"), Art("bars1"), Art("bars2"), Art("bars3") });
         });
     }
 
     static UltAttack Ult(Transform player)
     {
         var go = Obj("UltAttack", player);
+        go.SetActive(false);
         Add<AudioSource>(go);
-        Add<MeshRenderer>(Obj("BlastWave", go.transform)).material = new Material("blast");
-        Add<MeshRenderer>(Obj("KillWave", go.transform)).material = new Material("kill");
+        Add<Rigidbody>(go, r => { r.isKinematic = true; r.useGravity = false; });
+        foreach (var wave in new[] { "Blast", "Kill" })
+        {
+            var w = Obj(wave + "Wave", go.transform);
+            Add<MeshRenderer>(w).material = new Material(wave.ToLower());
+            Add<SphereCollider>(w, s => s.isTrigger = true);
+            Add<TriggerProxy>(w, t => { t.target = go; t.methodName = "On" + wave + "Trigger"; });
+        }
         return Add<UltAttack>(go, u => { u.material1 = new Material("ult1"); u.material2 = new Material("ult2"); u.killSound = Sound("kill"); });
     }
 
@@ -242,9 +255,12 @@ public static partial class Scenes
         {
             var heart = Obj("Heart" + i, go.transform);
             Add<Image>(heart);
-            var mask = Obj("Mask", heart.transform);
-            Add<Image>(mask);
-            Add<ImageBlinker>(mask, b => b.onStart = false);
+            for (int j = 0; j < 4; j++)
+            {
+                var mask = Obj("Mask" + j, heart.transform);
+                Add<Image>(mask);
+                Add<ImageBlinker>(mask, b => b.onStart = false);
+            }
         }
         Add<HealthMeter>(go, h => h.heartPhases.AddRange(Enumerable.Range(0, 5).Select(i => Art("heart" + i))));
     }
@@ -252,18 +268,10 @@ public static partial class Scenes
     static MapManager Map(Transform ui)
     {
         var go = Obj("Map", ui);
-        var sprites = ScriptableObject.CreateInstance<MapSprites>();
-        var ports = Obj("Ports", go.transform);
-        for (int i = 0; i < 225; i++)
-        {
-            var port = Obj("Port" + i, ports.transform);
-            Add<Image>(Obj("Shape", port.transform));
-            Add<Image>(Obj("Special", port.transform));
-            Add<MapPort>(port, p => p.mapSprites = sprites);
-        }
+        var ports = Ports("Ports", go.transform);
         var map = Add<MapManager>(go, m =>
         {
-            m.ports = ports.transform;
+            m.ports = ports;
             m.locationMarker = Add<RectTransform>(Obj("Location", go.transform));
             m.signalMarker = Add<RectTransform>(Obj("Signal", go.transform));
             m.seals = Obj("Seals", go.transform).transform;
@@ -274,6 +282,31 @@ public static partial class Scenes
         });
         go.SetActive(false);
         return map;
+    }
+
+    /// <summary>The 15 x 15 grid of map ports, in the map's order; a special icon blinks when its container's key is held.</summary>
+    static Transform Ports(string name, Transform parent)
+    {
+        var sprites = ScriptableObject.CreateInstance<MapSprites>();
+        var ports = Obj(name, parent);
+        for (int i = 0; i < 225; i++)
+        {
+            var port = Obj("Port" + i, ports.transform);
+            Add<Image>(Obj("Shape", port.transform));
+            var special = Obj("Special", port.transform);
+            Add<Image>(special);
+            Add<ImageBlinker>(special, b => { b.blinkTime = 0.25f; b.enabled = false; });
+            Add<MapPort>(port, p => p.mapSprites = sprites);
+        }
+        return ports.transform;
+    }
+
+    /// <summary>The minimap: a window that scrolls with the player, holding ports in the map's order.</summary>
+    static Transform Minimap(Transform ui)
+    {
+        var window = Ports("Window", Obj("Minimap", ui).transform).gameObject;
+        Add<MinimapWindow>(window);
+        return Add<RectTransform>(window);
     }
 
     public static Sector EmptySector(string name)
@@ -333,6 +366,7 @@ public static partial class Scenes
         Box(enemy, new Vector3(2, 16, 2), false);
         Entity(enemy, sector, new Vector3(0, 1, 112), "enemy-b");
         Add<Enemy>(enemy, e => { e.hitPoints = 2; e.gemPrefab = gem; e.gemCount = 1; });
+        Add<TombstoneProxy>(enemy, t => t.uuid = "enemy-b");
 
         var heart = Obj("Heart", sector.transform);
         heart.transform.position = new Vector3(0, 1, 50);
@@ -343,6 +377,7 @@ public static partial class Scenes
         Add<SphereCollider>(key, s => s.isTrigger = true);
         Entity(key, sector, new Vector3(10, 1, 96), "key-b");
         Add<DataKey>(key, k => k.pickUpSound = Sound("key"));
+        Add<TombstoneProxy>(key, t => t.uuid = "key-b");
 
         var checkpoint = Obj("Checkpoint", sector.transform, new Vector3(-10, 1, 96));
         Box(checkpoint, new Vector3(2, 4, 2), true);

@@ -40,7 +40,7 @@ public static partial class Scenes
         return drop;
     }
 
-    /// <summary>A special gun (not found yet) beside the blaster, firing the blaster's bullets, with its ShotMenu slot.</summary>
+    /// <summary>A special gun (not found yet) under the selector, firing the blaster's bullets, with its ShotMenu slot.</summary>
     public static Gun SpecialGun(string name, Action<Gun> set = null)
     {
         var weapons = Player.main.weapons;

@@ -61,6 +61,7 @@ public static partial class Scenes
             s.shootSound = Sound("pew", 0.1f); s.freezeSound = Sound("freeze");
             s.explosionPrefab = Prefab("ShipExplosion", g => { });
             s.bulletPrefab = Shot("Shot", false, sparks);
+            s.bulletPrefab.layer = LayerMask.NameToLayer("Bullets");
         });
 
         var gem = Prefab("SpaceGem", g =>

@@ -107,7 +107,7 @@ public class UltAttack : MonoBehaviour
 		}
 
 		GameObject boss = Player.main.currentRoom.bossObj;
-		if(enemy != null && enemy.gameObject != boss)
+		if(enemy != null && enemy.gameObject != boss && enemy.gameObject != col.gameObject)
 		{
 			enemy.SendMessage("OnDeath", SendMessageOptions.DontRequireReceiver);
 		}

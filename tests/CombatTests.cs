@@ -36,13 +36,13 @@ public class CombatTests : GameTest
         Run(0.5f);
         Assert.Equal(health, enemy.health);
         Assert.Empty(Object.FindObjectsOfType<Bullet>());
-        Assert.Equal("shoot", player.weapons.gun.GetComponent<AudioSource>().lastOneShot.name);
+        Assert.Equal("shoot", player.weapons.primary.GetComponent<AudioSource>().lastOneShot.name);
     }
 
     [Fact]
     public void EvenSpreadFansTheBulletsOutCentred()
     {
-        var gun = Start().weapons.gun;
+        var gun = Start().weapons.primary.GetComponent<Gun>();
         gun.evenSpread = true;
         gun.bulletCount = 5;
         gun.randomSpread = new Vector2(10, 0);
@@ -59,7 +59,7 @@ public class CombatTests : GameTest
     public void BigBulletsPassThroughWeakEnemies(bool big, int firstHp, float secondHealth)
     {
         var player = Start();
-        var bullet = player.weapons.gun.bulletPrefab.GetComponent<Bullet>();
+        var bullet = player.weapons.primary.GetComponent<Gun>().bulletPrefab.GetComponent<Bullet>();
         bullet.Big = big;
         Foe(new Vector3(0, 6, 15), firstHp);
         var second = Foe(new Vector3(0, 6, 30), 2);
@@ -75,7 +75,6 @@ public class CombatTests : GameTest
     public void WallsStopBulletsUnlessMarked(Type kind, bool bulletLives)
     {
         var player = Start();
-        player.weapons.gun.bulletPrefab.layer = LayerMask.NameToLayer("Bullets");
         var wall = InRoom("Wall", new Vector3(0, 6, 15), new Vector3(10, 10, 1));
         var sound = wall.AddComponent<AudioSource>();
         sound.playOnAwake = false;
@@ -107,7 +106,7 @@ public class CombatTests : GameTest
     [Fact]
     public void RecoilKicksTheGunAndItSettles()
     {
-        var gun = Start().weapons.gun;
+        var gun = Start().weapons.primary.GetComponent<Gun>();
         var animator = gun.gameObject.AddComponent<WeaponAnimator>();
         animator.recoilRotationForce = new Vector3(-10, 0, 0);
         gun.shootEvent.AddListener(animator.Recoil);

@@ -22,7 +22,6 @@ public class DialogueTests : GameTest
         var d = player.dialogue;
         var blip = d.GetComponent<AudioSource>();
         blip.clip = Scenes.Sound("blip", 0.05f);
-        d.characters.Add(new DialogueSystem.Character { name = "you", frames = new[] { Scenes.Art("you") } });
         bool done = false;
         d.PlayScript(Scenes.Script("ship\nHello there pilot.\n\n\nYOU\nOn my way."), () => done = true);
         Run(0.5f);

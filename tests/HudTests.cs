@@ -45,8 +45,7 @@ public class HudTests : GameTest
     public void TheMinimapScrollsWithThePlayerAndTheTimerShowsPlayTime()
     {
         var p = Boot();
-        var window = Scenes.Add<RectTransform>(p.minimap.gameObject);
-        p.minimap.gameObject.AddComponent<MinimapWindow>();
+        var window = p.minimap.GetComponent<RectTransform>();
         var timer = Scenes.Child<MapTimerUpdate>("Timer", Ui(p), t => t.text = t.gameObject.AddComponent<Text>());
         p.transform.position = new Vector3(-52, 1, 44);
         p.playTime = 3725;
@@ -70,8 +69,8 @@ public class HudTests : GameTest
         StandIn.Frame();
         Assert.Equal(-50, p.posteffects.saturation);
         Assert.Equal(0.5f, p.posteffects.vignette);
-        var lost = hearts.GetChild(3).GetChild(0).GetComponent<Image>();
-        var kept = hearts.GetChild(2).GetChild(0).GetComponent<Image>();
+        var lost = hearts.GetChild(1).GetChild(1).GetComponent<Image>(); // mask 5, lost
+        var kept = hearts.GetChild(0).GetChild(2).GetComponent<Image>(); // mask 2, kept
         var first = hearts.GetChild(0).GetComponent<Image>();
         bool lostBlinked = false, keptBlinked = false, hidden = false, shown = false;
         for (int i = 0; i < 60; i++, StandIn.Frame())

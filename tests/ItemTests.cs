@@ -134,9 +134,8 @@ public class ItemTests : GameTest
         Assert.Equal(ammoGone, ammo == null);
     }
 
-    static Shopkeeper Shopkeeper()
+    internal static Shopkeeper Shopkeeper()
     {
-        Player.main.dialogue.characters.Add(new DialogueSystem.Character { name = "shopkeeper", frames = new[] { Art("keeper") }, pitch = 1 });
         var go = InRoom("Shopkeeper", new Vector3(0, 6, 15), new Vector3(4, 4, 2));
         go.tag = "Enemy";
         go.SetActive(false); // wakes once wired, as in a scene

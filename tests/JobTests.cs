@@ -25,11 +25,8 @@ public class JobTests : GameTest
     public void UnderwaterRoomFogsAndMufflesTheCamera()
     {
         var p = Boot();
-        var cam = Camera.main.gameObject;
-        var filters = new Behaviour[] { Add<AudioLowPassFilter>(cam), Add<AudioReverbFilter>(cam), Add<AudioHighPassFilter>(cam), Add<AudioChorusFilter>(cam) };
-        foreach (var f in filters) f.enabled = false;
-        p.water.SetActive(false);
-        Add<Water>(p.water, w => w.fogLevel = 0.02f);
+        var cam = Camera.main;
+        var filters = new Behaviour[] { cam.GetComponent<AudioLowPassFilter>(), cam.GetComponent<AudioReverbFilter>(), cam.GetComponent<AudioHighPassFilter>(), cam.GetComponent<AudioChorusFilter>() };
         var room = p.currentRoom;
         room.sector.weather = Sector.Weather.Underwater;
         room.SendMessage("OnRoomPreEnter");

@@ -111,7 +111,6 @@ public class ProgressTests : GameTest
     public void ContainerKeyOpensItsContainer()
     {
         Start();
-        p.weapons.gun.bulletPrefab.layer = LayerMask.NameToLayer("Bullets");
         var item = Scenes.Obj("Item", a.sector.transform);
         item.SetActive(false);
         var box = Scenes.Obj("Container");

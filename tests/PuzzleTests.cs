@@ -188,10 +188,9 @@ public class PuzzleTests : GameTest
         var player = Start();
         var room = player.currentRoom;
         room.locked = true;
-        player.weapons.gun.bulletPrefab.layer = LayerMask.NameToLayer("Bullets");
         SaveManager.currentGame.puzzleSolution1a = (int)ColorPuzzle.Mode.Red;
         SaveManager.currentGame.puzzleSolution1b = (int)ColorPuzzle.Mode.Yellow;
-        var captive = Piece(room, "Captive", new Vector3(-15, 1, -15), g => Add<Captive>(g, c => { c.speaker = "ship"; c.messages.Add("In $INSIDE, out $OUTSIDE"); c.afterMessage = "$OUTSIDE!"; })).GetComponent<Captive>();
+        var captive = Piece(room, "Captive", new Vector3(-15, 1, -15), g => Add<Captive>(g, c => { c.messages.Add("In $INSIDE, out $OUTSIDE"); c.afterMessage = "$OUTSIDE!"; })).GetComponent<Captive>();
         var unlocker = room.gameObject.AddComponent<PuzzleUnlocker>();
         unlocker.captive = captive;
         unlocker.blocks.AddRange(new[] { Shape(room, new Vector3(0, 6, 15), 0), Shape(room, new Vector3(-8, 6, 15), 0), Shape(room, new Vector3(8, 6, 15), 0), Shape(room, new Vector3(16, 6, 15), ColorPuzzle.Mode.Yellow) });
@@ -236,7 +235,6 @@ public class PuzzleTests : GameTest
     static OrderedSwitchPuzzle Simon(Room room, params int[] solution)
     {
         room.locked = true;
-        Player.main.sounds.AddRange(new[] { "tone1", "tone2" }.Select(n => Sound(n)));
         var puzzle = room.gameObject.AddComponent<OrderedSwitchPuzzle>();
         puzzle.solution.AddRange(solution);
         puzzle.switches.AddRange(new Switch[3]);
