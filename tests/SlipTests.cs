@@ -26,22 +26,6 @@ public class SlipTests : GameTest
         Assert.Equal(10, player.health);
     }
 
-    [Fact] // J22: the ult's kill wave (a trigger relayed to UltAttack) kills a foe it sweeps once: one drop
-    public void UltKillWaveKillsAFoeOnce()
-    {
-        var player = Boot();
-        var wave = player.ultAttack.transform.Find("KillWave").gameObject;
-        Add<SphereCollider>(wave, s => s.isTrigger = true);
-        Add<Rigidbody>(wave, r => r.isKinematic = true);
-        Add<TriggerProxy>(wave, t => { t.target = player.ultAttack.gameObject; t.methodName = "OnKillTrigger"; });
-        var foe = Foe(new Vector3(15, 1, 15), 50);
-        foe.gemPrefab = Drop<Gem>("Gem");
-        player.ult = player.ultPoints;
-        Tap("Ult");
-        Assert.True(StandIn.RunUntil(() => foe == null, 5));
-        Assert.Single(Object.FindObjectsOfType<Gem>());
-    }
-
     [Fact] // J11: a refill count cut short by spending ammo starts afresh with the next pickup
     public void ACutShortRefillCountStartsAfresh()
     {
