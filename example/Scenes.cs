@@ -137,7 +137,7 @@ public static partial class Scenes
         var cam = Obj("Camera", head.transform);
         cam.tag = "MainCamera";
         Add<Camera>(cam);
-        Add<HeatwaveEffect>(cam, h => { h.enabled = false; h.material = new Material("heatwave"); });
+        var heatwave = Add<HeatwaveEffect>(cam, h => { h.enabled = false; h.material = new Material("heatwave"); });
         foreach (var filter in new Behaviour[] { cam.AddComponent<AudioLowPassFilter>(), cam.AddComponent<AudioReverbFilter>(), cam.AddComponent<AudioHighPassFilter>(), cam.AddComponent<AudioChorusFilter>() })
             filter.enabled = false;
         var magnet = Obj("Attractor", go.transform);
@@ -193,7 +193,7 @@ public static partial class Scenes
         foreach (var weather in new[] { player.snow, player.sandstorm, player.water, player.bubbles })
             weather.SetActive(false);
         player.music = Child<Music>("Music", go.transform, m => m.gameObject.AddComponent<AudioSource>());
-        player.posteffects = Child<PostEffects>("PostEffects", go.transform);
+        player.posteffects = Child<PostEffects>("PostEffects", go.transform, e => e.heatwaveEffect = heatwave);
         player.audioman = Child<AudioManager>("Audio", go.transform, a => a.mixer = new UnityEngine.Audio.AudioMixer());
         player.debugMode = Child<Canvas>("DebugMode", go.transform, c => c.enabled = false);
     }

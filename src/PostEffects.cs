@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class PostEffects : MonoBehaviour
 {
-    // The camera's heatwave; when unset, the one on Camera.main is used.
+    // The camera's heatwave.
     public HeatwaveEffect heatwaveEffect;
 
     // Held for the effects that render them: saturation -80 (grey) .. 0, vignette and glitch 0 .. 1.
@@ -43,12 +43,7 @@ public class PostEffects : MonoBehaviour
     {
         heatwave = on;
         this.lava = lava;
-        if (heatwaveEffect == null && Camera.main != null)
-            heatwaveEffect = Camera.main.GetComponent<HeatwaveEffect>();
-        if (heatwaveEffect != null)
-        {
-            heatwaveEffect.enabled = on;
-            heatwaveEffect.strong = lava;
-        }
+        heatwaveEffect.enabled = on;
+        heatwaveEffect.strong = lava;
     }
 }

@@ -104,29 +104,19 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         Action<AsyncOperation> done;
-        bool allow = true;
         internal Action onActivate;
         public bool isDone { get; private set; }
-        public float progress { get; private set; }
-        public int priority { get; set; }
-        public bool allowSceneActivation
-        {
-            get => allow;
-            set => allow = value;
-        }
         public event Action<AsyncOperation> completed
         {
             add { if (isDone) value?.Invoke(this); else done += value; }
             remove { done -= value; }
         }
-        // Called by the loop when the operation is due; defers while scene activation is not allowed.
+        // Called by the loop when the operation is due.
         internal void Finish()
         {
             if (isDone) return;
-            progress = 0.9f;
-            if (!allow) return;
             onActivate?.Invoke();
-            isDone = true; progress = 1f;
+            isDone = true;
             var d = done; done = null;
             if (d != null)
                 foreach (Action<AsyncOperation> h in d.GetInvocationList())

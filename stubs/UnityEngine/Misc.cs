@@ -12,18 +12,16 @@ namespace UnityEngine
         public static Color fogColor = new Color(0.5f, 0.5f, 0.5f, 1f);
         public static float fogDensity = 0.01f;
         public static FogMode fogMode = FogMode.ExponentialSquared;
-        public static float fogStartDistance, fogEndDistance = 300f;
         public static Material skybox;
-        public static Color ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
 
         // Called by StandIn.Reset(): resets every static state VIEW keeps.
         internal static void ResetState()
         {
             fog = false; fogColor = new Color(0.5f, 0.5f, 0.5f, 1f); fogDensity = 0.01f; fogMode = FogMode.ExponentialSquared;
-            fogStartDistance = 0f; fogEndDistance = 300f; skybox = null; ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
+            skybox = null;
             QualitySettings.vSyncCount = 1;
             Cursor.lockState = CursorLockMode.None; Cursor.visible = true;
-            Screen.width = 1920; Screen.height = 1080; Screen.fullScreen = true;
+            Screen.width = 1920; Screen.height = 1080;
             EventSystems.EventSystem.current = null;
             UI.Graphic.ResetState();
             AudioSource.ResetState();
@@ -47,7 +45,6 @@ namespace UnityEngine
     public static class Screen
     {
         public static int width = 1920, height = 1080;
-        public static bool fullScreen = true;
     }
 
     public static class Gizmos
@@ -85,7 +82,6 @@ namespace UnityEngine.Analytics
         public static AnalyticsResult Custom(string customEventName, IDictionary<string, object> eventData = null) => Record(customEventName, eventData);
         public static AnalyticsResult GameOver(string levelName = null, IDictionary<string, object> eventData = null) => Record("game_over", eventData, ("level_name", levelName));
         public static AnalyticsResult LevelStart(string levelName, int levelIndex, IDictionary<string, object> eventData = null) => Record("level_start", eventData, ("level_name", levelName), ("level_index", levelIndex));
-        public static AnalyticsResult LevelComplete(string levelName, int levelIndex, IDictionary<string, object> eventData = null) => Record("level_complete", eventData, ("level_name", levelName), ("level_index", levelIndex));
         public static AnalyticsResult LevelQuit(int levelIndex, IDictionary<string, object> eventData = null) => Record("level_quit", eventData, ("level_index", levelIndex));
         public static AnalyticsResult ScreenVisit(string screenName, IDictionary<string, object> eventData = null) => Record("screen_visit", eventData, ("screen_name", screenName));
     }

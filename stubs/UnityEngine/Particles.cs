@@ -30,7 +30,6 @@ namespace UnityEngine
             public bool playOnAwake { get => ps.playOnAwake; set => ps.playOnAwake = value; }
             public MinMaxCurve startLifetime { get => ps.m_StartLifetime; set => ps.m_StartLifetime = value; }
             public MinMaxCurve startSpeed { get => ps.m_StartSpeed; set => ps.m_StartSpeed = value; }
-            public Color startColor { get => ps.m_StartColor; set => ps.m_StartColor = value; }
         }
 
         public struct EmissionModule
@@ -78,8 +77,6 @@ namespace UnityEngine
 
         public bool isPlaying { get { Poll(); var r = R; return r.playing && !r.paused && (m_Loop || Time.time < r.end); } }
         public bool isPaused => R.paused;
-        public bool isStopped => !isPlaying && !R.paused;
-        public bool isEmitting => isPlaying && m_EmissionEnabled;
 
         List<ParticleSystem> Family(bool withChildren) =>
             withChildren ? new List<ParticleSystem>(GetComponentsInChildren<ParticleSystem>()) : new List<ParticleSystem> { this };

@@ -21,7 +21,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Rigidbody rigidbody { get; internal set; }
-        public Vector3 relativeVelocity { get; internal set; }
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
         public Transform transform => rigidbody != null ? rigidbody.transform : collider.transform;
     }
@@ -30,10 +29,8 @@ namespace UnityEngine
     {
         public CharacterController controller { get; internal set; }
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
         public Vector3 moveDirection { get; internal set; }
-        public float moveLength { get; internal set; }
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
         public Rigidbody rigidbody => collider.attachedRigidbody;
@@ -45,22 +42,14 @@ namespace UnityEngine
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
         public static bool queriesHitTriggers = true;
         internal const float Eps = 1e-3f, ContactOffset = 0.01f;
-        static readonly int[] ignoredLayers = new int[32];
         static Dictionary<(int, int, bool), Contact> contacts = new Dictionary<(int, int, bool), Contact>();
         sealed class Contact { public Collider a, b; public bool trigger; }
 
-        public static void IgnoreLayerCollision(int a, int b, bool ignore = true)
-        {
-            if (ignore) { ignoredLayers[a] |= 1 << b; ignoredLayers[b] |= 1 << a; }
-            else { ignoredLayers[a] &= ~(1 << b); ignoredLayers[b] &= ~(1 << a); }
-        }
-        public static bool GetIgnoreLayerCollision(int a, int b) => (ignoredLayers[a] & (1 << b)) != 0;
 
         internal static void ResetState()
         {
             gravity = new Vector3(0f, -9.81f, 0f);
             queriesHitTriggers = true;
-            Array.Clear(ignoredLayers, 0, 32);
             contacts.Clear();
             anyNoDetect = false;
             registry.Clear();
@@ -84,7 +73,6 @@ namespace UnityEngine
             return list;
         }
 
-        internal static bool Ignored(Collider a, Collider b) => GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer);
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity,
             int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
@@ -186,7 +174,7 @@ namespace UnityEngine
                     if (!Touch(lo[i], hi[i], lo[j], hi[j])) continue;
                     Collider a = cols[i], b = cols[j];
                     // Colliders of one object or one rigidbody never meet each other.
-                    if ((object)a.gameObject == b.gameObject || rbs[i] != null && (object)rbs[i] == rbs[j] || Ignored(a, b)) continue;
+                    if ((object)a.gameObject == b.gameObject || rbs[i] != null && (object)rbs[i] == rbs[j]) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     // A trigger pair meets only when a side has a rigidbody (its own or a parent's) or is a CharacterController.
                     if (trigger && rbs[i] == null && rbs[j] == null && !(a is CharacterController) && !(b is CharacterController)) continue;
@@ -231,7 +219,7 @@ namespace UnityEngine
                 msg = "OnCollision" + phase;
                 Rigidbody rs = self.attachedRigidbody, ro = other.attachedRigidbody;
                 Vector3 vs = rs != null ? rs.preStepVelocity : Vector3.zero, vo = ro != null ? ro.preStepVelocity : Vector3.zero;
-                arg = new Collision { collider = other, rigidbody = ro, relativeVelocity = vo - vs };
+                arg = new Collision { collider = other, rigidbody = ro };
             }
             var go = self.gameObject;
             go.SendMessage(msg, arg, SendMessageOptions.DontRequireReceiver);

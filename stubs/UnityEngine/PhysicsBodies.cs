@@ -85,7 +85,6 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh;
-        public bool convex;
         internal override void Shape(out Vector3 c, out Vector3 e)
         {
             var m = sharedMesh != null ? sharedMesh : GetComponent<MeshFilter>()?.sharedMesh;
@@ -94,15 +93,13 @@ namespace UnityEngine
         }
     }
 
-    // An upright capsule that moves only through Move/SimpleMove, sliding along the boxes it meets.
+    // An upright capsule that moves only through Move, sliding along the boxes it meets.
     public class CharacterController : Collider
     {
         public Vector3 center;
-        public float height = 2f, radius = 0.5f, slopeLimit = 45f, stepOffset = 0.3f, skinWidth = 0.08f, minMoveDistance;
+        public float height = 2f, radius = 0.5f, stepOffset = 0.3f;
         public Vector3 velocity { get; private set; }
         public bool isGrounded { get; private set; }
-        public CollisionFlags collisionFlags { get; private set; }
-        float fall;
 
         internal override void Shape(out Vector3 c, out Vector3 e)
         {
@@ -118,14 +115,6 @@ namespace UnityEngine
             return false;
         }
 
-        public bool SimpleMove(Vector3 speed)
-        {
-            float dt = Time.deltaTime;
-            fall = (isGrounded ? 0f : fall) + Physics.gravity.y * dt;
-            Move(new Vector3(speed.x * dt, fall * dt, speed.z * dt));
-            return isGrounded;
-        }
-
         // Vertical part first, then x, then z; each part stops at the first non-trigger collider in the way.
         public CollisionFlags Move(Vector3 motion)
         {
@@ -134,7 +123,7 @@ namespace UnityEngine
                 Debug.LogError("CharacterController.Move called on inactive controller");
                 return CollisionFlags.None;
             }
-            var obstacles = Physics.Obstacles(c => !Own(c) && !Physics.Ignored(this, c));
+            var obstacles = Physics.Obstacles(c => !Own(c));
             GetBox(out Vector3 lo, out Vector3 hi);
             Vector3 start = lo;
             var flags = CollisionFlags.None;
@@ -163,14 +152,11 @@ namespace UnityEngine
             Vector3 delta = lo - start;
             transform.position += delta;
             velocity = Time.deltaTime > 0f ? delta / Time.deltaTime : Vector3.zero;
-            collisionFlags = flags;
             isGrounded = (flags & CollisionFlags.Below) != 0;
-            Vector3 mid = (lo + hi) * 0.5f;
             foreach (var (c, n) in hits)
             {
                 if (c == null) continue;
-                var hit = new ControllerColliderHit { controller = this, collider = c, normal = n, moveDirection = motion.normalized,
-                    moveLength = motion.magnitude, point = c.bounds.ClosestPoint(mid) };
+                var hit = new ControllerColliderHit { controller = this, collider = c, normal = n, moveDirection = motion.normalized };
                 gameObject.SendMessage("OnControllerColliderHit", hit, SendMessageOptions.DontRequireReceiver);
             }
             return flags;
@@ -184,8 +170,7 @@ namespace UnityEngine
         public bool isKinematic, useGravity = true;
         bool detect = true;
         public bool detectCollisions { get => detect; set { detect = value; if (!value) Physics.anyNoDetect = true; } }
-        Vector3 accel, dv, movePos;
-        bool moving;
+        Vector3 accel, dv;
         internal Vector3 preStepVelocity;
 
         public Vector3 position { get => transform.position; set => transform.position = value; }
@@ -202,12 +187,10 @@ namespace UnityEngine
             }
         }
         public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.rotation * force, mode);
-        public void MovePosition(Vector3 position) { movePos = position; moving = true; }
 
         // Forces from AddForce act at the next step, as in the engine; then the body moves, sliding along colliders.
         internal void Step(float dt)
         {
-            if (moving) { transform.position = movePos; moving = false; }
             if (isKinematic) { accel = dv = preStepVelocity = Vector3.zero; return; }
             if (useGravity) velocity += Physics.gravity * dt;
             velocity += accel * dt + dv;
@@ -226,8 +209,7 @@ namespace UnityEngine
                 any = true;
             }
             if (!detectCollisions || !any) { transform.position += move; return; }
-            int layer = gameObject.layer;
-            var obstacles = Physics.Obstacles(c => c.attachedRigidbody != this && !Physics.GetIgnoreLayerCollision(layer, c.gameObject.layer));
+            var obstacles = Physics.Obstacles(c => c.attachedRigidbody != this);
             Vector3 start = lo;
             foreach (int k in new[] { 1, 0, 2 })
             {

@@ -37,13 +37,10 @@ namespace UnityEngine
         T Get<T>(string key, T fallback) => props.TryGetValue(key, out var v) && v is T t ? t : fallback;
         void Set(string key, object value) => props = new Dictionary<string, object>(props) { [key] = value };
 
-        public bool HasProperty(string key) => props.ContainsKey(key);
         public Color GetColor(string key) => Get(key, Color.white);
         public void SetColor(string key, Color value) => Set(key, value);
         public float GetFloat(string key) => Get(key, 0f);
         public void SetFloat(string key, float value) => Set(key, value);
-        public int GetInt(string key) => Get(key, 0);
-        public void SetInt(string key, int value) => Set(key, value);
         public Vector4 GetVector(string key) => Get(key, default(Vector4));
         public void SetVector(string key, Vector4 value) => Set(key, value);
         public Texture GetTexture(string key) => Get<Texture>(key, null);
@@ -113,9 +110,7 @@ namespace UnityEngine
             }
             set => m_Material = value;
         }
-        public Material[] sharedMaterials { get => m_Material == null ? new Material[0] : new[] { m_Material }; set => sharedMaterial = value.Length > 0 ? value[0] : null; }
         public Material[] materials { get => new[] { material }; set => material = value.Length > 0 ? value[0] : null; }
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
     }
 
     public class MeshRenderer : Renderer { }
@@ -126,20 +121,15 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
         public SpriteDrawMode drawMode;
         public Vector2 size;
+        public bool flipX;
     }
 
     // Camera.main = first enabled Camera on an active object tagged "MainCamera".
     public class Camera : Behaviour
     {
         public float farClipPlane = 1000f;
-        public float nearClipPlane = 0.3f;
-        public float fieldOfView = 60f;
-        public bool orthographic;
-        public float orthographicSize = 5f;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         public RenderTexture targetTexture;
 
         public static Camera main

@@ -27,13 +27,6 @@ namespace UnityEngine.SceneManagement
         public int buildIndex => data?.buildIndex ?? -1;
         public bool isLoaded => data != null && data.loaded;
         public int handle => data?.handle ?? 0;
-        public GameObject[] GetRootGameObjects()
-        {
-            var r = new List<GameObject>();
-            if (data != null)
-                foreach (var go in StandIn.objects) if (go.sceneData == data && !go.destroyed && go.transform.parentT == null) r.Add(go);
-            return r.ToArray();
-        }
         public static bool operator ==(Scene a, Scene b) => a.data == b.data;
         public static bool operator !=(Scene a, Scene b) => a.data != b.data;
         public override bool Equals(object o) => o is Scene s && s.data == data;

@@ -57,7 +57,7 @@ namespace UnityEngine
             Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f;
             Application.backgroundLoadingPriority = ThreadPriority.Normal;
             Random.InitState(0);
-            Log.Clear(); QuitCalled = false; Focused = true;
+            Log.Clear(); QuitCalled = false;
             SceneManager.ResetEvents();
             Init();
             Safe(Physics.ResetState); Safe(global::LeanTween.ResetState); Safe(Rewired.ReInput.ResetState);
@@ -125,9 +125,8 @@ namespace UnityEngine
         }
 
         // The window gaining or losing focus, or the app pausing: the message goes to every active, enabled script.
-        public static void Focus(bool hasFocus) { Focused = hasFocus; SendAll("OnApplicationFocus", hasFocus); }
+        public static void Focus(bool hasFocus) { SendAll("OnApplicationFocus", hasFocus); }
         public static void Pause(bool paused) => SendAll("OnApplicationPause", paused);
-        internal static bool Focused = true;
 
         static void SendAll(string name, bool arg)
         {

@@ -36,22 +36,11 @@ namespace UnityEngine
             }
         }
 
-        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
-        {
-            var r = rect;
-            if (axis == Axis.Horizontal) sizeDelta = new Vector2(sizeDelta.x + size - r.width, sizeDelta.y);
-            else sizeDelta = new Vector2(sizeDelta.x, sizeDelta.y + size - r.height);
-        }
-        public enum Axis { Horizontal, Vertical }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode;
-        public Camera worldCamera;
-        public int sortingOrder;
     }
 
     public struct UIVertex
@@ -206,10 +195,7 @@ namespace UnityEngine.Events
     public class UnityEvent
     {
         List<UnityAction> calls = new List<UnityAction>();
-        public int listenerCount => calls.Count;
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
         public void Invoke() { foreach (var c in calls.ToArray()) c(); }
     }
 
@@ -217,10 +203,7 @@ namespace UnityEngine.Events
     public class UnityEvent<T0>
     {
         List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
-        public int listenerCount => calls.Count;
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
         public void Invoke(T0 arg0) { foreach (var c in calls.ToArray()) c(arg0); }
     }
 }
@@ -238,7 +221,6 @@ namespace UnityEngine.UI
         internal static void ResetState() => s_Default = null;
 
         public Color color = Color.white;
-        public bool raycastTarget = true;
         [SerializeField] Material m_Material;
         public virtual Material defaultMaterial => defaultGraphicMaterial;
         public virtual Material material { get => m_Material != null ? m_Material : defaultMaterial; set => m_Material = value; }
@@ -251,8 +233,6 @@ namespace UnityEngine.UI
         public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite;
         public Type type;
-        public float fillAmount = 1f;
-        public bool preserveAspect;
     }
 
     public class Text : MaskableGraphic
@@ -269,7 +249,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
     }
 
     public class Button : Selectable
