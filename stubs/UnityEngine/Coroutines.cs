@@ -13,12 +13,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float seconds;
-        public WaitForSecondsRealtime(float time) { seconds = time; }
-    }
-
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
 
@@ -52,10 +46,8 @@ namespace UnityEngine
             switch (wait)
             {
                 case WaitForSeconds _: return StandIn.time >= until - 1e-5f;
-                case WaitForSecondsRealtime _: return Time.unscaledTime >= until - 1e-5f;
                 case Coroutine c: return c.done;
                 case AsyncOperation op: return op.isDone;
-                case CustomYieldInstruction cy: return !cy.keepWaiting;
                 default: return true;
             }
         }
@@ -77,28 +69,18 @@ namespace UnityEngine
                     continue;
                 }
                 var y = top.Current;
-                if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { stack.Push(nested); continue; }
+                if (y is IEnumerator nested) { stack.Push(nested); continue; }
                 wait = y; frame = Time.frameCount;
                 if (y is WaitForSeconds ws) until = StandIn.time + ws.seconds;
-                else if (y is WaitForSecondsRealtime wr) until = Time.unscaledTime + wr.seconds;
                 else if (y is Coroutine c)
                 {
                     if (c.done) continue;
                     c.waiters.Add(this);
                 }
                 else if (y is AsyncOperation op && op.isDone) continue;
-                else if (y is CustomYieldInstruction cy && !cy.keepWaiting) continue;
                 return;
             }
         }
-    }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
     }
 
     public class AsyncOperation : YieldInstruction

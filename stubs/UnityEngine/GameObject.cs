@@ -105,7 +105,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
         public T GetComponentInParent<T>(bool includeInactive) { foreach (var c in Collect(typeof(T), false, true, includeInactive)) return (T)(object)c; return default; }
         public Component GetComponentInParent(Type type, bool includeInactive = false) { foreach (var c in Collect(type, false, true, includeInactive)) return c; return null; }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => Collect(typeof(T), false, true, includeInactive).ConvertAll(c => (T)(object)c).ToArray();
 
         List<Component> Collect(Type type, bool down, bool up, bool inactive)
         {
@@ -133,10 +132,6 @@ namespace UnityEngine
         public void BroadcastMessage(string methodName, object parameter) => StandIn.Send(this, methodName, parameter, true, SendMessageOptions.RequireReceiver, 1);
         public void BroadcastMessage(string methodName, SendMessageOptions options) => StandIn.Send(this, methodName, null, false, options, 1);
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => StandIn.Send(this, methodName, parameter, true, options, 1);
-        public void SendMessageUpwards(string methodName) => StandIn.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver, -1);
-        public void SendMessageUpwards(string methodName, object value) => StandIn.Send(this, methodName, value, true, SendMessageOptions.RequireReceiver, -1);
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) => StandIn.Send(this, methodName, null, false, options, -1);
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) => StandIn.Send(this, methodName, value, true, options, -1);
 
         public static GameObject Find(string name)
         {

@@ -60,8 +60,7 @@ namespace UnityEngine.Analytics
 
     public static class Analytics
     {
-        public static int flushCount;
-        public static AnalyticsResult FlushEvents() { flushCount++; return AnalyticsResult.Ok; }
+        public static AnalyticsResult FlushEvents() => AnalyticsResult.Ok;
     }
 
     // Every event is appended to Sent as (name, data); standard events use the engine's names (level_start, ...).
@@ -69,7 +68,7 @@ namespace UnityEngine.Analytics
     {
         public static readonly List<(string name, IDictionary<string, object> data)> Sent = new List<(string, IDictionary<string, object>)>();
 
-        internal static void ResetState() { Sent.Clear(); Analytics.flushCount = 0; }
+        internal static void ResetState() { Sent.Clear(); }
 
         static AnalyticsResult Record(string name, IDictionary<string, object> data, params (string, object)[] std)
         {

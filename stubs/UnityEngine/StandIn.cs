@@ -386,12 +386,11 @@ namespace UnityEngine
             return r;
         }
 
-        // SendMessage (dir 0), BroadcastMessage (1: with descendants), SendMessageUpwards (-1: with ancestors).
+        // SendMessage (dir 0), BroadcastMessage (1: with descendants).
         internal static void Send(GameObject go, string name, object arg, bool hasArg, SendMessageOptions options, int dir)
         {
             var targets = new List<GameObject>();
-            if (dir < 0) for (var t = go.transform; t != null; t = t.parentT) targets.Add(t.gameObject);
-            else Collect(go, dir > 0, targets);
+            Collect(go, dir > 0, targets);
             bool any = false;
             foreach (var g in targets)
             {
