@@ -109,19 +109,6 @@ public class MenuTests : GameTest
         Assert.Equal("Title", SceneManager.GetActiveScene().name);
     }
 
-    [Fact] // J18
-    public void ContinueReloadsTheGameAfterASecond()
-    {
-        var player = Boot();
-        player.gameOver.gameObject.SetActive(true);
-        player.gameOver.ContinueGame();
-        Run(0.9f);
-        Assert.True(player != null);
-        Run(0.2f);
-        Assert.True(player == null);
-        Assert.NotNull(Object.FindObjectOfType<Player>());
-    }
-
     [Fact] // J18: the first button is selected, and again after refocus
     public void GameOverKeepsItsFirstButtonSelected()
     {

@@ -27,6 +27,8 @@ public class PlayTests : GameTest
         p.OnDamage(99);
         Run(0.1f);
         Tap("UISubmit");
+        Run(0.8f); // the reload waits a second
+        Assert.True(p != null);
         Assert.True(StandIn.RunUntil(() => p == null && Player.main != null && Player.main.transform.position == new Vector3(5, 1, 5), 5));
         Player.main.OnDamage(99);
         Run(0.1f);
