@@ -198,7 +198,7 @@ public static partial class Scenes
         player.debugMode = Child<Canvas>("DebugMode", go.transform, c => c.enabled = false);
     }
 
-    /// <summary>The blaster beside the WeaponSelector, as its primary; the selector's children are the special guns only.</summary>
+    /// <summary>The blaster beside the WeaponSelector, as its primary; the selector's children are the special guns, one of each kind.</summary>
     static WeaponSelector Weapons(Transform head, Transform ui)
     {
         var sparks = Prefab("Sparks", g => { });
@@ -224,7 +224,34 @@ public static partial class Scenes
         selector.hud = Child<Image>("WeaponHud", ui);
         selector.ammoMeter = AmmoMeter(ui);
         selector.menu = Child<ShotMenu>("ShotMenu", ui, m => m.selector = selector);
+        var gun = blaster.GetComponent<Gun>();
+        Special(selector, gun, "Spread", g => { g.bulletCount = 5; g.randomSpread = new Vector2(16, 4); g.ammoCost = 2; });
+        var fire = Prefab("Fire", g => Add<ParticleSystem>(g));
+        Special(selector, gun, "Flamethrower", g =>
+        {
+            g.bulletPrefab = null;
+            g.Particles = Child<ParticleSystem>("Flames", g.transform, p => p.playOnAwake = false);
+            Add<FlameShot>(g.Particles.gameObject, f => f.firePrefab = fire);
+        });
+        Special(selector, gun, "ShieldMode", g => { g.shield = true; g.ammoCost = 2; });
         return selector;
+    }
+
+    /// <summary>A special gun under the selector, not found and asleep, firing the blaster's bullets, with its hidden ShotMenu slot.</summary>
+    static void Special(WeaponSelector selector, Gun blaster, string name, Action<Gun> set)
+    {
+        var go = Obj(name, selector.transform);
+        go.SetActive(false);
+        Add<AudioSource>(go);
+        var muzzle = Obj("Muzzle", go.transform, blaster.Muzzle.transform.localPosition);
+        var aim = Obj("Aim", go.transform, blaster.Target.transform.parent.localPosition);
+        Add<Gun>(go, g =>
+        {
+            g.bulletPrefab = blaster.bulletPrefab; g.Muzzle = muzzle; g.Target = Obj("Target", aim.transform);
+            g.ShootSound = Sound("shoot-" + name); g.activated = Art(name);
+            set(g);
+        });
+        Add<Image>(Obj(name, selector.menu.transform)).gameObject.SetActive(false);
     }
 
     static AmmoMeter AmmoMeter(Transform ui)
@@ -273,8 +300,8 @@ public static partial class Scenes
             for (int j = 0; j < 4; j++)
             {
                 var mask = Obj("Mask" + j, heart.transform);
-                Add<Image>(mask);
-                Add<ImageBlinker>(mask, b => b.onStart = false);
+                Add<Image>(mask, m => m.enabled = false);
+                Add<ImageBlinker>(mask, b => { b.onStart = false; b.once = true; b.blinkTime = 0.1f; });
             }
         }
         Add<HealthMeter>(go, h => h.heartPhases.AddRange(Enumerable.Range(0, 5).Select(i => Art("heart" + i))));
@@ -303,6 +330,8 @@ public static partial class Scenes
     static Transform Ports(string name, Transform parent)
     {
         var sprites = ScriptableObject.CreateInstance<MapSprites>();
+        foreach (var field in typeof(MapSprites).GetFields().Where(f => f.FieldType == typeof(Sprite)))
+            field.SetValue(sprites, Art(field.Name));
         var ports = Obj(name, parent);
         for (int i = 0; i < 225; i++)
         {
@@ -365,8 +394,8 @@ public static partial class Scenes
         var b = Room(sector, "room-b", new Vector3(0, 0, 104), true);
         a.firstRoom = true;
         b.enemiesNeeded = 1;
-        Corridor(a, new Vector3(0, 0, 24), global::Corridor.Direction.North);
-        Corridor(b, new Vector3(0, 0, 80), global::Corridor.Direction.South);
+        Corridor(a, new Vector3(0, 0, 24), global::Corridor.Direction.South);
+        Corridor(b, new Vector3(0, 0, 80), global::Corridor.Direction.North);
         Corridor(a, new Vector3(0, 0, -24), global::Corridor.Direction.North).sectorTransition = true; // the player starts in it
 
         var door = Obj("Door");

@@ -1,7 +1,5 @@
-// Combat layouts: things placed in the booted player's room, and special guns under the player's WeaponSelector.
-using System;
+// Combat layouts: things placed in the booted player's room, and the special guns under the player's WeaponSelector.
 using UnityEngine;
-using UnityEngine.UI;
 
 public static partial class Scenes
 {
@@ -41,35 +39,13 @@ public static partial class Scenes
         return drop;
     }
 
-    /// <summary>A special gun (not found yet) under the selector, firing the blaster's bullets, with its ShotMenu slot.</summary>
-    public static Gun SpecialGun(string name, Action<Gun> set = null)
-    {
-        var weapons = Player.main.weapons;
-        var blaster = weapons.primary.GetComponent<Gun>();
-        var go = Obj(name, weapons.transform);
-        Add<AudioSource>(go);
-        var muzzle = Obj("Muzzle", go.transform, blaster.Muzzle.transform.localPosition);
-        var aim = Obj("Aim", go.transform, blaster.Target.transform.parent.localPosition);
-        var gun = Add<Gun>(go, g =>
-        {
-            g.bulletPrefab = blaster.bulletPrefab; g.Muzzle = muzzle; g.Target = Obj("Target", aim.transform);
-            g.ShootSound = Sound("shoot-" + name); g.activated = Art(name);
-            set?.Invoke(g);
-        });
-        go.SetActive(false);
-        Add<Image>(Obj(name, weapons.menu.transform));
-        return gun;
-    }
+    /// <summary>The Game scene's special gun of that name, under the player's WeaponSelector.</summary>
+    public static Gun SpecialGun(string name) => Player.main.weapons.transform.Find(name).GetComponent<Gun>();
 
-    /// <summary>A flamethrower: a particle-only special gun whose flames carry a FlameShot.</summary>
+    /// <summary>The scene's flamethrower, found and in hand.</summary>
     public static Gun Flamethrower()
     {
-        var fire = Prefab("Fire", g => Add<ParticleSystem>(g));
-        var flames = Obj("Flames");
-        flames.SetActive(false);
-        Add<ParticleSystem>(flames);
-        Add<FlameShot>(flames, f => f.firePrefab = fire);
-        flames.SetActive(true);
-        return SpecialGun("Flamethrower", g => { g.bulletPrefab = null; g.Particles = flames.GetComponent<ParticleSystem>(); });
+        Player.main.weapons.FoundWeapon("Flamethrower");
+        return SpecialGun("Flamethrower");
     }
 }

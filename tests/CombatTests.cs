@@ -118,12 +118,12 @@ public class CombatTests : GameTest
     }
 
     [Theory]
-    [InlineData(15, 5)] // the shot leaves less than its cost
-    [InlineData(5, 5)]  // too little for a shot
+    [InlineData(3, 1)] // the shot leaves less than its cost
+    [InlineData(1, 1)] // too little for a shot
     public void SpecialGunSpendsAmmoThenFallsBackToTheBlaster(int ammo, int left)
     {
         var player = Start();
-        var spread = SpecialGun("Spread", g => g.ammoCost = 10);
+        var spread = SpecialGun("Spread");
         player.weapons.FoundWeapon("Spread");
         Assert.True(spread.gameObject.activeSelf);
         player.ammo = ammo;
@@ -134,40 +134,23 @@ public class CombatTests : GameTest
     }
 
     [Fact]
-    public void PickingUpAWeaponSelectsItAndRefillsAmmo()
-    {
-        var player = Start();
-        var spread = SpecialGun("Spread");
-        player.ammo = 3;
-        Add<WeaponPickup>(InRoom("SpreadPickup", new Vector3(0, 1, 8), new Vector3(2, 2, 2), true), p => p.name = "Spread");
-        Assert.True(Walk("MoveY", 1, () => player.weapons.gun == spread));
-        Assert.True(spread.found && spread.gameObject.activeSelf && player.weapons.special);
-        Assert.False(player.weapons.primary.activeSelf);
-        Assert.Equal(player.ammoPoints, player.ammo);
-        Assert.True(player.weapons.menu.transform.Find("Spread").gameObject.activeSelf);
-        Assert.Contains("SpreadPickup", GameManager.main.tombstones);
-        Assert.Equal("upgrade", player.audio.lastOneShot.name);
-    }
-
-    [Fact]
     public void SpecialRightSwitchesToTheNextFoundWeapon()
     {
         var player = Start();
         var spread = SpecialGun("Spread");
-        var laser = SpecialGun("Laser");
-        player.weapons.FoundWeapon("Laser");
+        var flamethrower = SpecialGun("Flamethrower");
+        player.weapons.FoundWeapon("Flamethrower");
         player.weapons.FoundWeapon("Spread");
         Tap("SpecialRight");
-        Assert.Same(laser, player.weapons.gun);
-        Assert.True(laser.gameObject.activeSelf && !spread.gameObject.activeSelf);
-        Assert.Same(laser.activated, player.weapons.hud.sprite);
+        Assert.Same(flamethrower, player.weapons.gun);
+        Assert.True(flamethrower.gameObject.activeSelf && !spread.gameObject.activeSelf);
+        Assert.Same(flamethrower.activated, player.weapons.hud.sprite);
     }
 
     [Fact]
     public void ShieldModeGuardsThePlayerWhileItDrainsAmmo()
     {
         var player = Start();
-        SpecialGun("ShieldMode", g => { g.shield = true; g.ammoCost = 2; });
         player.weapons.FoundWeapon("ShieldMode");
         Assert.False(player.weapons.special);
         Tap("ToggleSpecial");
@@ -186,7 +169,6 @@ public class CombatTests : GameTest
     {
         var player = Start();
         var flamethrower = Flamethrower();
-        player.weapons.FoundWeapon("Flamethrower");
         var enemy = Foe(new Vector3(0, 6, 12), 3, 30);
         ReInput.Press("Fire");
         Assert.True(StandIn.RunUntil(() => enemy == null, 5));

@@ -73,7 +73,7 @@ public class HudSceneTests : GameTest
         Assert.Equal(9 * 0.999f, mask.GetComponent<RectTransform>().sizeDelta.x, 3);
     }
 
-    [Fact] // J9: an explored room shows on the minimap; a container whose key is held blinks there and on the map
+    [Fact] // J9: an explored room shows its corridors on the minimap and the map, its neighbour as nearby; a container whose key is held blinks there and on the map
     public void MinimapAndMapShowTheRoomAndBlinkTheOpenableContainer()
     {
         var p = Boot();
@@ -86,6 +86,8 @@ public class HudSceneTests : GameTest
         int i = a.location.y * 15 + a.location.x;
         var icons = new[] { p.minimap, p.map.ports }.Select(ports => ports.GetChild(i).Find("Special").GetComponent<Image>()).ToArray();
         Assert.All(icons, icon => Assert.True(icon.gameObject.activeSelf && icon.GetComponent<ImageBlinker>().enabled));
+        Assert.All(icons, icon => Assert.Equal("NS", icon.transform.parent.Find("Shape").GetComponent<Image>().sprite.name));
+        Assert.Equal("nearby", p.map.ports.GetChild(i + 15).Find("Shape").GetComponent<Image>().sprite.name); // room B, south of A
         bool blinked = false;
         for (int f = 0; f < 30; f++, StandIn.Frame())
             blinked |= icons.All(icon => !icon.enabled);

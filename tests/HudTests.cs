@@ -72,13 +72,13 @@ public class HudTests : GameTest
         var lost = hearts.GetChild(1).GetChild(1).GetComponent<Image>(); // mask 5, lost
         var kept = hearts.GetChild(0).GetChild(2).GetComponent<Image>(); // mask 2, kept
         var first = hearts.GetChild(0).GetComponent<Image>();
-        bool lostBlinked = false, keptBlinked = false, hidden = false, shown = false;
+        bool lostShown = false, keptShown = false, hidden = false, shown = false;
         for (int i = 0; i < 60; i++, StandIn.Frame())
         {
-            lostBlinked |= !lost.enabled; keptBlinked |= !kept.enabled; hidden |= !first.enabled; shown |= first.enabled;
+            lostShown |= lost.enabled; keptShown |= kept.enabled; hidden |= !first.enabled; shown |= first.enabled;
         }
-        Assert.True(lostBlinked && hidden && shown);
-        Assert.False(keptBlinked);
+        Assert.True(lostShown && !lost.enabled && hidden && shown); // the lost point's mask flashes once
+        Assert.False(keptShown);
     }
 
     [Theory]

@@ -59,6 +59,27 @@ public class SaveTests : GameTest
         Assert.False(player.weapons.special); // the primary is no pickup to replay
     }
 
+    [Fact] // J20, J3: walking onto a pickup selects its special and refills ammo; saved at a checkpoint, the continued game has it in hand
+    public void PickedUpSpecialIsInHandOnContinue()
+    {
+        var player = Boot();
+        var spread = Scenes.SpecialGun("Spread");
+        player.ammo = 3;
+        Scenes.Add<WeaponPickup>(Scenes.InRoom("SpreadPickup", new Vector3(0, 1, 8), new Vector3(2, 2, 2), true), p => p.name = "Spread");
+        Scenes.Add<Checkpoint>(Scenes.InRoom("Pad", new Vector3(0, 1, 16), new Vector3(2, 4, 2), true));
+        Assert.True(Walk("MoveY", 1, () => player.weapons.gun == spread));
+        Assert.True(spread.found && spread.gameObject.activeSelf && player.weapons.special && !player.weapons.primary.activeSelf);
+        Assert.Equal(player.ammoPoints, player.ammo);
+        Assert.True(player.weapons.menu.transform.Find("Spread").gameObject.activeSelf);
+        Assert.Contains("SpreadPickup", GameManager.main.tombstones);
+        Assert.Equal("upgrade", player.audio.lastOneShot.name);
+        Assert.True(Walk("MoveY", 1, () => SaveGame.Exists(SaveManager.saveKey)));
+
+        player = Relaunch();
+        spread = Scenes.SpecialGun("Spread");
+        Assert.True(spread.found && player.weapons.gun == spread && spread.gameObject.activeSelf && player.weapons.special);
+    }
+
     [Theory] // J49: arriving on the pad saves once; noSave pads and uncheckpointable arrivals don't
     [InlineData(false, true, true)]
     [InlineData(true, true, false)]
