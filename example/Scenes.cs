@@ -215,7 +215,7 @@ public static partial class Scenes
         var muzzle = Obj("Muzzle", blaster.transform, new Vector3(0, -1, 2));
         var aim = Obj("Aim", blaster.transform, new Vector3(0, -1, 60));
         var target = Obj("Target", aim.transform);
-        Add<Gun>(blaster, g =>
+        var gun = Add<Gun>(blaster, g =>
         {
             g.special = false; g.bulletPrefab = bullet; g.Muzzle = muzzle; g.Target = target;
             g.ShootSound = Sound("shoot", 0.1f);
@@ -224,7 +224,6 @@ public static partial class Scenes
         selector.hud = Child<Image>("WeaponHud", ui);
         selector.ammoMeter = AmmoMeter(ui);
         selector.menu = Child<ShotMenu>("ShotMenu", ui, m => m.selector = selector);
-        var gun = blaster.GetComponent<Gun>();
         Special(selector, gun, "Spread", g => { g.bulletCount = 5; g.randomSpread = new Vector2(16, 4); g.ammoCost = 2; });
         var fire = Prefab("Fire", g => Add<ParticleSystem>(g));
         Special(selector, gun, "Flamethrower", g =>
