@@ -11,7 +11,7 @@ public static partial class Scenes
 {
     public static readonly string[] Sectors = { "Sector1", "Sector2", "Sector3", "Sector4", "Sector5", "SectorA", "SectorB", "SectorC", "SectorD", "SectorZ", "Part2Teaser" };
 
-    /// <summary>The build settings: title 0, game 1, the sectors at GameManager.sceneIndex, then the minigame.</summary>
+    /// <summary>The build settings: title 0, game 1, the sectors at GameManager.sceneIndex, then the minigame; and the physics settings: bullets never meet bullets.</summary>
     public static void Register()
     {
         StandIn.RegisterScene("Title", 0, Title);
@@ -20,6 +20,7 @@ public static partial class Scenes
             StandIn.RegisterScene(name, GameManager.sceneIndex(name), name == "Sector1" ? (Action)Sector1 : () => EmptySector(name));
         StandIn.RegisterScene("Minigame", 13, Minigame);
         StandIn.RegisterScene("Ending", 14, () => { });
+        Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Bullets"), LayerMask.NameToLayer("Bullets"));
     }
 
     public static GameObject Obj(string name, Transform parent = null, Vector3 pos = default(Vector3))
@@ -221,7 +222,7 @@ public static partial class Scenes
             g.ShootSound = Sound("shoot", 0.1f);
         });
         selector.primary = blaster;
-        selector.hud = Child<Image>("WeaponHud", ui);
+        selector.hud = Child<Image>("WeaponHud", ui, i => i.gameObject.SetActive(false));
         selector.ammoMeter = AmmoMeter(ui);
         selector.menu = Child<ShotMenu>("ShotMenu", ui, m => m.selector = selector);
         Special(selector, gun, "Spread", g => { g.bulletCount = 5; g.randomSpread = new Vector2(16, 4); g.ammoCost = 2; });

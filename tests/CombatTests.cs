@@ -47,6 +47,7 @@ public class CombatTests : GameTest
         gun.bulletCount = 5;
         gun.randomSpread = new Vector2(10, 0);
         Shoot();
+        StandIn.Frame();
         // Aim points sit 58 ahead of the muzzle, so each bullet's x offset there is forward.x / forward.z * 58.
         var xs = Object.FindObjectsOfType<Bullet>().OrderBy(b => b.fireIndex).Select(b => (float)Math.Round(b.transform.forward.x / b.transform.forward.z * 58, 2));
         Assert.Equal(new float[] { -4, -2, 0, 2, 4 }, xs);
@@ -118,12 +119,13 @@ public class CombatTests : GameTest
     }
 
     [Theory]
-    [InlineData(3, 1)] // the shot leaves less than its cost
+    [InlineData(3, 1)] // the shot leaves less than its cost, and its bullets fly on to the foe
     [InlineData(1, 1)] // too little for a shot
     public void SpecialGunSpendsAmmoThenFallsBackToTheBlaster(int ammo, int left)
     {
         var player = Start();
         var spread = SpecialGun("Spread");
+        var enemy = Foe(new Vector3(0, 6, 21), 20, 12);
         player.weapons.FoundWeapon("Spread");
         Assert.True(spread.gameObject.activeSelf);
         player.ammo = ammo;
@@ -131,6 +133,8 @@ public class CombatTests : GameTest
         Assert.Equal(left, player.ammo);
         Assert.False(player.weapons.special || spread.gameObject.activeSelf);
         Assert.True(player.weapons.primary.activeSelf);
+        Run(0.5f);
+        Assert.Equal(ammo == 3, enemy.health < 20);
     }
 
     [Fact]

@@ -39,17 +39,19 @@ public class HudSceneTests : GameTest
         Assert.True(StandIn.RunUntil(() => tree == null, 2));
     }
 
-    [Fact] // J20: the blaster is the primary, no special: toggling before owning one keeps it firing, cycling skips it
+    [Fact] // J20: the blaster is the primary, no special: toggling before owning one keeps it firing, cycling skips it; the icon shows once one is found
     public void TheBlasterIsNoSpecial()
     {
         var p = Start();
         Tap("ToggleSpecial");
         Tap("Fire");
         Assert.NotNull(Object.FindObjectOfType<Bullet>());
+        Assert.False(p.weapons.hud.gameObject.activeSelf);
         var spread = SpecialGun("Spread");
         p.weapons.FoundWeapon("Spread");
         Tap("SpecialRight");
         Assert.Same(spread, p.weapons.gun);
+        Assert.True(p.weapons.hud.gameObject.activeSelf);
     }
 
     [Fact] // J25: a line by the shopkeeper shows its name and portrait

@@ -53,7 +53,17 @@ namespace UnityEngine
             contacts.Clear();
             anyNoDetect = false;
             registry.Clear();
+            Array.Clear(ignoredLayers, 0, 32);
         }
+
+        // The project's layer collision matrix: layers set apart never collide or trigger each other.
+        static readonly int[] ignoredLayers = new int[32];
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore) { ignoredLayers[layer1] |= 1 << layer2; ignoredLayers[layer2] |= 1 << layer1; }
+            else { ignoredLayers[layer1] &= ~(1 << layer2); ignoredLayers[layer2] &= ~(1 << layer1); }
+        }
+        internal static bool Ignored(int layer, Collider c) => (ignoredLayers[layer] & 1 << c.gameObject.layer) != 0;
 
         // Every collider made (prefabs and copies included); Live() filters it, which is cheaper than a scene search.
         internal static readonly List<Collider> registry = new List<Collider>();
@@ -174,7 +184,7 @@ namespace UnityEngine
                     if (!Touch(lo[i], hi[i], lo[j], hi[j])) continue;
                     Collider a = cols[i], b = cols[j];
                     // Colliders of one object or one rigidbody never meet each other.
-                    if ((object)a.gameObject == b.gameObject || rbs[i] != null && (object)rbs[i] == rbs[j]) continue;
+                    if ((object)a.gameObject == b.gameObject || rbs[i] != null && (object)rbs[i] == rbs[j] || Ignored(a.gameObject.layer, b)) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     // A trigger pair meets only when a side has a rigidbody (its own or a parent's) or is a CharacterController.
                     if (trigger && rbs[i] == null && rbs[j] == null && !(a is CharacterController) && !(b is CharacterController)) continue;

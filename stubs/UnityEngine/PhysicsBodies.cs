@@ -209,7 +209,7 @@ namespace UnityEngine
                 any = true;
             }
             if (!detectCollisions || !any) { transform.position += move; return; }
-            var obstacles = Physics.Obstacles(c => c.attachedRigidbody != this);
+            var obstacles = Physics.Obstacles(c => c.attachedRigidbody != this && !Physics.Ignored(gameObject.layer, c));
             Vector3 start = lo;
             foreach (int k in new[] { 1, 0, 2 })
             {
