@@ -127,8 +127,11 @@ public class BossWalker : BaseEnemy
         }
         alive = false;
 
-        // Second death calls are ignored by the alive check above.
-        StopCoroutine(bossCo);
+        // Second death calls are ignored by the alive check above; a boss never started has no routine.
+        if (bossCo != null)
+        {
+            StopCoroutine(bossCo);
+        }
         StopAllCoroutines();
 
         Player.main.freeze = true;

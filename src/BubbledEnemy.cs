@@ -49,9 +49,9 @@ public class BubbledEnemy : MonoBehaviour
             RoomEntity entity = e.GetComponent<RoomEntity>();
             entity.room = this.entity.room;
             entity.room.entities.Add(entity);
-            // OnSpawn is sent while the spawn is still inactive, before SetActive.
-            e.SendMessage("OnSpawn", SendMessageOptions.DontRequireReceiver);
+            // OnSpawn is sent once the spawn is active, as inactive objects get no messages.
             e.SetActive(true);
+            e.SendMessage("OnSpawn", SendMessageOptions.DontRequireReceiver);
             Destroy(gameObject);
         }
     }

@@ -116,8 +116,9 @@ public class Bullet : MonoBehaviour
 		}
 		if (!hitObjects.Contains(gameObject) || force)
 		{
-			// Shields hold a 1 s cooldown between hits on the same or new targets.
-			if (Shield && Time.time < lastHit + 1f)
+			// Shields hold a 1 s cooldown before hitting new targets; the timed re-hit of tracked
+			// ones (force) is paced by Update.
+			if (Shield && !force && Time.time < lastHit + 1f)
 			{
 				return false;
 			}

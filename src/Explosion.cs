@@ -26,23 +26,23 @@ public class Explosion : MonoBehaviour
         }
 
         cleanedUp = true;
-        if (Player.main == null)
-        {
-            return;
-        }
-
-        if (room != null && room.dark && Player.main.currentRoom == room)
-        {
-            Player.main.SetDarkness(true);
-        }
-
-        // activeCount is shared by every explosion, so vibration stops only when the last one
-        // ends.
+        // activeCount is shared by every explosion, so vibration stops, and a dark room darkens
+        // again, only when the last one ends.
         activeCount--;
         if (activeCount == 0)
         {
             Rewired.Player player = ReInput.players.GetPlayer(0);
             player.StopVibration();
+        }
+
+        if (Player.main == null)
+        {
+            return;
+        }
+
+        if (activeCount == 0 && room != null && room.dark && Player.main.currentRoom == room)
+        {
+            Player.main.SetDarkness(true);
         }
     }
 

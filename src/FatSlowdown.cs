@@ -6,6 +6,8 @@ public class FatSlowdown : MonoBehaviour
     /// This is tracked so a goo destroyed with the player inside still lifts the clamp.
     /// </summary>
     private bool playerInside;
+    // Shared by all patches, so the clamp is lifted only on leaving the last one that clamps.
+    private static int clampsInside;
     public float speedClamp = 0.8f;
 
     private void OnTriggerEnter(Collider col)
@@ -15,6 +17,7 @@ public class FatSlowdown : MonoBehaviour
             playerInside = true;
             if (speedClamp > 0)
             {
+                clampsInside++;
                 // Speed is capped at moveSpeed times speedClamp, e.g. 5 × 0.8 = 4; writing 0
                 // removes the cap.
                 Player.main.clampSpeed = Player.main.moveSpeed * speedClamp;
@@ -27,7 +30,7 @@ public class FatSlowdown : MonoBehaviour
         if (col.GetComponent<Player>() != null)
         {
             playerInside = false;
-            if (speedClamp > 0)
+            if (speedClamp > 0 && --clampsInside == 0)
             {
                 Player.main.clampSpeed = 0f;
             }
@@ -36,7 +39,7 @@ public class FatSlowdown : MonoBehaviour
 
     private void OnDestroy()
     {
-        if (playerInside && speedClamp > 0)
+        if (playerInside && speedClamp > 0 && --clampsInside == 0)
         {
             Player.main.clampSpeed = 0f;
         }

@@ -147,7 +147,7 @@ public class FinalSequence : MonoBehaviour {
 											var startRot = camera.transform.rotation;
 											LeanTween.value(camera, (float t)=>{
 												var dir = skull.position - camera.transform.position;
-												var targetRot = Quaternion.FromToRotation(camera.transform.forward, dir);
+												var targetRot = Quaternion.LookRotation(dir);
 												camera.transform.rotation = Quaternion.Lerp(startRot, targetRot, t);
 											}, 0, 1, 2).setOnComplete(()=>{
 												dialogue.PlayScript(scripts[6], ()=>{

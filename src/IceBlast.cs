@@ -61,7 +61,7 @@ public class IceBlast : MonoBehaviour
             var enemy = col.GetComponent<FreezableEnemy>();
             if (enemy != null)
             {
-                enemy.Freeze(4f);
+                enemy.Freeze(freezeTime);
             }
         }
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Pins the chosen position axes and rotation components to their values at Start.
+/// Pins the chosen position axes and rotation axes (Euler angles) to their values at Start.
 /// </summary>
 public class LockTransform : MonoBehaviour
 {
@@ -13,13 +13,13 @@ public class LockTransform : MonoBehaviour
     public bool rotationZ;
     
     private Vector3 startPosition;
-    private Quaternion startRotation;
+    private Vector3 startRotation;
 
     void Start()
     {
         // World space is captured, so a moving parent can't carry locked axes away.
         startPosition = transform.position;
-        startRotation = transform.rotation;
+        startRotation = transform.eulerAngles;
     }
 
     void Update()
@@ -33,7 +33,7 @@ public class LockTransform : MonoBehaviour
         if (positionZ) {
             transform.position = transform.position.WithZ(startPosition.z);
         }
-        var rot = transform.rotation;
+        var rot = transform.eulerAngles;
         if (rotationX) {
             rot.x = startRotation.x;
         }
@@ -43,6 +43,6 @@ public class LockTransform : MonoBehaviour
         if (rotationZ) {
             rot.z = startRotation.z;
         }
-        transform.rotation = rot;
+        transform.eulerAngles = rot;
     }
 }

@@ -36,8 +36,8 @@ public class OrderedSwitchPuzzle : MonoBehaviour {
 				SendMessage("Unlock", SendMessageOptions.DontRequireReceiver);
 				Player.main.PlaySound("secret");
 			} else {
-				// Step 1 plays tones[0], step 2 plays tones[1], and so on.
-				Player.main.PlaySound(tones[attempt.Count - 1]);
+				// Step 1 plays tones[0], step 2 plays tones[1], and so on, starting over past the last tone.
+				Player.main.PlaySound(tones[(attempt.Count - 1) % tones.Count]);
 			}
 		} else {
 			// A wrong first press is silent; a wrong later press plays err and restarts.

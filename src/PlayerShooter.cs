@@ -124,10 +124,9 @@ public class PlayerShooter : MonoBehaviour
             if(bullet != null)
                 bullet.Fire();
             RoomEntity e = obj.GetComponent<RoomEntity>();
-            if(e != null)
+            if(e != null && entity != null)
             {
-                // Assumes entity is set whenever the bullet carries a RoomEntity, so the bullet
-                // joins the shooter's room.
+                // The bullet joins the shooter's room; a shooter in no room leaves it in none.
                 e.room = entity.room;
                 entity.room.entities.Add(e);
             }

@@ -42,7 +42,10 @@ public class Respawnable : MonoBehaviour
         }
         else
         {
-            respawnerObj = GameObject.Instantiate(respawnerPrefab, transform.position, transform.rotation, transform.parent);
+            // Made under this inactive object and kept inactive, so its startup waits for the template too.
+            respawnerObj = GameObject.Instantiate(respawnerPrefab, transform.position, transform.rotation, transform);
+            respawnerObj.SetActive(false);
+            respawnerObj.transform.parent = transform.parent;
             respawnerObj.name = gameObject.name + "_Respawner";
             respawner = respawnerObj.GetComponent<Respawner>();
         }

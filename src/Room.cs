@@ -731,7 +731,11 @@ public class Room : MonoBehaviour
     void Lock()
     {
         locked = true;
-        Player.main.map.GetRoom(uuid).locked = true;
+        var room = Player.main.map.GetRoom(uuid);
+        if (room != null)
+        {
+            room.locked = true;
+        }
         foreach (Door d in doors)
         {
             d.Close();

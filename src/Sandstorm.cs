@@ -69,6 +69,7 @@ public class Sandstorm : MonoBehaviour
             if (!particles.isPlaying) {
                 particles.Play();
             }
+            StopAllCoroutines();
             StartCoroutine(fade(0, 1, transitionTime));
         }
     }
@@ -76,7 +77,8 @@ public class Sandstorm : MonoBehaviour
     public void EndStorm()
     {
         isActive = false;
-        // Fades out from the current level in half the fade-in time.
+        // Fades out from the current level in half the fade-in time, in place of a fade still running.
+        StopAllCoroutines();
         StartCoroutine(fade(level, 0, transitionTime / 2f));
     }
 
@@ -106,7 +108,7 @@ public class Sandstorm : MonoBehaviour
             material.SetColor("_TintColor", color);
             lastLevel = level;
             var emission = particles.emission;
-            emission.rateOverTimeMultiplier = level * 3000;
+            emission.rateOverTimeMultiplier = level * sandParticles;
             // Update sound
             audio.volume = soundMax * level;
             if (level == 0) {

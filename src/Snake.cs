@@ -180,7 +180,7 @@ public class Snake : MonoBehaviour {
     public void MoveHeadAndLookAt(Vector3 vel, Vector3 lookAt) {
         parts[0].transform.Translate(vel, Space.World);
         parts[0].transform.LookAt(lookAt.WithY(parts[0].transform.position.y), Vector3.up);
-        if (Time.time >= nextSample && parts[0].transform.position != lastPosition) {
+        if (Time.time >= nextSample && parts[0].transform.localPosition != lastPosition) {
             TakeSample();
         }
         FollowHead();
@@ -205,7 +205,7 @@ public class Snake : MonoBehaviour {
         // Destroyed parts are dropped first so FollowHead never touches a missing transform.
         RemoveDestroyed();
         if (onPath || followHead) {
-            if (Time.time >= nextSample && parts[0].transform.position != lastPosition) {
+            if (Time.time >= nextSample && parts[0].transform.localPosition != lastPosition) {
                 TakeSample();
             }
             if (onPath && Vector3.Distance(parts[0].transform.position, pathEnd) < 0.1f) {

@@ -30,6 +30,8 @@ public class SpriteAnimator : MonoBehaviour {
 
 	private void OnDisable() {
 		if (co != null) StopCoroutine(co);
+		// A oneshot cut off here is over, so the loop restarted on enable runs.
+		playingOneshot = false;
 	}
 	
 	private void OnDestroy() {
@@ -119,7 +121,12 @@ public class SpriteAnimator : MonoBehaviour {
 			if (i == 0) {
 				break;
 			}
-			yield return new WaitForSeconds(1.0f / fps);
+			// Held here while paused, as the loop is; a rate of zero taken while paused plays at the
+			// rate restored by Unpause.
+			while (paused) {
+				yield return new WaitForEndOfFrame();
+			}
+			yield return new WaitForSeconds(1.0f / (fps > 0 ? fps : this.fps));
 		}
 		playingOneshot = false;
 		cb();

@@ -107,12 +107,16 @@ public class UltAttack : MonoBehaviour
 		}
 
 		GameObject boss = Player.main.currentRoom.bossObj;
-		// An enemy whose collider is on itself gets its death from the call below, once.
+		// An enemy whose collider is on itself gets its death from the call below, once; the boss
+		// gets neither.
 		if(enemy != null && enemy.gameObject != boss && enemy.gameObject != col.gameObject)
 		{
 			enemy.SendMessage("OnDeath", SendMessageOptions.DontRequireReceiver);
 		}
-		col.gameObject.SendMessage("OnDeath", SendMessageOptions.DontRequireReceiver);
+		if(col.gameObject != boss)
+		{
+			col.gameObject.SendMessage("OnDeath", SendMessageOptions.DontRequireReceiver);
+		}
 		col.gameObject.SendMessage("OnBreak", SendMessageOptions.DontRequireReceiver);
 		col.gameObject.SendMessage("OnExplode", SendMessageOptions.DontRequireReceiver);
 	}

@@ -18,9 +18,9 @@ public class WeaponPickup : MonoBehaviour {
             } else {
                 Player.main.PlaySound("upgrade");
             }
-            Player.main.weapons.FoundWeapon(name, true);
-            // Refills the ammo to its maximum.
+            // Refills the ammo to its maximum first, so the found weapon is switched on.
             Player.main.ammo = Player.main.ammoPoints;
+            Player.main.weapons.FoundWeapon(name, true);
             Player.main.checkpointable = true;
             Player.main.currentRoom.SendMessage("OnUpgradePickup", SendMessageOptions.DontRequireReceiver);
             SendMessage("Tombstone", SendMessageOptions.DontRequireReceiver);

@@ -45,18 +45,17 @@ public class WeaponSelector : MonoBehaviour {
         // has not been found; Right then wraps to index 0 and Left goes to the last found gun.
         int i = foundGuns.IndexOf (gun);
 
-        if (input.GetButtonDown ("SpecialLeft")) {
+        // With no found guns there is nothing to switch to.
+        if (input.GetButtonDown ("SpecialLeft") && foundGuns.Count > 0) {
             int prev = i - 1;
             if (prev < 0) {
-                // With no found guns this leaves prev at -1 and the indexer below throws; weapon
-                // switching assumes at least one found gun.
                 prev = foundGuns.Count - 1;
             }
             Player.main.PlaySound ("switch");
             SelectWeapon (foundGuns [prev].gameObject.name);
         }
 
-        if (input.GetButtonDown ("SpecialRight")) {
+        if (input.GetButtonDown ("SpecialRight") && foundGuns.Count > 0) {
             int next = i + 1;
             if (next >= foundGuns.Count) {
                 next = 0;

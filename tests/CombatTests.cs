@@ -169,6 +169,19 @@ public class CombatTests : GameTest
     }
 
     [Fact]
+    public void ShieldBulletKeepsHittingTheEnemyItHolds()
+    {
+        Start();
+        var shield = InRoom("Shield", new Vector3(10, 1, 10), new Vector3(8, 8, 8), true);
+        Add<Rigidbody>(shield, r => r.isKinematic = true);
+        Add<Bullet>(shield, b => b.Shield = true);
+        Run(1.1f); // past the cooldown its touch of the room started
+        var enemy = Foe(new Vector3(10, 1, 10), 50);
+        Run(1.1f);
+        Assert.Equal(47, enemy.health); // hit on entry, then again every 0.5 s
+    }
+
+    [Fact]
     public void FlamethrowerBurnsAnEnemyToDeath()
     {
         var player = Start();

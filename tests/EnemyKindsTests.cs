@@ -54,6 +54,30 @@ public class EnemyKindsTests : GameTest
         Assert.Equal((false, 4f, 0), (seeker.enabled, body.height, go.layer));
     }
 
+    [Fact] // J43: an animator switched off mid-oneshot loops again when back on; a oneshot asked for while paused plays on unpause.
+    public void AnimatorLoopsAfterACutOneshotAndPlaysOneshotsAfterAPause()
+    {
+        Boot();
+        var go = Obj("Animated", RoomA.sector.transform);
+        go.SetActive(false);
+        var anim = Anim(go);
+        go.SetActive(true);
+        var renderer = anim.GetComponent<SpriteRenderer>();
+        anim.PlayOneshot(new[] { Art("o0"), Art("o1") });
+        anim.gameObject.SetActive(false);
+        anim.gameObject.SetActive(true);
+        Run(0.2f);
+        Assert.StartsWith("a", renderer.sprite.name);
+        bool done = false;
+        anim.Pause();
+        anim.PlayOneshot(new[] { Art("o0"), Art("o1") }, () => done = true);
+        Run(0.5f);
+        Assert.False(done);
+        anim.Unpause();
+        Run(0.5f);
+        Assert.True(done);
+    }
+
     [Fact] // J43: a speyeder winds up for 0.5 s, leaps at the player, bites once and dies with no drop.
     public void SpeyederLeapsBitesAndDies()
     {

@@ -156,6 +156,20 @@ public class EnemyTests : GameTest
         Add<Bullet>(g, b => { b.EnemyBullet = true; b.FireForce = 10; });
     });
 
+    [Fact] // J44: a shooter in no room fires its whole volley; its bullets join no room.
+    public void ShooterInNoRoomFiresItsWholeVolley()
+    {
+        Boot();
+        var go = Obj("Gun", RoomA.sector.transform, new Vector3(0, 1, 12));
+        go.SetActive(false);
+        var shooter = Add<PlayerShooter>(go, s => { s.muzzle = go.transform; s.bulletPrefab = EnemyShot(); s.autoShoot = false; s.shotsFired = 2; });
+        go.SetActive(true);
+        shooter.StartCoroutine(shooter.Shoot());
+        Run(0.1f);
+        Assert.Equal(2, Count("EnemyShot"));
+        Assert.False(shooter.shooting);
+    }
+
     [Fact] // J44: a turret fires into its room; shot down it leaves a wreck, stops firing, drops and reports the kill.
     public void TurretShootsThenLeavesAWreck()
     {
@@ -267,6 +281,22 @@ public class EnemyTests : GameTest
         Assert.Empty(respawner.spawned);
     }
 
+    [Fact] // J46: a respawner made from a prefab takes the enemy as its template and spawns copies of it.
+    public void RespawnerFromAPrefabTakesTheEnemyAsItsTemplate()
+    {
+        Boot();
+        var go = Foe("Respawned", RoomA, new Vector3(0, 1, 12));
+        Add<Enemy>(go);
+        Add<Respawnable>(go, r => r.respawnerPrefab = Prefab("Respawner", g => { Add<RoomEntity>(g, e => e.uuid = "respawner"); Add<Respawner>(g); }));
+        go.SetActive(true);
+        var respawner = go.transform.parent.GetComponent<Respawner>();
+        Assert.Same(go, respawner.prefab);
+        respawner.GetComponent<RoomEntity>().room = RoomA;
+        respawner.SendMessage("OnRoomEnter");
+        Run(0.1f);
+        Assert.StartsWith("Respawned", Assert.Single(respawner.spawned).name);
+    }
+
     [Fact] // J46: a rising bubble becomes its enemy up high; a shot bubble counts as a kill.
     public void BubbleBecomesAnEnemyOrCountsAsAKill()
     {
@@ -311,6 +341,37 @@ public class EnemyTests : GameTest
         Assert.True(walker == null);
         Assert.False(room.locked);
         Assert.Contains("boss-walker", GameManager.main.tombstones);
+    }
+
+    [Fact] // J47: a walker no message started (no miniboss, woken without the warning) still dies when shot down.
+    public void WalkerKilledBeforeItsStartStillDies()
+    {
+        Boot();
+        var walker = BossRoom(RoomA.sector, new Vector3(0, 0, -104));
+        StandIn.Frame();
+        walker.gameObject.SetActive(true);
+        StandIn.Frame();
+        walker.SendMessage("OnHit", 3f);
+        Run(2.1f);
+        Assert.True(walker == null);
+    }
+
+    [Fact] // J47, J22: the ult's waves spare the woken boss its death, even with its collider on itself; it takes 100 damage.
+    public void UltTakesAHundredFromTheBoss()
+    {
+        var player = Boot();
+        var walker = BossRoom(RoomA.sector, new Vector3(0, 0, -104));
+        walker.hitPoints = 300;
+        var room = walker.GetComponentInParent<Room>();
+        StandIn.Frame();
+        room.SendMessage("OnRoomEnter");
+        Run(5.1f);
+        player.currentRoom = room;
+        walker.transform.position = new Vector3(0, 1, 20);
+        player.ult = player.ultPoints;
+        Tap("Ult");
+        Assert.True(StandIn.RunUntil(() => !player.ultAttack.gameObject.activeSelf, 10));
+        Assert.Equal(200, walker.health);
     }
 
     [Fact] // J48: a shot-down core explodes for 2 s, is counted, reveals the room's teleporter and finishes the room.

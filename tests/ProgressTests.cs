@@ -272,6 +272,10 @@ public class ProgressTests : GameTest
         Assert.True(ship.gameObject.activeInHierarchy);
         Walk("MoveX", 1, () => ship.transform.position.x > 21, 2);
         Assert.True(Walk("MoveY", 1, () => ship.freezeMove, 10));
+        var black = game.GetComponent<FinalSequence>().black;
+        Assert.True(StandIn.RunUntil(() => black.color.a > 0, 60)); // the camera has turned toward the skull
+        var camera = game.transform.Find("Common/Camera");
+        Assert.InRange(Vector3.Angle(camera.forward, game.transform.Find("Final/Skull").position - camera.position), 0, 1);
         Assert.True(StandIn.RunUntil(() => SceneManager.GetActiveScene().name == "Ending", 60));
     }
 }

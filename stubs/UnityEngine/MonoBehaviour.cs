@@ -25,7 +25,11 @@ namespace UnityEngine
             c.Step();
             return c;
         }
-        public void StopCoroutine(Coroutine routine) => routine?.Stop();
+        public void StopCoroutine(Coroutine routine)
+        {
+            if (routine == null) throw new System.NullReferenceException("routine is null");
+            routine.Stop();
+        }
         public void StopCoroutine(IEnumerator routine)
         {
             foreach (var c in StandIn.coroutines.ToArray()) if (c.owner == this && c.root == routine) c.Stop();

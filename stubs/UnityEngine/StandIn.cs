@@ -44,6 +44,8 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            // The closing game's objects get OnDisable and OnDestroy, as in the engine, so the counts its scripts share settle.
+            foreach (var go in objects.ToArray()) if (go.InScene && go.transform.parent == null) Safe(() => Object.DestroyImmediate(go));
             foreach (var go in objects)
             {
                 go.destroyed = true;
