@@ -27,8 +27,8 @@ public class GameManager : MonoBehaviour
     Action<bool> minigameCb;
 
     /// <summary>
-    /// Only one minigame can run at a time. The player stays frozen and this manager stays inactive
-    /// until FinishMinigame runs.
+    /// Only one minigame can run at a time. The player is frozen while its scene loads; from then on
+    /// this manager, with the walking player under it, stays inactive until FinishMinigame runs.
     /// </summary>
     public void StartMinigame(Action<bool> cb)
     {
