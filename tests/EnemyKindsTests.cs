@@ -64,8 +64,8 @@ public class EnemyKindsTests : GameTest
         go.SetActive(true);
         var renderer = anim.GetComponent<SpriteRenderer>();
         anim.PlayOneshot(new[] { Art("o0"), Art("o1") });
-        anim.gameObject.SetActive(false);
-        anim.gameObject.SetActive(true);
+        go.SetActive(false);
+        go.SetActive(true);
         Run(0.2f);
         Assert.StartsWith("a", renderer.sprite.name);
         bool done = false;
