@@ -6,7 +6,7 @@ using Xunit;
 using static Scenes;
 using Object = UnityEngine.Object;
 
-/// <summary>J19-J22: the gun and its bullets, special weapons, the flamethrower, the ult.</summary>
+/// <summary>The gun and its bullets, special weapons, the flamethrower, the ult.</summary>
 public class CombatTests : GameTest
 {
     /// <summary>Boots, then waits past the gun's hold delay (no shot in the first 0.1 s of play).</summary>

@@ -15,7 +15,7 @@ public class DialogueTests : GameTest
         return Scenes.Add<DialogueCall>(go, c => c.primaryScript = Scenes.Script("ship\nCome in, pilot."));
     }
 
-    [Fact] // J14
+    [Fact]
     public void ScriptTypesWordsWithPortraitsThenCallsBack()
     {
         var player = Boot();
@@ -43,7 +43,7 @@ public class DialogueTests : GameTest
         Assert.False(d.isPlaying || player.lockMove);
     }
 
-    [Theory] // J14: [[ICON]] over its dash, wording by device
+    [Theory] // [[ICON]] over its dash, wording by device
     [InlineData(ControllerType.Keyboard, "PRESS - KEYS ---", "fire-key")]
     [InlineData(ControllerType.Joystick, "PRESS - BUTTONS -", "fire-pad")]
     public void IconsAndWordingFollowTheLastDevice(ControllerType device, string shown, string sprite)
@@ -62,7 +62,7 @@ public class DialogueTests : GameTest
         Assert.Equal(new Vector2(-54.5f, 13), icon.GetComponent<RectTransform>().anchoredPosition);
     }
 
-    [Theory] // J14: a word that spans lines
+    [Theory] // a word that spans lines
     [InlineData("One\nTwo\nThree", "ONE\nTWO\nTHREE")]
     [InlineData("Yes\\n\\nNo", "YES\n\nNO")]
     public void EveryLineOfAWordIsKept(string text, string shown)
@@ -74,7 +74,7 @@ public class DialogueTests : GameTest
         Assert.Equal(shown, Line(d).text);
     }
 
-    [Fact] // J14: holding AnswerCall skips to the end; the next script types again
+    [Fact] // holding AnswerCall skips to the end; the next script types again
     public void LongAnswerCallSkipsAndTheNextScriptTypesAgain()
     {
         var d = Boot().dialogue;
@@ -92,7 +92,7 @@ public class DialogueTests : GameTest
         Assert.Equal("ONE", Line(d).text);
     }
 
-    [Fact] // J15
+    [Fact]
     public void AnsweredCallPlaysThenIsTombstoned()
     {
         var player = Boot();
@@ -112,7 +112,7 @@ public class DialogueTests : GameTest
         Assert.Contains("call-1", GameManager.main.tombstones);
     }
 
-    [Theory] // J15: the alternate script, or no call when the cancel condition is gone
+    [Theory] // the alternate script, or no call when the cancel condition is gone
     [InlineData(false, "OTHER")]
     [InlineData(true, "")]
     public void CallPlaysTheAlternateOrIsCancelled(bool cancelable, string shown)
@@ -129,7 +129,7 @@ public class DialogueTests : GameTest
         Assert.Equal(shown, Line(player.dialogue).text);
     }
 
-    [Theory] // J15: the call stays with repeat, or with room when the player left
+    [Theory] // the call stays with repeat, or with room when the player left
     [InlineData(true, false)]
     [InlineData(false, true)]
     public void CallStaysWhenRepeatOrThePlayerLeft(bool repeat, bool room)
@@ -146,7 +146,7 @@ public class DialogueTests : GameTest
         Assert.Empty(GameManager.main.tombstones);
     }
 
-    [Fact] // J15: Room.pendingCall
+    [Fact] // Room.pendingCall
     public void PendingCallRingsWhenTheRoomIsCleared()
     {
         var player = Boot();
@@ -156,7 +156,7 @@ public class DialogueTests : GameTest
         Assert.True(player.cell.activeSelf);
     }
 
-    [Fact] // J15, J28, J48: Sector.TryFirstCore and ColorKeyCall play the Game scene's story calls
+    [Fact] // Sector.TryFirstCore and ColorKeyCall play the Game scene's story calls
     public void StoryCallsPlayForTheFirstCoreAndTheLatestKey()
     {
         var player = Boot();

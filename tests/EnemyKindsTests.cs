@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Scenes;
 
-// J43-J47, J51: the enemy kinds and relays EnemyTests leaves out, in Sector1's room A after boot.
+// The enemy kinds and relays EnemyTests leaves out, in Sector1's room A after boot.
 public class EnemyKindsTests : GameTest
 {
     static Room RoomA => Player.main.currentRoom;
@@ -19,7 +19,7 @@ public class EnemyKindsTests : GameTest
         return Add<SpriteAnimator>(t.gameObject, a => a.frames = new[] { Art("a0"), Art("a1") });
     }
 
-    [Fact] // J43: a globos heads at the player at its own height, hits them and turns back onto a 45-degree heading.
+    [Fact] // a globos heads at the player at its own height, hits them and turns back onto a 45-degree heading.
     public void GlobosChargesHitsAndTurnsBack()
     {
         var player = Boot();
@@ -33,7 +33,7 @@ public class EnemyKindsTests : GameTest
         Assert.True(Vector3.Dot(go.transform.forward, player.transform.position - go.transform.position) < 0);
     }
 
-    [Fact] // J43: a wob switched up stretches and seeks; on reaching the player it bites and shrinks back to bouncing.
+    [Fact] // a wob switched up stretches and seeks; on reaching the player it bites and shrinks back to bouncing.
     public void WobStretchesSeeksAndShrinksBack()
     {
         var player = Boot();
@@ -54,7 +54,7 @@ public class EnemyKindsTests : GameTest
         Assert.Equal((false, 4f, 0), (seeker.enabled, body.height, go.layer));
     }
 
-    [Fact] // J43: an animator switched off mid-oneshot loops again when back on; a oneshot asked for while paused plays on unpause.
+    [Fact] // an animator switched off mid-oneshot loops again when back on; a oneshot asked for while paused plays on unpause.
     public void AnimatorLoopsAfterACutOneshotAndPlaysOneshotsAfterAPause()
     {
         Boot();
@@ -78,7 +78,7 @@ public class EnemyKindsTests : GameTest
         Assert.True(done);
     }
 
-    [Fact] // J43: a speyeder winds up for 0.5 s, leaps at the player, bites once and dies with no drop.
+    [Fact] // a speyeder winds up for 0.5 s, leaps at the player, bites once and dies with no drop.
     public void SpeyederLeapsBitesAndDies()
     {
         var player = Boot();
@@ -98,7 +98,7 @@ public class EnemyKindsTests : GameTest
         Assert.Equal(0, Count("Gem"));
     }
 
-    [Fact] // J43: a worm pops up (hittable) within 12, bites within 8, and hides again when the player leaves.
+    [Fact] // a worm pops up (hittable) within 12, bites within 8, and hides again when the player leaves.
     public void WormPopsUpBitesAndHides()
     {
         var player = Boot();
@@ -115,7 +115,7 @@ public class EnemyKindsTests : GameTest
         Assert.True(player.transform.position.z < -1.9f);
     }
 
-    [Fact] // J43: a fractal fly's copy joins its room and slides off inside the room's bounds; an inactive fly makes none.
+    [Fact] // a fractal fly's copy joins its room and slides off inside the room's bounds; an inactive fly makes none.
     public void FractalFlyCopiesIntoItsRoom()
     {
         Boot();
@@ -134,7 +134,7 @@ public class EnemyKindsTests : GameTest
         Assert.Equal(1, Count("Copy"));
     }
 
-    [Fact] // J43: an eye wall spawns one eye when the player crosses its ray, and re-arms only once regrown and the eye is gone.
+    [Fact] // an eye wall spawns one eye when the player crosses its ray, and re-arms only once regrown and the eye is gone.
     public void EyeWallSpawnsAnEyeAndReArms()
     {
         Boot();
@@ -152,7 +152,7 @@ public class EnemyKindsTests : GameTest
         Assert.Contains(RoomA.entities, e => e != null && e.gameObject == wall.lastEye);
     }
 
-    [Fact] // J44: a fire cannon turns its side to a player off its right axis, swells as a telegraph, then roars and fires.
+    [Fact] // a fire cannon turns its side to a player off its right axis, swells as a telegraph, then roars and fires.
     public void FireCannonTelegraphsAndFires()
     {
         Boot();
@@ -173,7 +173,7 @@ public class EnemyKindsTests : GameTest
         Assert.Equal(Vector3.one, go.transform.localScale);
     }
 
-    [Fact] // J44: a volley holds while the shooter is disabled, goes on when enabled, and a disarm stops the rest.
+    [Fact] // a volley holds while the shooter is disabled, goes on when enabled, and a disarm stops the rest.
     public void VolleyHoldsWhileDisabledAndStopsOnDisarm()
     {
         Boot();
@@ -193,7 +193,7 @@ public class EnemyKindsTests : GameTest
         Assert.Equal(2, Count("EnemyShot"));
     }
 
-    [Fact] // J45: a shot eel clinks and chases with aggro sprites for aggroTime; it speeds up as parts go and dies alone.
+    [Fact] // a shot eel clinks and chases with aggro sprites for aggroTime; it speeds up as parts go and dies alone.
     public void EelHeadAggroSpeedAndDeath()
     {
         Boot();
@@ -235,7 +235,7 @@ public class EnemyKindsTests : GameTest
         Assert.Equal(3, Count("Gem"));
     }
 
-    [Fact] // J46/J51: a thrown capsule, and a mouth told of a landing by its collision proxy, each become their enemy at y = 0.
+    [Fact] // a thrown capsule, and a mouth told of a landing by its collision proxy, each become their enemy at y = 0.
     public void CapsuleAndMouthLandAsEnemies()
     {
         Boot();
@@ -258,7 +258,7 @@ public class EnemyKindsTests : GameTest
         Assert.Contains(RoomA.entities, e => e != null && e.name.StartsWith("Spat") && e.transform.position == new Vector3(-5, 0, 5));
     }
 
-    [Fact] // J47: the octo starts on entry with the boss bar, drops a dropper every 3 s; its death explodes, pays out and finishes.
+    [Fact] // the octo starts on entry with the boss bar, drops a dropper every 3 s; its death explodes, pays out and finishes.
     public void BossOctoDropsDroppersThenDies()
     {
         var player = Boot();
@@ -285,7 +285,7 @@ public class EnemyKindsTests : GameTest
         Assert.Contains("Octo", GameManager.main.tombstones);
     }
 
-    [Fact] // J51: a stopped particle stream tells its bubble set through its proxy, and the set moves and plays again.
+    [Fact] // a stopped particle stream tells its bubble set through its proxy, and the set moves and plays again.
     public void ParticleStopProxyReplaysTheBubbleSet()
     {
         Boot();

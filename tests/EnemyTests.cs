@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static Scenes;
 
-// J42-J48: enemies, spawning, bosses and cores, in Sector1's rooms after boot.
+// Enemies, spawning, bosses and cores, in Sector1's rooms after boot.
 public class EnemyTests : GameTest
 {
     static Room RoomA => Player.main.currentRoom;
@@ -22,7 +22,7 @@ public class EnemyTests : GameTest
         return c;
     }
 
-    [Fact] // J42: the player's shots kill room B's enemy: a gem drops into the room, the kill unlocks it.
+    [Fact] // the player's shots kill room B's enemy: a gem drops into the room, the kill unlocks it.
     public void ShotEnemyDropsLootAndUnlocksItsRoom()
     {
         var player = Boot();
@@ -37,7 +37,7 @@ public class EnemyTests : GameTest
         Assert.Contains("enemy-b", GameManager.main.tombstones);
     }
 
-    [Fact] // J42: a freeze swaps the material and stops the seeker; hits count double; the thaw restores both.
+    [Fact] // a freeze swaps the material and stops the seeker; hits count double; the thaw restores both.
     public void FrozenEnemyTakesDoubleDamageThenThaws()
     {
         Boot();
@@ -58,7 +58,7 @@ public class EnemyTests : GameTest
         Assert.True(seeker.enabled);
     }
 
-    [Fact] // J42: a hit flashes the sprites for 0.08 s.
+    [Fact] // a hit flashes the sprites for 0.08 s.
     public void HitFlashesTheSprite()
     {
         Boot();
@@ -73,7 +73,7 @@ public class EnemyTests : GameTest
         Assert.StartsWith("skin", sprite.sharedMaterial.name);
     }
 
-    [Fact] // J42: FloatingNub takes its hitPoints (it skipped BaseEnemy.Start, so one hit killed it).
+    [Fact] // FloatingNub takes its hitPoints (it skipped BaseEnemy.Start, so one hit killed it).
     public void FloatingNubSurvivesAHitBelowItsHitPoints()
     {
         Boot();
@@ -87,7 +87,7 @@ public class EnemyTests : GameTest
         Assert.Equal(2, nub.health);
     }
 
-    [Fact] // J42/J43: a seeking Nub walks up to the player, hurts them once and dies with no drop.
+    [Fact] // a seeking Nub walks up to the player, hurts them once and dies with no drop.
     public void NubSeeksThePlayerHurtsAndDiesWithoutDrop()
     {
         var player = Boot();
@@ -101,7 +101,7 @@ public class EnemyTests : GameTest
         Assert.Equal(0, Count("Gem"));
     }
 
-    [Fact] // J43: a bouncer running into the player attacks and turns 135-225 degrees onto a 45-degree heading.
+    [Fact] // a bouncer running into the player attacks and turns 135-225 degrees onto a 45-degree heading.
     public void BouncerHitsThePlayerAndTurnsOnEightHeadings()
     {
         var player = Boot();
@@ -116,7 +116,7 @@ public class EnemyTests : GameTest
         Assert.InRange(Mathf.Abs(Mathf.DeltaAngle(180, yaw)), 135, 180);
     }
 
-    [Fact] // J43: a slider runs into a wall, snaps to it and slides back.
+    [Fact] // a slider runs into a wall, snaps to it and slides back.
     public void SliderReversesAtAWall()
     {
         Boot();
@@ -131,7 +131,7 @@ public class EnemyTests : GameTest
         Assert.InRange(go.transform.position.x, 0, 9.5f);
     }
 
-    [Fact] // J43: a trap at rest stays put (it went NaN on its first frame), charges on Trigger and returns home.
+    [Fact] // a trap at rest stays put (it went NaN on its first frame), charges on Trigger and returns home.
     public void TrapRestsChargesAndReturnsHome()
     {
         Boot();
@@ -156,7 +156,7 @@ public class EnemyTests : GameTest
         Add<Bullet>(g, b => { b.EnemyBullet = true; b.FireForce = 10; });
     });
 
-    [Fact] // J44: a shooter in no room fires its whole volley; its bullets join no room.
+    [Fact] // a shooter in no room fires its whole volley; its bullets join no room.
     public void ShooterInNoRoomFiresItsWholeVolley()
     {
         Boot();
@@ -170,7 +170,7 @@ public class EnemyTests : GameTest
         Assert.False(shooter.shooting);
     }
 
-    [Fact] // J44: a turret fires into its room; shot down it leaves a wreck, stops firing, drops and reports the kill.
+    [Fact] // a turret fires into its room; shot down it leaves a wreck, stops firing, drops and reports the kill.
     public void TurretShootsThenLeavesAWreck()
     {
         Boot();
@@ -197,7 +197,7 @@ public class EnemyTests : GameTest
         Assert.True(Count("EnemyShot") <= shots);
     }
 
-    [Fact] // J44: the clam clinks while shut and takes damage only while open, between pre- and post-shoot.
+    [Fact] // the clam clinks while shut and takes damage only while open, between pre- and post-shoot.
     public void ClamTakesDamageOnlyWhileOpen()
     {
         Boot();
@@ -217,7 +217,7 @@ public class EnemyTests : GameTest
         Assert.False(shooter.shooting);
     }
 
-    [Fact] // J46: a spawner in a locked room spawns its limit into the room under a fade column, then stops.
+    [Fact] // a spawner in a locked room spawns its limit into the room under a fade column, then stops.
     public void SpawnerFillsALockedRoom()
     {
         Boot();
@@ -237,7 +237,7 @@ public class EnemyTests : GameTest
         Assert.Null(go.transform.Find("Fade(Clone)"));
     }
 
-    [Fact] // J46: a drop falls from above and the enemy appears at y = 0 in the room.
+    [Fact] // a drop falls from above and the enemy appears at y = 0 in the room.
     public void EnemyDropLandsAnEnemy()
     {
         Boot();
@@ -256,7 +256,7 @@ public class EnemyTests : GameTest
         Assert.Equal(new Vector3(5, 0, 5), enemy.transform.position);
     }
 
-    [Fact] // J46: a respawnable enemy comes back on each entry, is cleared on exit, and stays dead when the player steps back.
+    [Fact] // a respawnable enemy comes back on each entry, is cleared on exit, and stays dead when the player steps back.
     public void RespawnerRespawnsOnEntryUnlessKilledAndSteppingBack()
     {
         var player = Boot();
@@ -281,7 +281,7 @@ public class EnemyTests : GameTest
         Assert.Empty(respawner.spawned);
     }
 
-    [Fact] // J46: a respawner made from a prefab takes the enemy as its template and spawns copies of it.
+    [Fact] // a respawner made from a prefab takes the enemy as its template and spawns copies of it.
     public void RespawnerFromAPrefabTakesTheEnemyAsItsTemplate()
     {
         Boot();
@@ -297,7 +297,7 @@ public class EnemyTests : GameTest
         Assert.StartsWith("Respawned", Assert.Single(respawner.spawned).name);
     }
 
-    [Fact] // J46: a rising bubble becomes its enemy up high; a shot bubble counts as a kill.
+    [Fact] // a rising bubble becomes its enemy up high; a shot bubble counts as a kill.
     public void BubbleBecomesAnEnemyOrCountsAsAKill()
     {
         Boot();
@@ -318,7 +318,7 @@ public class EnemyTests : GameTest
         Assert.False(RoomA.locked);
     }
 
-    [Fact] // J47: the boss room warns, wakes the walker 5 s later with the boss bar; its death frees the room.
+    [Fact] // the boss room warns, wakes the walker 5 s later with the boss bar; its death frees the room.
     public void BossRoomWarnsThenTheWalkerFightsAndDies()
     {
         var player = Boot();
@@ -343,7 +343,7 @@ public class EnemyTests : GameTest
         Assert.Contains("boss-walker", GameManager.main.tombstones);
     }
 
-    [Fact] // J47: a walker no message started (no miniboss, woken without the warning) still dies when shot down.
+    [Fact] // a walker no message started (no miniboss, woken without the warning) still dies when shot down.
     public void WalkerKilledBeforeItsStartStillDies()
     {
         Boot();
@@ -356,7 +356,7 @@ public class EnemyTests : GameTest
         Assert.True(walker == null);
     }
 
-    [Fact] // J47, J22: the ult's waves spare the woken boss its death, even with its collider on itself; it takes 100 damage.
+    [Fact] // the ult's waves spare the woken boss its death, even with its collider on itself; it takes 100 damage.
     public void UltTakesAHundredFromTheBoss()
     {
         var player = Boot();
@@ -374,7 +374,7 @@ public class EnemyTests : GameTest
         Assert.Equal(200, walker.health);
     }
 
-    [Fact] // J48: a shot-down core explodes for 2 s, is counted, reveals the room's teleporter and finishes the room.
+    [Fact] // a shot-down core explodes for 2 s, is counted, reveals the room's teleporter and finishes the room.
     public void CoreDeathCountsRevealsTeleporterAndFinishesRoom()
     {
         var player = Boot();
@@ -396,7 +396,7 @@ public class EnemyTests : GameTest
         Assert.True(go == null);
     }
 
-    [Theory] // J48: the core wall replays taken cores' deaths; with four it explodes and plays the fourth core call.
+    [Theory] // the core wall replays taken cores' deaths; with four it explodes and plays the fourth core call.
     [InlineData(3)]
     [InlineData(4)]
     public void CoreWallOpensAtFourCores(int taken)
@@ -422,7 +422,7 @@ public class EnemyTests : GameTest
         Assert.Equal(taken == 4 ? "ALL" : "", player.dialogue.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text);
     }
 
-    [Fact] // J45: the snake's parts trail the head's sampled path at minDistance steps.
+    [Fact] // the snake's parts trail the head's sampled path at minDistance steps.
     public void SnakePartsTrailTheHead()
     {
         Boot();

@@ -5,7 +5,7 @@ using Xunit;
 
 public class ExampleTests : GameTest
 {
-    [Fact] // issue 5: the start plays the game from the title; each step is read back from the game
+    [Fact] // the start plays the game from the title; each step is read back from the game
     public void ExampleShowsWhatTheGameDid()
     {
         var output = new StringWriter();

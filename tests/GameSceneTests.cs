@@ -7,7 +7,7 @@ using static Scenes;
 /// and the sector corridor a new game starts in.</summary>
 public class GameSceneTests : GameTest
 {
-    [Fact] // issue 16, J26, J27: the minigame runs with the walking player switched off; its turret fires and gems play on the ship
+    [Fact] // the minigame runs with the walking player switched off; its turret fires and gems play on the ship
     public void TerminalMinigameRunsWhileTheWalkingPlayerIsSwitchedOff()
     {
         var p = Boot();
@@ -33,7 +33,7 @@ public class GameSceneTests : GameTest
         Assert.False(p.freeze || p.terminalScreen.activeSelf);
     }
 
-    [Fact] // J43, issue 17.3: a trap's ray at height 6 meets the player's body, not its attractor, and the trap charges
+    [Fact] // a trap's ray at height 6 meets the player's body, not its attractor, and the trap charges
     public void TrapChargesAtThePlayerInItsRay()
     {
         var p = Boot();
@@ -45,7 +45,7 @@ public class GameSceneTests : GameTest
         Assert.True(StandIn.RunUntil(() => trap.attacking, 1));
     }
 
-    [Fact] // J1, J6, J9, issue 17.11: a new game's first steps (Boot walks them) leave the sector corridor into room A
+    [Fact] // a new game's first steps (Boot walks them) leave the sector corridor into room A
     public void NewGameStepsFromTheSectorCorridorIntoRoomA()
     {
         var p = Boot();

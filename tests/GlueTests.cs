@@ -5,7 +5,7 @@ using UnityEngine.Analytics;
 using Xunit;
 using static Scenes;
 
-// J49-J52: teleporter pads, analytics goals, the level designer's glue and the demo end, in Sector1 after boot.
+// Teleporter pads, analytics goals, the level designer's glue and the demo end, in Sector1 after boot.
 public class GlueTests : GameTest
 {
     static Room RoomA => Player.main.currentRoom;
@@ -17,7 +17,7 @@ public class GlueTests : GameTest
         return go;
     }
 
-    [Fact] // J49: walking onto a pad teleports the player into room B; its checkpoint switches on at room entry.
+    [Fact] // walking onto a pad teleports the player into room B; its checkpoint switches on at room entry.
     public void TeleporterPadSendsThePlayerAndArmsItsCheckpoint()
     {
         var player = Boot();
@@ -32,7 +32,7 @@ public class GlueTests : GameTest
         Assert.True(checkpoint.active);
     }
 
-    [Fact] // J50: an onEnter goal reports "<Sector>_<goal>" once and tombstones itself.
+    [Fact] // an onEnter goal reports "<Sector>_<goal>" once and tombstones itself.
     public void AnalyticsGoalReportsOnRoomEnterOnce()
     {
         Boot();
@@ -48,7 +48,7 @@ public class GlueTests : GameTest
         Assert.Contains("goal-a", GameManager.main.tombstones);
     }
 
-    [Fact] // J51: a player trigger fires for the player only; a once trigger fires again after a room entry.
+    [Fact] // a player trigger fires for the player only; a once trigger fires again after a room entry.
     public void TriggersFireForWhoTheyShould()
     {
         var player = Boot();
@@ -66,7 +66,7 @@ public class GlueTests : GameTest
         Assert.Equal(2, anyHits);
     }
 
-    [Fact] // J51: timers fire every interval; a counter fires at its target and on each count past it.
+    [Fact] // timers fire every interval; a counter fires at its target and on each count past it.
     public void TimedEventAndCounterTrigger()
     {
         Boot();
@@ -83,7 +83,7 @@ public class GlueTests : GameTest
         Assert.Equal(2, fired);
     }
 
-    [Fact] // J51: broadcasters, enable events and proxies relay to their targets.
+    [Fact] // broadcasters, enable events and proxies relay to their targets.
     public void BroadcastersEventsAndProxiesRelay()
     {
         Boot();
@@ -104,7 +104,7 @@ public class GlueTests : GameTest
         Assert.True(Walk("MoveY", 1, () => counter.counter == 3, 3));
     }
 
-    [Fact] // J52: walking into the demo end quits the game.
+    [Fact] // walking into the demo end quits the game.
     public void DemoEndQuitsTheGame()
     {
         var player = Boot();

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Scenes;
 
-/// <summary>Floor hazards in room A (J34): ice blasts and swappable tiles, oil fire, fat, vapour, sand splash.</summary>
+/// <summary>Floor hazards in room A: ice blasts and swappable tiles, oil fire, fat, vapour, sand splash.</summary>
 public class HazardTests : GameTest
 {
     static SwappableTile Tile(Room room, Vector3 pos) => Piece(room, "Tile", pos, g =>

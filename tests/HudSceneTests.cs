@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Scenes;
 
-/// <summary>Issue 17: the Game scene holds what the scripts look up on the player, its weapons and its HUD.</summary>
+/// <summary>The Game scene holds what the scripts look up on the player, its weapons and its HUD.</summary>
 public class HudSceneTests : GameTest
 {
     static Player Start()
@@ -15,7 +15,7 @@ public class HudSceneTests : GameTest
         return p;
     }
 
-    [Fact] // J8, J19: the blaster's shot is on the Bullets layer, so it lights a torch
+    [Fact] // the blaster's shot is on the Bullets layer, so it lights a torch
     public void TheBlastersShotLightsATorch()
     {
         Start();
@@ -26,7 +26,7 @@ public class HudSceneTests : GameTest
         Assert.True(StandIn.RunUntil(() => torch.on, 1));
     }
 
-    [Fact] // J27: the ship's shot is on the Bullets layer, so it fells a space tree
+    [Fact] // the ship's shot is on the Bullets layer, so it fells a space tree
     public void TheShipsShotFellsASpaceTree()
     {
         Boot();
@@ -39,7 +39,7 @@ public class HudSceneTests : GameTest
         Assert.True(StandIn.RunUntil(() => tree == null, 2));
     }
 
-    [Fact] // J20: the blaster is the primary, no special: toggling before owning one keeps it firing, cycling skips it; the icon shows once one is found
+    [Fact] // the blaster is the primary, no special: toggling before owning one keeps it firing, cycling skips it; the icon shows once one is found
     public void TheBlasterIsNoSpecial()
     {
         var p = Start();
@@ -54,7 +54,7 @@ public class HudSceneTests : GameTest
         Assert.True(p.weapons.hud.gameObject.activeSelf);
     }
 
-    [Fact] // J25: a line by the shopkeeper shows its name and portrait
+    [Fact] // a line by the shopkeeper shows its name and portrait
     public void TheShopkeepersLineShowsItsNameAndPortrait()
     {
         var d = Boot().dialogue.transform;
@@ -64,7 +64,7 @@ public class HudSceneTests : GameTest
         Assert.Equal("shopkeeper", d.Find("Left").GetComponent<Image>().sprite.name);
     }
 
-    [Fact] // J11, J24: at 128 ammo points the strip shows the fourth bars, full
+    [Fact] // at 128 ammo points the strip shows the fourth bars, full
     public void TheFourthAmmoLevelHasItsBars()
     {
         var p = Boot();
@@ -75,7 +75,7 @@ public class HudSceneTests : GameTest
         Assert.Equal(9 * 0.999f, mask.GetComponent<RectTransform>().sizeDelta.x, 3);
     }
 
-    [Fact] // J9: an explored room shows its corridors on the minimap and the map, its neighbour as nearby; a container whose key is held blinks there and on the map
+    [Fact] // an explored room shows its corridors on the minimap and the map, its neighbour as nearby; a container whose key is held blinks there and on the map
     public void MinimapAndMapShowTheRoomAndBlinkTheOpenableContainer()
     {
         var p = Boot();
@@ -96,7 +96,7 @@ public class HudSceneTests : GameTest
         Assert.True(blinked);
     }
 
-    [Fact] // J22: the ult's kill wave breaks a crate in the room
+    [Fact] // the ult's kill wave breaks a crate in the room
     public void TheUltsWaveBreaksACrate()
     {
         var p = Boot();
@@ -106,7 +106,7 @@ public class HudSceneTests : GameTest
         Assert.True(StandIn.RunUntil(() => crate == null, 10));
     }
 
-    [Fact] // J3: Sector1's data key and enemy, once taken and killed, stay gone on continue
+    [Fact] // Sector1's data key and enemy, once taken and killed, stay gone on continue
     public void TakenKeyAndKilledEnemyStayGoneOnContinue()
     {
         var p = Boot();

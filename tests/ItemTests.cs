@@ -5,7 +5,7 @@ using Xunit;
 using static Scenes;
 using Object = UnityEngine.Object;
 
-/// <summary>J23-J25: drops, permanent upgrades, the shopkeeper.</summary>
+/// <summary>Drops, permanent upgrades, the shopkeeper.</summary>
 public class ItemTests : GameTest
 {
     [Fact]

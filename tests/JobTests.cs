@@ -5,10 +5,10 @@ using UnityEngine.UI;
 using Xunit;
 using static Scenes;
 
-/// <summary>Jobs whose main result no other test reached (see /work/notes/AUDIT.md), and two slips mended.</summary>
+/// <summary>Features whose main result no other test reached, and two slips mended.</summary>
 public class JobTests : GameTest
 {
-    [Fact] // J4: the corridor's "Secret" child plays its sound once on entry and is tombstoned
+    [Fact] // the corridor's "Secret" child plays its sound once on entry and is tombstoned
     public void CorridorSecretPlaysOnceAndIsTombstoned()
     {
         var p = Boot();
@@ -21,7 +21,7 @@ public class JobTests : GameTest
         Assert.True(secret == null);
     }
 
-    [Fact] // J7: an underwater sector turns on exp² fog and the camera's four audio filters; leaving it turns them off
+    [Fact] // an underwater sector turns on exp² fog and the camera's four audio filters; leaving it turns them off
     public void UnderwaterRoomFogsAndMufflesTheCamera()
     {
         var p = Boot();
@@ -36,7 +36,7 @@ public class JobTests : GameTest
         Assert.False(RenderSettings.fog || filters.Any(f => f.enabled));
     }
 
-    [Theory] // J8: a hidden wall shows on room entry only with the visor
+    [Theory] // a hidden wall shows on room entry only with the visor
     [InlineData(false)]
     [InlineData(true)]
     public void HiddenWallShowsOnlyWithTheVisor(bool visor)
@@ -48,7 +48,7 @@ public class JobTests : GameTest
         Assert.Equal(visor, wall.transform.GetChild(0).gameObject.activeSelf);
     }
 
-    [Fact] // J9: the map timer counts hours past a day (TimeSpan.Hours wrapped at 24)
+    [Fact] // the map timer counts hours past a day (TimeSpan.Hours wrapped at 24)
     public void MapTimerCountsHoursPastADay()
     {
         var p = Boot();
@@ -58,7 +58,7 @@ public class JobTests : GameTest
         Assert.Equal("25:01:01", timer.text.text);
     }
 
-    [Theory] // J11: a full ult rings the ult tutorial call, or queues it while enemies remain
+    [Theory] // a full ult rings the ult tutorial call, or queues it while enemies remain
     [InlineData(false)]
     [InlineData(true)]
     public void FullUltRingsTheTutorialCallOrQueuesIt(bool enemy)
@@ -78,7 +78,7 @@ public class JobTests : GameTest
     static void Quicksand(Player p) =>
         Piece(p.currentRoom, "Quicksand", new Vector3(-10, 0, 0), g => { Box(g, new Vector3(8, 4, 8), true); Add<Quicksand>(g); });
 
-    [Theory] // J34: quicksand slows and sinks the player until they step out, also after a restart inside it
+    [Theory] // quicksand slows and sinks the player until they step out, also after a restart inside it
     [InlineData(false)]
     [InlineData(true)]
     public void QuicksandHoldsThePlayerUntilTheyStepOut(bool restartedInside)
@@ -102,7 +102,7 @@ public class JobTests : GameTest
         Assert.Equal(0, p.clampSpeed);
     }
 
-    [Fact] // J21: flames set a barrel off 1 s after they touch it and light the oil of a quicksand patch
+    [Fact] // flames set a barrel off 1 s after they touch it and light the oil of a quicksand patch
     public void FlamesSetOffABarrelAfterASecondAndLightQuicksandOil()
     {
         var p = Boot();
@@ -119,7 +119,7 @@ public class JobTests : GameTest
         Assert.True(barrel == null);
     }
 
-    [Fact] // J33: an octo mine's Explode event blasts where it lies; touching it hurts and knocks the player back along their facing
+    [Fact] // an octo mine's Explode event blasts where it lies; touching it hurts and knocks the player back along their facing
     public void OctoMineBlastsInPlaceAndKnocksThePlayerBack()
     {
         var p = Boot();

@@ -17,7 +17,7 @@ public class MenuTests : GameTest
         return Object.FindObjectOfType<IntroScreen>();
     }
 
-    [Fact] // J16
+    [Fact]
     public void SubmitOnTheControlsPlaysTheIntroThenStartsTheGame()
     {
         var intro = Title();
@@ -30,7 +30,7 @@ public class MenuTests : GameTest
         Assert.Equal("Game", SceneManager.GetActiveScene().name);
     }
 
-    [Fact] // J16: the diagram follows the last device; Submit from another device only switches it
+    [Fact] // the diagram follows the last device; Submit from another device only switches it
     public void SubmitFromAnotherDeviceSwitchesTheDiagramFirst()
     {
         ReInput.SetLastController(ControllerType.Joystick);
@@ -46,7 +46,7 @@ public class MenuTests : GameTest
         Assert.False(intro.controlScreen.activeSelf);
     }
 
-    [Fact] // J17
+    [Fact]
     public void ResetDialogRestoresDefaultsAndGivesFocusBack()
     {
         SaveGame.Save("Options.Sound", 30);
@@ -71,7 +71,7 @@ public class MenuTests : GameTest
         Assert.Same(reset.gameObject, selected.currentSelectedGameObject);
     }
 
-    [Theory] // J17: Submit cycles the selected setting only
+    [Theory] // Submit cycles the selected setting only
     [InlineData("InvertY", 1)]
     [InlineData("Reset", 0)]
     public void SubmitChangesOnlyASetting(string item, int sounds)
@@ -84,7 +84,7 @@ public class MenuTests : GameTest
         Assert.Equal(sounds == 1, SaveGame.Load<bool>("Options.InvertYAxis", false));
     }
 
-    [Fact] // J17: AudioManager.Start
+    [Fact] // AudioManager.Start
     public void SavedVolumeReachesTheMixerOnlyWhenSaved()
     {
         SaveGame.Save("Options.Sound", 50);
@@ -94,7 +94,7 @@ public class MenuTests : GameTest
         Assert.False(mixer.GetFloat("VolumeMusic", out _));
     }
 
-    [Fact] // J18
+    [Fact]
     public void QuitRecordsTheRoomAndReturnsToTheTitle()
     {
         var player = Boot();
@@ -109,7 +109,7 @@ public class MenuTests : GameTest
         Assert.Equal("Title", SceneManager.GetActiveScene().name);
     }
 
-    [Fact] // J18: the first button is selected, and again after refocus
+    [Fact] // the first button is selected, and again after refocus
     public void GameOverKeepsItsFirstButtonSelected()
     {
         var screen = Boot().gameOver;

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>J27: the space minigame started by GameManager.StartMinigame over the running game.</summary>
+/// <summary>The space minigame started by GameManager.StartMinigame over the running game.</summary>
 public class MinigameTests : GameTest
 {
     bool? result;

@@ -8,7 +8,7 @@ using static Scenes;
 /// <summary>What the engine's trigger rule, UI input module and particle collisions let run in play.</summary>
 public class PlayTests : GameTest
 {
-    [Fact] // J52: neither the room around it nor the player's attractor sphere sets the demo end off; the player does
+    [Fact] // neither the room around it nor the player's attractor sphere sets the demo end off; the player does
     public void DemoEndInARoomQuitsOnlyWhenThePlayerWalksIn()
     {
         var p = Boot();
@@ -19,7 +19,7 @@ public class PlayTests : GameTest
         Assert.True(p.transform.position.z > 10);
     }
 
-    [Fact] // J18: Continue, selected as the screen opens, reloads from the save; down to Quit and Submit goes to the title
+    [Fact] // Continue, selected as the screen opens, reloads from the save; down to Quit and Submit goes to the title
     public void GameOverButtonsContinueFromTheSaveOrQuit()
     {
         var p = Boot();
@@ -37,7 +37,7 @@ public class PlayTests : GameTest
         Assert.Equal("Title", SceneManager.GetActiveScene().name);
     }
 
-    [Fact] // J34: a vent's plume blowing across the way freezes the player walking through it for freezeTime
+    [Fact] // a vent's plume blowing across the way freezes the player walking through it for freezeTime
     public void VapourPlumeFreezesThePlayerWalkingThrough()
     {
         var p = Boot();

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J26, J28-J31: data keys and the terminal, containers, seals, the self-destruct, the escape and the ending.</summary>
+/// <summary>Data keys and the terminal, containers, seals, the self-destruct, the escape and the ending.</summary>
 public class ProgressTests : GameTest
 {
     Player p;

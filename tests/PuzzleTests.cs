@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Scenes;
 
-/// <summary>Crates, explosives, push blocks and the puzzle rooms (J32-J41), built into room A after Boot.</summary>
+/// <summary>Crates, explosives, push blocks and the puzzle rooms, built into room A after Boot.</summary>
 public class PuzzleTests : GameTest
 {
     public class Dropped : MonoBehaviour { public bool dropped; void OnDrop() => dropped = true; }

@@ -25,7 +25,7 @@ public class SaveTests : GameTest
 
     static bool Loaded(string scene) => SceneManager.GetSceneByName(scene).isLoaded;
 
-    [Fact] // J1
+    [Fact]
     public void BootStartsANewGame()
     {
         var player = Boot();
@@ -37,7 +37,7 @@ public class SaveTests : GameTest
         Assert.Equal(3, new[] { save.puzzleSolution2a, save.puzzleSolution2b, save.puzzleSolution2c }.Distinct().Count());
     }
 
-    [Fact] // J3
+    [Fact]
     public void ContinuedGameKeepsTombstonesBlocksAndSectors()
     {
         var player = Boot();
@@ -59,7 +59,7 @@ public class SaveTests : GameTest
         Assert.False(player.weapons.special); // the primary is no pickup to replay
     }
 
-    [Fact] // J20, J3: walking onto a pickup selects its special and refills ammo; saved at a checkpoint, the continued game has it in hand
+    [Fact] // walking onto a pickup selects its special and refills ammo; saved at a checkpoint, the continued game has it in hand
     public void PickedUpSpecialIsInHandOnContinue()
     {
         var player = Boot();
@@ -80,7 +80,7 @@ public class SaveTests : GameTest
         Assert.True(spread.found && player.weapons.gun == spread && spread.gameObject.activeSelf && player.weapons.special);
     }
 
-    [Theory] // J49: arriving on the pad saves once; noSave pads and uncheckpointable arrivals don't
+    [Theory] // arriving on the pad saves once; noSave pads and uncheckpointable arrivals don't
     [InlineData(false, true, true)]
     [InlineData(true, true, false)]
     [InlineData(false, false, false)]

@@ -3,11 +3,11 @@ using UnityEngine.UI;
 using Xunit;
 using static Scenes;
 
-/// <summary>Plain slips seen in play (issue 15). The oil, eel, compass, ship and dialogue slips are checked in
+/// <summary>Plain slips seen in play. The oil, eel, compass, ship and dialogue slips are checked in
 /// the tests that already drive those paths.</summary>
 public class SlipTests : GameTest
 {
-    [Fact] // J44/J47: a turret's shot that reaches the player costs the bullet's damage
+    [Fact] // a turret's shot that reaches the player costs the bullet's damage
     public void EnemyShotHurtsThePlayer()
     {
         var player = Boot();
@@ -26,7 +26,7 @@ public class SlipTests : GameTest
         Assert.Equal(10, player.health);
     }
 
-    [Fact] // J11: a refill count cut short by spending ammo starts afresh with the next pickup
+    [Fact] // a refill count cut short by spending ammo starts afresh with the next pickup
     public void ACutShortRefillCountStartsAfresh()
     {
         var p = Boot();
@@ -39,7 +39,7 @@ public class SlipTests : GameTest
         Assert.Equal("6", p.weapons.ammoMeter.refillUI.transform.Find("AmmoAmount").GetComponent<Text>().text);
     }
 
-    [Fact] // J1: a sector loaded behind the load screen lifts it and frees the player once it is in
+    [Fact] // a sector loaded behind the load screen lifts it and frees the player once it is in
     public void LoadSceneLiftsItsLoadScreen()
     {
         var p = Boot();
