@@ -46,7 +46,7 @@ public class BlastSphere : MonoBehaviour
             setAlpha(newAlpha);
             // Destroys the parent object, taking this sphere and its siblings with it.
             if (Time.time > startTime + duration) {
-                Object.Destroy(transform.parent.gameObject);
+                Destroy(transform.parent.gameObject);
             }
         }
     }

@@ -43,7 +43,7 @@ public class BlinkDestroy : MonoBehaviour
 
         if (aliveTime >= destroyTime) {
             beforeDestroy.Invoke();
-            Object.Destroy(gameObject);
+            Destroy(gameObject);
         }
     }
 

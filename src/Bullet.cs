@@ -55,7 +55,7 @@ public class Bullet : MonoBehaviour
 			hit = true;
 			col.SendMessage("OnBulletHit", this, SendMessageOptions.DontRequireReceiver);
 			Spark();
-			Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 	}
 
@@ -83,7 +83,7 @@ public class Bullet : MonoBehaviour
 		}
 		foreach (GameObject hitObject in hitObjects)
 		{
-			if (!(hitObject == null))
+			if (hitObject != null)
 			{
 				OnHit(hitObject, force: true);
 			}
@@ -100,7 +100,7 @@ public class Bullet : MonoBehaviour
 		CollisionProxy component = col.GetComponent<CollisionProxy>();
 		// A CollisionProxy sends the hit to its target, so tracking and messages use the real
 		// object.
-		GameObject gameObject = ((!(component != null)) ? col : component.target);
+		GameObject gameObject = component != null ? component.target : col;
 		if (!EnemyBullet && Big)
 		{
 			BaseEnemy enemy = gameObject.GetComponent<BaseEnemy>();
@@ -141,7 +141,7 @@ public class Bullet : MonoBehaviour
 	/// </summary>
 	private void OnHit(GameObject col, bool force = false)
 	{
-		if (!hit && !(col.GetComponent<NoBulletHit>() != null))
+		if (!hit && col.GetComponent<NoBulletHit>() == null)
 		{
 			hit = true;
 			string tag = "Enemy";
@@ -181,21 +181,21 @@ public class Bullet : MonoBehaviour
 				Spark();
 				// The position is stepped back to the last physics step so sparks appear outside
 				// the surface.
-				base.transform.position = lastPosition;
+				transform.position = lastPosition;
 				if (ReparentTrail && trail != null)
 				{
 					// Unparenting the trail lets it outlive the destroyed bullet.
-					trail.parent = base.transform.parent;
+					trail.parent = transform.parent;
 				}
-				Object.Destroy(base.gameObject);
+				Destroy(gameObject);
 			}
 			else
 			{
 				// Pass-through restores the pre-collision velocity and pushes forward again, since
 				// the contact has already slowed it.
 				rigid.velocity = lastVelocity;
-				base.transform.position = lastPosition;
-				rigid.AddForce(base.transform.forward * FireForce, ForceMode.Impulse);
+				transform.position = lastPosition;
+				rigid.AddForce(transform.forward * FireForce, ForceMode.Impulse);
 			}
 		}
 	}
@@ -206,12 +206,12 @@ public class Bullet : MonoBehaviour
 	private void FixedUpdate()
 	{
 		lastVelocity = rigid.velocity;
-		lastPosition = base.transform.position;
+		lastPosition = transform.position;
 	}
 
 	public void Spark()
 	{
-		GameObject sparks = Object.Instantiate(sparksPrefab, base.transform.position, base.transform.rotation * Quaternion.Euler(0f, 180f, 0f), base.transform.parent);
+		GameObject sparks = Instantiate(sparksPrefab, transform.position, transform.rotation * Quaternion.Euler(0f, 180f, 0f), transform.parent);
 		// Player sparks deal double explosion damage with the blaster power.
 		if (Player.main != null && !EnemyBullet && Player.main.powerBlaster)
 		{
@@ -221,18 +221,18 @@ public class Bullet : MonoBehaviour
 				component.damage *= 2f;
 			}
 		}
-		Object.Destroy(sparks, DestroyTimeout);
+		Destroy(sparks, DestroyTimeout);
 	}
 
 	public void Fire()
 	{
 		rigid.AddRelativeForce(Vector3.forward * FireForce, ForceMode.Impulse);
-		Object.Destroy(base.gameObject, DestroyTimeout);
+		Destroy(gameObject, DestroyTimeout);
 	}
 
 	private void Repool()
 	{
-		base.gameObject.SetActive(value: false);
+		gameObject.SetActive(false);
 	}
 
 	private void Reset()
