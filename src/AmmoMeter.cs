@@ -85,7 +85,7 @@ public class AmmoMeter : MonoBehaviour {
 
     void UpdateUltMeter () {
         Vector3 scale = ultMeter.localScale;
-        scale.y = ((float) Player.main.ult) / ((float) Player.main.ultPoints);
+        scale.y = ((float) Player.main.ult) / Player.main.ultPoints;
         ultMeter.localScale = scale;
         lastUltPoints = Player.main.ult;
         if (Player.main.ult == Player.main.ultPoints) {
@@ -144,7 +144,7 @@ public class AmmoMeter : MonoBehaviour {
             } else {
                 barPct = 1;
             }
-            barPct = ((float) Player.main.ammo) / ((float) AmmoMeter.ammoPointsPerLevel) * barPct;
+            barPct = Player.main.ammo / ((float) AmmoMeter.ammoPointsPerLevel) * barPct;
         } else if (Player.main.ammo > ammoPointsPerLevel && Player.main.ammo <= (ammoPointsPerLevel * 2)) {
             if (upgradeLevel >= 2) {
                 barPct = 0.334f;

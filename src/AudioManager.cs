@@ -23,12 +23,12 @@ public class AudioManager : MonoBehaviour
         SetHighpass(false);
         if (SaveGame.Exists(saveKeySound)) {
             // A saved value of 0..100 maps to -50..0 dB; for example, 60 gives -20 dB.
-            float volume = ((float)SaveGame.Load<int>(saveKeySound) * 50f / 100f) - 50f;
+            float volume = (SaveGame.Load<int>(saveKeySound) * 50f / 100f) - 50f;
             mixer.SetFloat(mixerKeySoundVolume, volume);
         }
         // When there is no saved value, the mixer keeps its default level.
         if (SaveGame.Exists(saveKeyMusic)) {
-            float volume = ((float)SaveGame.Load<int>(saveKeyMusic) * 50f / 100f) - 50f;
+            float volume = (SaveGame.Load<int>(saveKeyMusic) * 50f / 100f) - 50f;
             mixer.SetFloat(mixerKeyMusicVolume, volume);
         }
     }

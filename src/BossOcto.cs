@@ -113,7 +113,7 @@ public class BossOcto : BaseEnemy
         {
             // Explosions are spread evenly over deathWait: with 10 and 2 seconds, one every 0.2 s
             // from 0 to 1.8 s.
-            LeanTween.delayedCall(gameObject, (deathWait / (float)explodeCount) * (float)i, () =>
+            LeanTween.delayedCall(gameObject, (deathWait / (float)explodeCount) * i, () =>
             {
                 Instantiate(
                     explosionPrefab,

@@ -146,7 +146,7 @@ public class BossWalker : BaseEnemy
         {
             // One explosion every 0.2 s (2 s / 10) at random points inside the sprite's box
             // collider.
-            LeanTween.delayedCall(gameObject, (deathWait / (float)explodeCount) * (float)i, () =>
+            LeanTween.delayedCall(gameObject, (deathWait / (float)explodeCount) * i, () =>
             {
                 Instantiate(
                     explosionPrefab,
