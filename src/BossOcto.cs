@@ -69,9 +69,6 @@ public class BossOcto : BaseEnemy
 
     IEnumerator boss()
     {
-        var bouncer = GetComponent<Bouncer>();
-        var shooter = GetComponent<PlayerShooter>();
-
         while (gameObject.activeInHierarchy)
         {
             yield return new WaitForSeconds(3);

@@ -33,7 +33,7 @@ public class BubbledEnemy : MonoBehaviour
             return;
         }
         hit = true;
-        GameObject b = Instantiate(bubbles, transform.position, Quaternion.identity, transform.parent);
+        Instantiate(bubbles, transform.position, Quaternion.identity, transform.parent);
         Instantiate(blood, transform.position, Quaternion.identity, transform.parent);
         entity.room.SendMessage("EnemyKilled", SendMessageOptions.DontRequireReceiver);
         Destroy(gameObject);
@@ -44,7 +44,7 @@ public class BubbledEnemy : MonoBehaviour
         transform.Translate(0, speed * Time.deltaTime, 0, Space.Self);
         if (transform.position.y >= targetHeight)
         {
-            GameObject b = Instantiate(bubbles, transform.position, Quaternion.identity, transform.parent);
+            Instantiate(bubbles, transform.position, Quaternion.identity, transform.parent);
             GameObject e = Instantiate(spawn, transform.position, Quaternion.identity, transform.parent);
             RoomEntity entity = e.GetComponent<RoomEntity>();
             entity.room = this.entity.room;
