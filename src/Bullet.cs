@@ -97,24 +97,24 @@ public class Bullet : MonoBehaviour
 	private bool hitObject(GameObject col, bool force = false)
 	{
 		bool result = true;
-		CollisionProxy component = col.GetComponent<CollisionProxy>();
+		CollisionProxy proxy = col.GetComponent<CollisionProxy>();
 		// A CollisionProxy sends the hit to its target, so tracking and messages use the real
 		// object.
-		GameObject gameObject = component != null ? component.target : col;
+		GameObject target = proxy != null ? proxy.target : col;
 		if (!EnemyBullet && Big)
 		{
-			BaseEnemy enemy = gameObject.GetComponent<BaseEnemy>();
+			BaseEnemy enemy = target.GetComponent<BaseEnemy>();
 			if (enemy != null && enemy.hitPoints == 1)
 			{
 				result = false;
 			}
-			Fat fat = gameObject.GetComponent<Fat>();
+			Fat fat = target.GetComponent<Fat>();
 			if (fat != null)
 			{
 				result = false;
 			}
 		}
-		if (!hitObjects.Contains(gameObject) || force)
+		if (!hitObjects.Contains(target) || force)
 		{
 			// Shields hold a 1 s cooldown before hitting new targets; the timed re-hit of tracked
 			// ones (force) is paced by Update.
@@ -122,14 +122,14 @@ public class Bullet : MonoBehaviour
 			{
 				return false;
 			}
-			gameObject.SendMessage("OnBulletHit", this, SendMessageOptions.DontRequireReceiver);
+			target.SendMessage("OnBulletHit", this, SendMessageOptions.DontRequireReceiver);
 			if (AltMessage != string.Empty)
 			{
-				gameObject.SendMessage(AltMessage, SendMessageOptions.DontRequireReceiver);
+				target.SendMessage(AltMessage, SendMessageOptions.DontRequireReceiver);
 			}
-			if (!hitObjects.Contains(gameObject))
+			if (!hitObjects.Contains(target))
 			{
-				hitObjects.Add(gameObject);
+				hitObjects.Add(target);
 			}
 		}
 		return result;
@@ -144,24 +144,24 @@ public class Bullet : MonoBehaviour
 		if (!hit && col.GetComponent<NoBulletHit>() == null)
 		{
 			hit = true;
-			string tag = "Enemy";
+			string targetTag = "Enemy";
 			if (EnemyBullet)
 			{
-				tag = "Player";
+				targetTag = "Player";
 			}
-			if (col.tag == tag)
+			if (col.tag == targetTag)
 			{
 				hit = hitObject(col, force);
 			}
 			lastHit = Time.time;
 			if (Damage > 0f)
 			{
-				Crate component = col.GetComponent<Crate>();
-				if (component != null)
+				Crate crate = col.GetComponent<Crate>();
+				if (crate != null)
 				{
-					component.SendMessage("OnBulletHit", this, SendMessageOptions.DontRequireReceiver);
+					crate.SendMessage("OnBulletHit", this, SendMessageOptions.DontRequireReceiver);
 					// A big player bullet carries on through a crate it breaks.
-					if (!EnemyBullet && Big && component.broken)
+					if (!EnemyBullet && Big && crate.broken)
 					{
 						hit = false;
 					}
@@ -215,10 +215,10 @@ public class Bullet : MonoBehaviour
 		// Player sparks deal double explosion damage with the blaster power.
 		if (Player.main != null && !EnemyBullet && Player.main.powerBlaster)
 		{
-			Explosion component = sparks.GetComponent<Explosion>();
-			if (component != null)
+			Explosion explosion = sparks.GetComponent<Explosion>();
+			if (explosion != null)
 			{
-				component.damage *= 2f;
+				explosion.damage *= 2f;
 			}
 		}
 		Destroy(sparks, DestroyTimeout);
