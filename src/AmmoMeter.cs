@@ -19,7 +19,7 @@ public class AmmoMeter : MonoBehaviour {
     private float lastAmmo;
     private int lastUltPoints;
 
-    private int refillAmt;
+    private int refillStartAmmo;
     private float refillTimer;
     private int refillCollected;
     public GameObject refillUI;
@@ -105,7 +105,7 @@ public class AmmoMeter : MonoBehaviour {
     }
 
     void UpdateMeterCount () {
-        RectTransform bgRect = ammoBars.GetComponent<RectTransform> ();
+        RectTransform barsRect = ammoBars.GetComponent<RectTransform> ();
 
         // Level 2 and above switch to the extended frame. Checking activeInHierarchy avoids
         // toggling objects again when nothing has changed.
@@ -119,9 +119,9 @@ public class AmmoMeter : MonoBehaviour {
 
         if (upgradeLevel >= 0 && ammoBars.sprite != levelBars [upgradeLevel]) {
             ammoBars.sprite = levelBars [upgradeLevel];
-            Vector2 sizeDelta = bgRect.sizeDelta;
+            Vector2 sizeDelta = barsRect.sizeDelta;
             sizeDelta.x = levelBars [upgradeLevel].textureRect.width;
-            bgRect.sizeDelta = sizeDelta;
+            barsRect.sizeDelta = sizeDelta;
             ammoBg.sizeDelta = sizeDelta;
         }
 
@@ -193,7 +193,7 @@ public class AmmoMeter : MonoBehaviour {
         // began, the counter is cut short.
         if (refillTimer >= 0) {
             refillTimer -= Time.deltaTime;
-            if (refillAmt > Player.main.ammo) {
+            if (refillStartAmmo > Player.main.ammo) {
                 refillTimer = -1;
             }
             UpdateMeterAmmo ();
@@ -207,7 +207,7 @@ public class AmmoMeter : MonoBehaviour {
         if (!refilling) {
             // The ammo level is taken only at the first pickup of a burst, so later pickups keep
             // the same baseline.
-            refillAmt = Player.main.ammo;
+            refillStartAmmo = Player.main.ammo;
         }
         refillCollected += amt;
         refillAmmoText.text = refillCollected.ToString ();

@@ -295,8 +295,8 @@ public class BaseEnemy : MonoBehaviour
                 for (int i = 0; i < energyCount; i++)
                 {
                     // While the player is ulting, energy drops become gems.
-                    var memory = Instantiate(Player.main.ultAttack.isUlting() ? gemPrefab : energyPrefab, spawnPos, transform.rotation, transform.parent);
-                    RoomEntity entity = memory.GetComponent<RoomEntity>();
+                    var pickup = Instantiate(Player.main.ultAttack.isUlting() ? gemPrefab : energyPrefab, spawnPos, transform.rotation, transform.parent);
+                    RoomEntity entity = pickup.GetComponent<RoomEntity>();
                     entity.room = room;
                     room.entities.Add(entity);
                 }

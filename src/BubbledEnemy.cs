@@ -45,13 +45,13 @@ public class BubbledEnemy : MonoBehaviour
         if (transform.position.y >= targetHeight)
         {
             Instantiate(bubbles, transform.position, Quaternion.identity, transform.parent);
-            GameObject e = Instantiate(spawn, transform.position, Quaternion.identity, transform.parent);
-            RoomEntity entity = e.GetComponent<RoomEntity>();
-            entity.room = this.entity.room;
-            entity.room.entities.Add(entity);
+            GameObject spawned = Instantiate(spawn, transform.position, Quaternion.identity, transform.parent);
+            RoomEntity spawnedEntity = spawned.GetComponent<RoomEntity>();
+            spawnedEntity.room = entity.room;
+            spawnedEntity.room.entities.Add(spawnedEntity);
             // OnSpawn is sent once the spawn is active, as inactive objects get no messages.
-            e.SetActive(true);
-            e.SendMessage("OnSpawn", SendMessageOptions.DontRequireReceiver);
+            spawned.SetActive(true);
+            spawned.SendMessage("OnSpawn", SendMessageOptions.DontRequireReceiver);
             Destroy(gameObject);
         }
     }

@@ -57,8 +57,8 @@ public class Container : MonoBehaviour
         {
             used = true;
             // The item is spawned as a sibling, so it outlives the container's hidden parts.
-            var i = GameObject.Instantiate(item, transform.position, Quaternion.identity, transform.parent);
-            i.SetActive(true);
+            var spawnedItem = GameObject.Instantiate(item, transform.position, Quaternion.identity, transform.parent);
+            spawnedItem.SetActive(true);
             GetComponent<BoxCollider>().enabled = false;
             GetComponent<AudioSource>().Play();
 

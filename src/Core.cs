@@ -57,16 +57,16 @@ public class Core : BaseEnemy
         // returns early.
         alive = false;
         Player.main.freeze = true;
-        var num = 10;
+        var explodeCount = 10;
         var time = 2f;
         var collider = GetComponent<CapsuleCollider>();
         // Pushes the collider centre to z = 3 so the random explosion points come from that
         // shifted volume.
         collider.center = collider.center.WithZ(3f);
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < explodeCount; i++)
         {
-            // With num = 10 and time = 2, explosions start every 0.2 s, at 0.0 through 1.8 s.
-            LeanTween.delayedCall(gameObject, time / num * i, () =>
+            // With explodeCount = 10 and time = 2, explosions start every 0.2 s, at 0.0 through 1.8 s.
+            LeanTween.delayedCall(gameObject, time / explodeCount * i, () =>
             {
                 Instantiate(ExplosionPrefab,
                     new Vector3(Random.Range(collider.bounds.min.x, collider.bounds.max.x),

@@ -46,12 +46,12 @@ public class CoreWall : MonoBehaviour
     void Explode()
     {
         Player.main.freeze = true;
-        var num = 10;
+        var explodeCount = 10;
         var time = 2f;
         var collider = GetComponent<BoxCollider>();
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < explodeCount; i++)
         {
-            LeanTween.delayedCall(gameObject, time / num * i, () =>
+            LeanTween.delayedCall(gameObject, time / explodeCount * i, () =>
             {
                 Instantiate(ExplosionPrefab,
                     new Vector3(Random.Range(collider.bounds.min.x, collider.bounds.max.x),

@@ -81,15 +81,15 @@ public class Crate : MonoBehaviour
         else
         {
             // Hearts are likelier at low health: 2% above 4 health, otherwise 5%.
-            var dropAmount = 0f;
+            var heartChance = 0f;
 
             if (Player.main.health > 4f)
-                dropAmount = 0.02f;
+                heartChance = 0.02f;
             else
-                dropAmount = 0.05f;
+                heartChance = 0.05f;
 
             // Hearts also need health at least 4 below max; a heart replaces coins and energy.
-            if (heartPrefab != null && Player.main.health <= Player.main.hitPoints - 4 && Random.value <= dropAmount)
+            if (heartPrefab != null && Player.main.health <= Player.main.hitPoints - 4 && Random.value <= heartChance)
             {
                 var heart = Instantiate(heartPrefab, transform.position, Quaternion.LookRotation(transform.right), transform.parent);
                 var entity = heart.GetComponent<RoomEntity>();
