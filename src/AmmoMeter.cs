@@ -19,7 +19,7 @@ public class AmmoMeter : MonoBehaviour {
     private float lastAmmo;
     private int lastUltPoints;
 
-    private int refillAmt;
+    private int refillStartAmmo;
     private float refillTimer;
     private int refillCollected;
     public GameObject refillUI;
@@ -85,7 +85,7 @@ public class AmmoMeter : MonoBehaviour {
 
     void UpdateUltMeter () {
         Vector3 scale = ultMeter.localScale;
-        scale.y = ((float) Player.main.ult) / ((float) Player.main.ultPoints);
+        scale.y = ((float) Player.main.ult) / Player.main.ultPoints;
         ultMeter.localScale = scale;
         lastUltPoints = Player.main.ult;
         if (Player.main.ult == Player.main.ultPoints) {
@@ -105,7 +105,7 @@ public class AmmoMeter : MonoBehaviour {
     }
 
     void UpdateMeterCount () {
-        RectTransform bgRect = ammoBars.GetComponent<RectTransform> ();
+        RectTransform barsRect = ammoBars.GetComponent<RectTransform> ();
 
         // Level 2 and above switch to the extended frame. Checking activeInHierarchy avoids
         // toggling objects again when nothing has changed.
@@ -119,9 +119,9 @@ public class AmmoMeter : MonoBehaviour {
 
         if (upgradeLevel >= 0 && ammoBars.sprite != levelBars [upgradeLevel]) {
             ammoBars.sprite = levelBars [upgradeLevel];
-            Vector2 sizeDelta = bgRect.sizeDelta;
+            Vector2 sizeDelta = barsRect.sizeDelta;
             sizeDelta.x = levelBars [upgradeLevel].textureRect.width;
-            bgRect.sizeDelta = sizeDelta;
+            barsRect.sizeDelta = sizeDelta;
             ammoBg.sizeDelta = sizeDelta;
         }
 
@@ -144,7 +144,7 @@ public class AmmoMeter : MonoBehaviour {
             } else {
                 barPct = 1;
             }
-            barPct = ((float) Player.main.ammo) / ((float) AmmoMeter.ammoPointsPerLevel) * barPct;
+            barPct = Player.main.ammo / ((float) AmmoMeter.ammoPointsPerLevel) * barPct;
         } else if (Player.main.ammo > ammoPointsPerLevel && Player.main.ammo <= (ammoPointsPerLevel * 2)) {
             if (upgradeLevel >= 2) {
                 barPct = 0.334f;
@@ -193,7 +193,7 @@ public class AmmoMeter : MonoBehaviour {
         // began, the counter is cut short.
         if (refillTimer >= 0) {
             refillTimer -= Time.deltaTime;
-            if (refillAmt > Player.main.ammo) {
+            if (refillStartAmmo > Player.main.ammo) {
                 refillTimer = -1;
             }
             UpdateMeterAmmo ();
@@ -207,7 +207,7 @@ public class AmmoMeter : MonoBehaviour {
         if (!refilling) {
             // The ammo level is taken only at the first pickup of a burst, so later pickups keep
             // the same baseline.
-            refillAmt = Player.main.ammo;
+            refillStartAmmo = Player.main.ammo;
         }
         refillCollected += amt;
         refillAmmoText.text = refillCollected.ToString ();

@@ -33,7 +33,7 @@ public class BubbledEnemy : MonoBehaviour
             return;
         }
         hit = true;
-        GameObject b = Instantiate(bubbles, transform.position, Quaternion.identity, transform.parent);
+        Instantiate(bubbles, transform.position, Quaternion.identity, transform.parent);
         Instantiate(blood, transform.position, Quaternion.identity, transform.parent);
         entity.room.SendMessage("EnemyKilled", SendMessageOptions.DontRequireReceiver);
         Destroy(gameObject);
@@ -44,14 +44,14 @@ public class BubbledEnemy : MonoBehaviour
         transform.Translate(0, speed * Time.deltaTime, 0, Space.Self);
         if (transform.position.y >= targetHeight)
         {
-            GameObject b = Instantiate(bubbles, transform.position, Quaternion.identity, transform.parent);
-            GameObject e = Instantiate(spawn, transform.position, Quaternion.identity, transform.parent);
-            RoomEntity entity = e.GetComponent<RoomEntity>();
-            entity.room = this.entity.room;
-            entity.room.entities.Add(entity);
+            Instantiate(bubbles, transform.position, Quaternion.identity, transform.parent);
+            GameObject spawned = Instantiate(spawn, transform.position, Quaternion.identity, transform.parent);
+            RoomEntity spawnedEntity = spawned.GetComponent<RoomEntity>();
+            spawnedEntity.room = entity.room;
+            spawnedEntity.room.entities.Add(spawnedEntity);
             // OnSpawn is sent once the spawn is active, as inactive objects get no messages.
-            e.SetActive(true);
-            e.SendMessage("OnSpawn", SendMessageOptions.DontRequireReceiver);
+            spawned.SetActive(true);
+            spawned.SendMessage("OnSpawn", SendMessageOptions.DontRequireReceiver);
             Destroy(gameObject);
         }
     }

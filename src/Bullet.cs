@@ -55,7 +55,7 @@ public class Bullet : MonoBehaviour
 			hit = true;
 			col.SendMessage("OnBulletHit", this, SendMessageOptions.DontRequireReceiver);
 			Spark();
-			Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 	}
 
@@ -83,7 +83,7 @@ public class Bullet : MonoBehaviour
 		}
 		foreach (GameObject hitObject in hitObjects)
 		{
-			if (!(hitObject == null))
+			if (hitObject != null)
 			{
 				OnHit(hitObject, force: true);
 			}
@@ -97,24 +97,24 @@ public class Bullet : MonoBehaviour
 	private bool hitObject(GameObject col, bool force = false)
 	{
 		bool result = true;
-		CollisionProxy component = col.GetComponent<CollisionProxy>();
+		CollisionProxy proxy = col.GetComponent<CollisionProxy>();
 		// A CollisionProxy sends the hit to its target, so tracking and messages use the real
 		// object.
-		GameObject gameObject = ((!(component != null)) ? col : component.target);
+		GameObject target = proxy != null ? proxy.target : col;
 		if (!EnemyBullet && Big)
 		{
-			BaseEnemy enemy = gameObject.GetComponent<BaseEnemy>();
+			BaseEnemy enemy = target.GetComponent<BaseEnemy>();
 			if (enemy != null && enemy.hitPoints == 1)
 			{
 				result = false;
 			}
-			Fat fat = gameObject.GetComponent<Fat>();
+			Fat fat = target.GetComponent<Fat>();
 			if (fat != null)
 			{
 				result = false;
 			}
 		}
-		if (!hitObjects.Contains(gameObject) || force)
+		if (!hitObjects.Contains(target) || force)
 		{
 			// Shields hold a 1 s cooldown before hitting new targets; the timed re-hit of tracked
 			// ones (force) is paced by Update.
@@ -122,14 +122,14 @@ public class Bullet : MonoBehaviour
 			{
 				return false;
 			}
-			gameObject.SendMessage("OnBulletHit", this, SendMessageOptions.DontRequireReceiver);
+			target.SendMessage("OnBulletHit", this, SendMessageOptions.DontRequireReceiver);
 			if (AltMessage != string.Empty)
 			{
-				gameObject.SendMessage(AltMessage, SendMessageOptions.DontRequireReceiver);
+				target.SendMessage(AltMessage, SendMessageOptions.DontRequireReceiver);
 			}
-			if (!hitObjects.Contains(gameObject))
+			if (!hitObjects.Contains(target))
 			{
-				hitObjects.Add(gameObject);
+				hitObjects.Add(target);
 			}
 		}
 		return result;
@@ -141,27 +141,27 @@ public class Bullet : MonoBehaviour
 	/// </summary>
 	private void OnHit(GameObject col, bool force = false)
 	{
-		if (!hit && !(col.GetComponent<NoBulletHit>() != null))
+		if (!hit && col.GetComponent<NoBulletHit>() == null)
 		{
 			hit = true;
-			string tag = "Enemy";
+			string targetTag = "Enemy";
 			if (EnemyBullet)
 			{
-				tag = "Player";
+				targetTag = "Player";
 			}
-			if (col.tag == tag)
+			if (col.tag == targetTag)
 			{
 				hit = hitObject(col, force);
 			}
 			lastHit = Time.time;
 			if (Damage > 0f)
 			{
-				Crate component = col.GetComponent<Crate>();
-				if (component != null)
+				Crate crate = col.GetComponent<Crate>();
+				if (crate != null)
 				{
-					component.SendMessage("OnBulletHit", this, SendMessageOptions.DontRequireReceiver);
+					crate.SendMessage("OnBulletHit", this, SendMessageOptions.DontRequireReceiver);
 					// A big player bullet carries on through a crate it breaks.
-					if (!EnemyBullet && Big && component.broken)
+					if (!EnemyBullet && Big && crate.broken)
 					{
 						hit = false;
 					}
@@ -181,21 +181,21 @@ public class Bullet : MonoBehaviour
 				Spark();
 				// The position is stepped back to the last physics step so sparks appear outside
 				// the surface.
-				base.transform.position = lastPosition;
+				transform.position = lastPosition;
 				if (ReparentTrail && trail != null)
 				{
 					// Unparenting the trail lets it outlive the destroyed bullet.
-					trail.parent = base.transform.parent;
+					trail.parent = transform.parent;
 				}
-				Object.Destroy(base.gameObject);
+				Destroy(gameObject);
 			}
 			else
 			{
 				// Pass-through restores the pre-collision velocity and pushes forward again, since
 				// the contact has already slowed it.
 				rigid.velocity = lastVelocity;
-				base.transform.position = lastPosition;
-				rigid.AddForce(base.transform.forward * FireForce, ForceMode.Impulse);
+				transform.position = lastPosition;
+				rigid.AddForce(transform.forward * FireForce, ForceMode.Impulse);
 			}
 		}
 	}
@@ -206,33 +206,33 @@ public class Bullet : MonoBehaviour
 	private void FixedUpdate()
 	{
 		lastVelocity = rigid.velocity;
-		lastPosition = base.transform.position;
+		lastPosition = transform.position;
 	}
 
 	public void Spark()
 	{
-		GameObject sparks = Object.Instantiate(sparksPrefab, base.transform.position, base.transform.rotation * Quaternion.Euler(0f, 180f, 0f), base.transform.parent);
+		GameObject sparks = Instantiate(sparksPrefab, transform.position, transform.rotation * Quaternion.Euler(0f, 180f, 0f), transform.parent);
 		// Player sparks deal double explosion damage with the blaster power.
 		if (Player.main != null && !EnemyBullet && Player.main.powerBlaster)
 		{
-			Explosion component = sparks.GetComponent<Explosion>();
-			if (component != null)
+			Explosion explosion = sparks.GetComponent<Explosion>();
+			if (explosion != null)
 			{
-				component.damage *= 2f;
+				explosion.damage *= 2f;
 			}
 		}
-		Object.Destroy(sparks, DestroyTimeout);
+		Destroy(sparks, DestroyTimeout);
 	}
 
 	public void Fire()
 	{
 		rigid.AddRelativeForce(Vector3.forward * FireForce, ForceMode.Impulse);
-		Object.Destroy(base.gameObject, DestroyTimeout);
+		Destroy(gameObject, DestroyTimeout);
 	}
 
 	private void Repool()
 	{
-		base.gameObject.SetActive(value: false);
+		gameObject.SetActive(false);
 	}
 
 	private void Reset()
