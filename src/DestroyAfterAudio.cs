@@ -14,7 +14,7 @@ public class DestroyAfterAudio : MonoBehaviour
     {
         // Also destroys at once if the clip never started playing.
         if (!audio.isPlaying) {
-            Object.Destroy(gameObject);
+            Destroy(gameObject);
         }
     }
 }

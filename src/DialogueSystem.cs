@@ -167,7 +167,7 @@ public class DialogueSystem : MonoBehaviour {
 
     void clearIcons() {
         foreach (Transform child in text.transform) {
-            GameObject.Destroy(child.gameObject);
+            Destroy(child.gameObject);
         }
     }
 

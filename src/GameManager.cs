@@ -39,7 +39,7 @@ public class GameManager : MonoBehaviour
         minigameCb = cb;
         var task = SceneManager.LoadSceneAsync("Minigame", LoadSceneMode.Additive);
         task.completed += _ => {
-            var game = UnityEngine.Object.FindObjectOfType<SpaceGame>();
+            var game = FindObjectOfType<SpaceGame>();
             game.manager = this;
             game.SetSector(Player.main.currentRoom.sector.gameObject.name);
             // Deactivated only once the scene has loaded, after SpaceGame has been wired up.
