@@ -60,8 +60,7 @@ public class DialogueSystem : MonoBehaviour {
     void Awake() {
         iconTemplate = transform.Find("Icon").gameObject;
         nameText = transform.Find("Name").GetComponent<Text>();
-        Transform tr = transform.Find("Text");
-        text = tr.GetComponent<Text>();
+        text = transform.Find("Text").GetComponent<Text>();
         audio = GetComponent<AudioSource>();
         left = transform.Find("Left").GetComponent<Image>();
         right = transform.Find("Right").GetComponent<Image>();

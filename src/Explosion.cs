@@ -58,11 +58,6 @@ public class Explosion : MonoBehaviour
             room = Player.main.currentRoom;
         }
 
-        if (activeCount == 0)
-        {
-            Rewired.Player player = ReInput.players.GetPlayer(0);
-        }
-
         activeCount++;
 
         // OnDisable is called by name after 0.4 s, so each explosion lasts 0.4 s, then cleans up
