@@ -135,10 +135,10 @@ public class DialogueSystem : MonoBehaviour {
 
     public void PlayScript(string name, string text, Finished cb = null) {
         DialogueScript script = new DialogueScript();
-        DialogueScript.Piece p = new DialogueScript.Piece();
-        p.name = name;
-        p.text = text;
-        script.pieces.Add(p);
+        DialogueScript.Piece piece = new DialogueScript.Piece();
+        piece.name = name;
+        piece.text = text;
+        script.pieces.Add(piece);
         if (co != null) {
             StopCoroutine (co);
         }
@@ -215,9 +215,9 @@ public class DialogueSystem : MonoBehaviour {
                 bool match = false;
                 foreach (Icon icon in icons) {
                     if (icon.name.ToUpper() == subject) {
-                        Sprite s = icon.gamepadSprite;
+                        Sprite sprite = icon.gamepadSprite;
                         if (isKeyboardMouse) {
-                            s = icon.keyboardSprite;
+                            sprite = icon.keyboardSprite;
                         }
                         if (isKeyboardMouse && subject == "ANSWER") {
                             textBuf += "---";
@@ -226,7 +226,7 @@ public class DialogueSystem : MonoBehaviour {
                         }
                         GameObject icn = Instantiate(iconTemplate, text.transform);
                         icn.GetComponent<Image>().enabled = true;
-                        icn.GetComponent<Image>().sprite = s;
+                        icn.GetComponent<Image>().sprite = sprite;
                         RectTransform r = icn.GetComponent<RectTransform>();
                         if (isKeyboardMouse && subject == "ANSWER") {
                             r.sizeDelta = new Vector2(24, 12);

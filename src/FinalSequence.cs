@@ -121,8 +121,8 @@ public class FinalSequence : MonoBehaviour {
 				sound.PlayOneShot(phuBeamSound);
 				var phubeam = Instantiate(phuBeamBullet, phubans.position, Quaternion.identity);
 				phubeam.transform.LookAt(skull, Vector3.up);
-				var script = phubeam.GetComponent<Bullet>();
-				script.Fire();
+				var bullet = phubeam.GetComponent<Bullet>();
+				bullet.Fire();
 				// enable
 				phubans.gameObject.SetActive(true);
 				LeanTween.delayedCall(2, ()=>{
@@ -135,8 +135,8 @@ public class FinalSequence : MonoBehaviour {
 							dialogue.PlayScript(scripts[4], ()=>{
 								var phubeam2 = Instantiate(phuBeamBullet, phubans.position, Quaternion.identity);
 								phubeam2.transform.LookAt(skull, Vector3.up);
-								var script2 = phubeam2.GetComponent<Bullet>();
-								script2.Fire();
+								var bullet2 = phubeam2.GetComponent<Bullet>();
+								bullet2.Fire();
 								LeanTween.delayedCall(2, ()=>{
 									dialogue.PlayScript(scripts[5], ()=>{
 										ship.eulerAngles = Vector3.zero;
@@ -185,10 +185,10 @@ public class FinalSequence : MonoBehaviour {
 		if (freezeMode.activeInHierarchy) {
 			// PingPong(t*5, 1) cycles 0 to 1 and back every 0.4 s, so the pitch swings between 15
 			// and -15 degrees.
-			var val = Mathf.PingPong(Time.time * 5, 1) * -30 + 15;
-			var v = skullMuzzle.localEulerAngles;
-			v.x = val;
-			skullMuzzle.localEulerAngles = v;
+			var pitch = Mathf.PingPong(Time.time * 5, 1) * -30 + 15;
+			var euler = skullMuzzle.localEulerAngles;
+			euler.x = pitch;
+			skullMuzzle.localEulerAngles = euler;
 		}
 	}
 }

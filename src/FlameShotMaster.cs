@@ -92,12 +92,12 @@ public class FlameShotMaster : MonoBehaviour {
 			// At most one tick per frame. With seconds 1 and cycle 0.2, ticks land at 0.2 to 1.0:
 			// five in all, since the tick check runs before removal.
 			if (body.started + body.attack <= Time.time) {
-				var script = body.target.GetComponent<BaseEnemy>();
-				if (script != null) {
+				var enemy = body.target.GetComponent<BaseEnemy>();
+				if (enemy != null) {
 					if (Player.main.powerBlaster) { // 2x damage for power blaster
-						script.OnDamage(damage * 2);
+						enemy.OnDamage(damage * 2);
 					} else {
-						script.OnDamage(damage);
+						enemy.OnDamage(damage);
 					}
 				}
 				var crateScript = body.target.GetComponent<Crate>();
@@ -115,9 +115,9 @@ public class FlameShotMaster : MonoBehaviour {
 			}
 		}
 	}
-	Inflamed findInflamed(GameObject obj) {
+	Inflamed findInflamed(GameObject target) {
 		foreach (var body in inflamed) {
-			if (body.target == obj) {
+			if (body.target == target) {
 				return body;
 			}
 		}

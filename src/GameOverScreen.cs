@@ -54,9 +54,9 @@ public class GameOverScreen : MonoBehaviour
     public void QuitGame() {
       int sectorReached = GameManager.main.sectorReached;
 
-      Dictionary<string, object> d = new Dictionary<string, object>();
-      d.Add("room", Player.main.currentRoom.id);
-      AnalyticsEvent.LevelQuit(sectorReached, d);
+      Dictionary<string, object> eventData = new Dictionary<string, object>();
+      eventData.Add("room", Player.main.currentRoom.id);
+      AnalyticsEvent.LevelQuit(sectorReached, eventData);
 
       SceneManager.LoadScene(0);
     }

@@ -86,12 +86,12 @@ public class Gun : MonoBehaviour {
 	}
 
 	void NextTarget(int idx = 0) {
-		var half = randomSpread.x / 2;
-		var minX = -half;
-		var maxX = half;
-		var half2 = randomSpread.y / 2;
-		var minY = -half2;
-		var maxY = half2;
+		var halfX = randomSpread.x / 2;
+		var minX = -halfX;
+		var maxX = halfX;
+		var halfY = randomSpread.y / 2;
+		var minY = -halfY;
+		var maxY = halfY;
 		if (evenSpread) {
 			// With even spread, bullet idx sits in the middle of slot idx. Width 10 with 5 bullets
 			// gives -4, -2, 0, 2 and 4.
@@ -146,8 +146,8 @@ public class Gun : MonoBehaviour {
 		if (Particles == null || bulletPrefab != null) {
 			var shootFrom = Player.main.transform.position;
 			for (int i=0; i<bulletCount; i++) {
-				var gun = Instantiate(bulletPrefab, Muzzle.transform.position, Quaternion.LookRotation(Target.transform.position - Muzzle.transform.position), Player.main.transform.parent);
-				var bullet = gun.GetComponent<Bullet>();
+				var bulletObj = Instantiate(bulletPrefab, Muzzle.transform.position, Quaternion.LookRotation(Target.transform.position - Muzzle.transform.position), Player.main.transform.parent);
+				var bullet = bulletObj.GetComponent<Bullet>();
 				bullet.fireIndex = i;
 				// Only positive damage is doubled.
 				if (bullet.Damage > 0 && Player.main.powerBlaster) { // 2x damage for power blaster

@@ -15,9 +15,9 @@ public class HealthMeter : MonoBehaviour
     {
         foreach (Transform child in transform)
         {
-            foreach (Transform child2 in child.transform)
+            foreach (Transform mask in child.transform)
             { 
-                masks.Add(child2);
+                masks.Add(mask);
             }
         }
     }
