@@ -119,7 +119,7 @@ public class PlayerShooter : MonoBehaviour
             Quaternion rot = transform.rotation;
             if(useMuzzleRotation)
                 rot = muzzle.rotation;
-            GameObject obj = GameObject.Instantiate(bulletPrefab, muzzle.position, rot, spawnParent);
+            GameObject obj = Instantiate(bulletPrefab, muzzle.position, rot, spawnParent);
             Bullet bullet = obj.GetComponent<Bullet>();
             if(bullet != null)
                 bullet.Fire();
