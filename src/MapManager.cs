@@ -174,7 +174,7 @@ public class MapManager : MonoBehaviour
             }
         }
         // Floored, so 2 of 3 rooms shows 66%; a sector with no rooms divides by zero.
-        int percent = Mathf.FloorToInt(((float)explored/(float)rooms.Length)*100);
+        int percent = Mathf.FloorToInt(((float)explored/rooms.Length)*100);
 
         percentExplored.text = string.Format("{0}% explored", percent);
 
