@@ -176,13 +176,13 @@ public class MenuScreen : MonoBehaviour
 	/// </summary>
 	public void ShowDialog(string name)
 	{
-		Transform t = null;
+		Transform dialog = null;
 		foreach (Transform child in dialogs)
 		{
 			if (child.name == name)
 			{
 				child.gameObject.SetActive(true);
-				t = child;
+				dialog = child;
 			}
 			else
 			{
@@ -190,9 +190,9 @@ public class MenuScreen : MonoBehaviour
 			}
 		}
 
-		if (t != null)
+		if (dialog != null)
 		{
-			foreach (Transform child in t)
+			foreach (Transform child in dialog)
 			{
 				var button = child.GetComponent<Button>();
 				if (button != null)

@@ -19,10 +19,10 @@ public class MeshMaterialFlasher : MonoBehaviour
     void Awake()
     {
         // Recorded in the same order as renderers so each index restores its own material.
-        foreach (var renderer in GetComponentsInChildren<MeshRenderer>()) {
-            if (renderer != null) {
-                renderers.Add(renderer);
-                lastMaterials.Add(renderer.material);
+        foreach (var childRenderer in GetComponentsInChildren<MeshRenderer>()) {
+            if (childRenderer != null) {
+                renderers.Add(childRenderer);
+                lastMaterials.Add(childRenderer.material);
             }
         }
     }

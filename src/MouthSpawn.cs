@@ -17,10 +17,10 @@ public class MouthSpawn : MonoBehaviour
 
         transform.position = transform.position.WithY(0);
 
-        GameObject e = Instantiate(spawn, transform.position, Quaternion.identity, transform.parent);
-        e.SetActive(true);
+        GameObject spawned = Instantiate(spawn, transform.position, Quaternion.identity, transform.parent);
+        spawned.SetActive(true);
 
-        RoomEntity entity = e.GetComponent<RoomEntity>();
+        RoomEntity entity = spawned.GetComponent<RoomEntity>();
         if (entity != null)
         {
             entity.room = room;

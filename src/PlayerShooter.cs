@@ -83,10 +83,10 @@ public class PlayerShooter : MonoBehaviour
             {
                 // Time into the telegraph window, squared plus one: with growTime 0.5, scale rises
                 // from 1 to 1.25 at the moment of firing.
-                float val = Time.time-lastShot - (shootDelay+offset-growTime);
-                val = Mathf.Pow(val, 2);
-                val += 1;
-                transform.localScale = new Vector3(val, val, val);
+                float scale = Time.time-lastShot - (shootDelay+offset-growTime);
+                scale = Mathf.Pow(scale, 2);
+                scale += 1;
+                transform.localScale = new Vector3(scale, scale, scale);
             }
             else
             {
@@ -119,16 +119,16 @@ public class PlayerShooter : MonoBehaviour
             Quaternion rot = transform.rotation;
             if(useMuzzleRotation)
                 rot = muzzle.rotation;
-            GameObject obj = Instantiate(bulletPrefab, muzzle.position, rot, spawnParent);
-            Bullet bullet = obj.GetComponent<Bullet>();
+            GameObject bulletObject = Instantiate(bulletPrefab, muzzle.position, rot, spawnParent);
+            Bullet bullet = bulletObject.GetComponent<Bullet>();
             if(bullet != null)
                 bullet.Fire();
-            RoomEntity e = obj.GetComponent<RoomEntity>();
-            if(e != null && entity != null)
+            RoomEntity bulletEntity = bulletObject.GetComponent<RoomEntity>();
+            if(bulletEntity != null && entity != null)
             {
                 // The bullet joins the shooter's room; a shooter in no room leaves it in none.
-                e.room = entity.room;
-                entity.room.entities.Add(e);
+                bulletEntity.room = entity.room;
+                entity.room.entities.Add(bulletEntity);
             }
 
             yield return new WaitForSeconds(fireDelay);
