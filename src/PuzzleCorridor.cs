@@ -24,7 +24,7 @@ public class PuzzleCorridor : MonoBehaviour {
 			float rotationY = teleportTo.transform.eulerAngles.y - transform.eulerAngles.y;
 			// Turns the player by the difference in corridor yaw plus 180 degrees.
 			Player.main.transform.Rotate(0, rotationY + 180, 0);
-			Vector3 clue = -1f * teleportTo.transform.forward;
+			Vector3 clue = -teleportTo.transform.forward;
 			// Places the player at the mirrored offset, one unit behind teleportTo's forward.
 			Player.main.transform.position = teleportTo.transform.position - position + clue;
 			puzzle.Stepthrough(gameObject.name);

@@ -78,7 +78,7 @@ public class Ship : MonoBehaviour
 		Vector2 move = new Vector2(input.GetAxis("MoveX"), input.GetAxis("MoveY"));
 		if(inverted)
 		{
-			move.y = move.y * -1f;
+			move.y = -move.y;
 		}
 
 		Vector3 euler = transform.eulerAngles;
