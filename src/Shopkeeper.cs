@@ -55,7 +55,7 @@ public class Shopkeeper : MonoBehaviour
 
     void OnBulletHit(Bullet bullet)
     {
-        GameObject clone = Instantiate(BloodPrefab, bullet.transform.position, Quaternion.LookRotation(transform.forward), transform.parent) as GameObject;
+        GameObject clone = Instantiate(BloodPrefab, bullet.transform.position, Quaternion.LookRotation(transform.forward), transform.parent);
         // The blood effect is removed after one second.
         Destroy(clone, 1);
         // The animator may be turned off in the scene, so it is enabled on the first hit.

@@ -30,13 +30,13 @@ public class SpaceEnemy : MonoBehaviour
 			BoxCollider box = GetComponent<BoxCollider>();
 			if(box != null)
 			{
-				return (Collider)box;
+				return box;
 			}
 
 			CharacterController controller = GetComponent<CharacterController>();
 			if(controller != null)
 			{
-				return (Collider)controller;
+				return controller;
 			}
 
 			return null;
