@@ -105,7 +105,6 @@ public class Ship : MonoBehaviour
 		// The camera follows in proportion: with a camera bound of 10 and a movement bound of 20,
 		// the ship at x=8 puts the camera at x=4.
 		float sx = cameraBounds.x / movementBounds.x;
-		float sy = cameraBounds.y / movementBounds.y;
 		camPos.x = pos.x * sx;
 		camera.transform.position = camPos;
 
