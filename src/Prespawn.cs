@@ -26,8 +26,8 @@ public class Prespawn : MonoBehaviour
     /// </summary>
     public static Prespawn Create(GameObject template, GameObject spawn, Vector3 position, Vector3 forward, Transform parent, Sprite sprite, Room room)
     {
-        GameObject obj = GameObject.Instantiate(template, position, Quaternion.LookRotation(forward), parent);
-        Prespawn prespawn = obj.GetComponent<Prespawn>();
+        GameObject capsule = GameObject.Instantiate(template, position, Quaternion.LookRotation(forward), parent);
+        Prespawn prespawn = capsule.GetComponent<Prespawn>();
         prespawn.prefab = spawn;
         prespawn.sprite = sprite;
         prespawn.room = room;
@@ -78,9 +78,9 @@ public class Prespawn : MonoBehaviour
         rigid.detectCollisions = false;
         // The spawn is dropped to height 0 regardless of where the capsule hit.
         transform.position = transform.position.WithY(0);
-        GameObject obj = GameObject.Instantiate(prefab, transform.position, Quaternion.identity, transform.parent);
-        obj.SetActive(true);
-        RoomEntity entity = obj.GetComponent<RoomEntity>();
+        GameObject instance = GameObject.Instantiate(prefab, transform.position, Quaternion.identity, transform.parent);
+        instance.SetActive(true);
+        RoomEntity entity = instance.GetComponent<RoomEntity>();
         if(entity != null)
         {
             entity.room = room;

@@ -7,25 +7,25 @@ public class PuzzleClue : MonoBehaviour {
 
 	public PuzzleUnlocker2 puzzle;
 	private void Load() {
-		int pos = 0;
+		int colorIndex = 0;
 		// Positions 0, 1 and 2 are top-left, middle and top-right; any other position shows sprite
 		// 0.
 		switch (position)
 		{
 			case 0:
-				pos = (int)puzzle.topLeftColor;
+				colorIndex = (int)puzzle.topLeftColor;
 				break;
 			
 			case 1:
-				pos = (int)puzzle.middleColor;
+				colorIndex = (int)puzzle.middleColor;
 				break;
 			
 			case 2:
-				pos = (int)puzzle.topRightColor;
+				colorIndex = (int)puzzle.topRightColor;
 				break;
 		}
 		// Sprites are indexed by colour mode value.
-		GetComponent<SpriteRenderer>().sprite = sprites[pos];
+		GetComponent<SpriteRenderer>().sprite = sprites[colorIndex];
 	}
 
 	private void OnRoomEnter() {

@@ -88,8 +88,8 @@ public class Ship : MonoBehaviour
 		euler.z = -move.x * maxRoll;
 		transform.eulerAngles = euler;
 
-		Vector2 move2 = new Vector2(move.x * moveSpeed.x * Time.deltaTime, move.y * moveSpeed.y * Time.deltaTime);
-		transform.Translate(move2.x, move2.y, 0f, Space.World);
+		Vector2 step = new Vector2(move.x * moveSpeed.x * Time.deltaTime, move.y * moveSpeed.y * Time.deltaTime);
+		transform.Translate(step.x, step.y, 0f, Space.World);
 
 		Vector3 pos = transform.position;
 		float w = movementBounds.x / 2f;

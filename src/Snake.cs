@@ -43,10 +43,10 @@ public class Snake : MonoBehaviour {
         // Children become parts, with a connector copy placed between each neighbouring pair; the
         // head is child 0 and comes first.
         if (parts.Count == 0) {
-            int old = transform.childCount;
-            for (int i = 0; i < old; i++) {
+            int childCount = transform.childCount;
+            for (int i = 0; i < childCount; i++) {
                 parts.Add(transform.GetChild(i));
-                if (connector != null && i < old - 1) {
+                if (connector != null && i < childCount - 1) {
                     GameObject conn = Instantiate(connector, Vector3.zero, Quaternion.identity, transform);
                     conn.SetActive(true);
                     parts.Add(conn.transform);
@@ -65,18 +65,18 @@ public class Snake : MonoBehaviour {
     /// </summary>
     PathPoint backDistance(float distance) {
         float dist = 0;
-        Vector3[] array = new Vector3[0];
+        Vector3[] previous = new Vector3[0];
         foreach (PathPoint point in pathPoints) {
-            if (array.Length == 0) {
-                array = new Vector3[] { point.pos };
+            if (previous.Length == 0) {
+                previous = new Vector3[] { point.pos };
                 continue;
             }
-            if (array.Length == 1) {
-                dist += Vector3.Distance(array[0], point.pos);
+            if (previous.Length == 1) {
+                dist += Vector3.Distance(previous[0], point.pos);
                 if (dist >= distance) {
                     return point;
                 }
-                array = new Vector3[] { point.pos };
+                previous = new Vector3[] { point.pos };
             }
         }
         return new PathPoint();
