@@ -78,7 +78,7 @@ public class Ship : MonoBehaviour
 		Vector2 move = new Vector2(input.GetAxis("MoveX"), input.GetAxis("MoveY"));
 		if(inverted)
 		{
-			move.y = move.y * -1f;
+			move.y = -move.y;
 		}
 
 		Vector3 euler = transform.eulerAngles;
@@ -88,8 +88,8 @@ public class Ship : MonoBehaviour
 		euler.z = -move.x * maxRoll;
 		transform.eulerAngles = euler;
 
-		Vector2 move2 = new Vector2(move.x * moveSpeed.x * Time.deltaTime, move.y * moveSpeed.y * Time.deltaTime);
-		transform.Translate(move2.x, move2.y, 0f, Space.World);
+		Vector2 step = new Vector2(move.x * moveSpeed.x * Time.deltaTime, move.y * moveSpeed.y * Time.deltaTime);
+		transform.Translate(step.x, step.y, 0f, Space.World);
 
 		Vector3 pos = transform.position;
 		float w = movementBounds.x / 2f;
@@ -105,7 +105,6 @@ public class Ship : MonoBehaviour
 		// The camera follows in proportion: with a camera bound of 10 and a movement bound of 20,
 		// the ship at x=8 puts the camera at x=4.
 		float sx = cameraBounds.x / movementBounds.x;
-		float sy = cameraBounds.y / movementBounds.y;
 		camPos.x = pos.x * sx;
 		camera.transform.position = camPos;
 
