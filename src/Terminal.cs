@@ -53,7 +53,7 @@ public class Terminal : MonoBehaviour
 			RoomEntity component = GetComponent<RoomEntity>();
 			GameManager.main.terminals.Add(component.uuid);
 			collider.enabled = true;
-			Object.Destroy(screen);
+			Destroy(screen);
 		});
 	}
 

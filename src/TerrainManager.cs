@@ -86,6 +86,6 @@ public class TerrainManager : MonoBehaviour
         }
         SpaceObject so = clone.gameObject.AddComponent<SpaceObject>();
         // The spawned clone moves at the negated terrain speed.
-        so.speed = speed * -1;
+        so.speed = -speed;
     }
 }

@@ -34,10 +34,9 @@ public class Vortex : MonoBehaviour
 
 	private void Update()
 	{
-		sprite.Rotate(0f, 0f, (-1f * speed * Time.deltaTime), Space.Self);
+		sprite.Rotate(0f, 0f, -speed * Time.deltaTime, Space.Self);
 		Vector3 playerPosition = Player.main.transform.position.WithY(0f);
-		Vector3 vortexPosition = base.transform.position.WithY(0f);
-		Vector3 direction = (vortexPosition - playerPosition).normalized;
+		Vector3 vortexPosition = transform.position.WithY(0f);
 		playerDistance = Vector3.Distance(playerPosition, vortexPosition);
 	}
 
@@ -50,7 +49,7 @@ public class Vortex : MonoBehaviour
 		if (playerDistance <= pullRange)
 		{
 			Vector3 playerPosition = Player.main.transform.position.WithY(0f);
-			Vector3 vortexPosition = base.transform.position.WithY(0f);
+			Vector3 vortexPosition = transform.position.WithY(0f);
 			Vector3 direction = (vortexPosition - playerPosition).normalized;
 			Player.main.velocityOffset = direction * pullForce * Mathf.Pow(1f - playerDistance / pullRange, 2f);
 			if (playerDistance <= fadeRange)
