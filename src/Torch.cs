@@ -58,7 +58,6 @@ public class Torch : MonoBehaviour
 	/// </summary>
 	private void UpdateRoomState(bool ignoreSwitch = false)
 	{
-		RoomEntity component = GetComponent<RoomEntity>();
 		int torchCount = linked.Count + 1;
 		int offCount = 0;
 		int onCount = 0;
@@ -98,10 +97,10 @@ public class Torch : MonoBehaviour
 				Player.main.currentRoom.SendMessage("SwitchReleased");
 			}
 		}
-		float step = 1f / (float)torchCount;
+		float step = 1f / torchCount;
 		if (onCount > 0 && !Player.main.powerVisor)
 		{
-			float litFraction = step * (float)onCount;
+			float litFraction = step * onCount;
 			Player.main.blackness.SetAlpha(1f - Mathf.Pow(litFraction, 2f));
 		}
 		else
