@@ -100,17 +100,17 @@ public class SpaceGame : MonoBehaviour
 	public void SetSector(string name)
 	{
 		bool found = false;
-		foreach (GameObject obj in sectors)
+		foreach (GameObject sector in sectors)
 		{	
-			if(obj.name == name)
+			if(sector.name == name)
 			{
 				found = true;
-				obj.SetActive(true);
-				spawnerGroup = obj.transform.Find("Spawners");
+				sector.SetActive(true);
+				spawnerGroup = sector.transform.Find("Spawners");
 			}
 			else
 			{
-				obj.SetActive(false);
+				sector.SetActive(false);
 			}
 		}
 		if(!found)

@@ -41,10 +41,10 @@ public class Switch : MonoBehaviour
 			col.attachedRigidbody.detectCollisions = false;
 			col.transform.position = transform.position;
 			staysDown = true;
-			RoomEntity component = col.gameObject.GetComponent<RoomEntity>();
-			if (component != null)
+			RoomEntity entity = col.gameObject.GetComponent<RoomEntity>();
+			if (entity != null)
 			{
-				component.resetPosition = false;
+				entity.resetPosition = false;
 			}
 			col.gameObject.SendMessage("SavePosition");
 			Press();

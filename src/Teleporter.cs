@@ -30,14 +30,14 @@ public class Teleporter : MonoBehaviour
 	/// </summary>
 	private void OnRoomEnter()
 	{
-		Checkpoint component = GetComponent<Checkpoint>();
-		if (component != null && noSave)
+		Checkpoint checkpoint = GetComponent<Checkpoint>();
+		if (checkpoint != null && noSave)
 		{
-			component.active = false;
+			checkpoint.active = false;
 		}
-		else if (component != null)
+		else if (checkpoint != null)
 		{
-			component.active = true;
+			checkpoint.active = true;
 		}
 	}
 }

@@ -50,8 +50,8 @@ public class Terminal : MonoBehaviour
 		{
 			interactActivate.Invoke();
 			online = false;
-			RoomEntity component = GetComponent<RoomEntity>();
-			GameManager.main.terminals.Add(component.uuid);
+			RoomEntity entity = GetComponent<RoomEntity>();
+			GameManager.main.terminals.Add(entity.uuid);
 			collider.enabled = true;
 			Destroy(screen);
 		});

@@ -61,9 +61,9 @@ public class Torch : MonoBehaviour
 		int torchCount = linked.Count + 1;
 		int offCount = 0;
 		int onCount = 0;
-		foreach (Torch item in linked)
+		foreach (Torch torch in linked)
 		{
-			if (item.on)
+			if (torch.on)
 			{
 				onCount++;
 			}

@@ -198,11 +198,11 @@ public class UltAttack : MonoBehaviour
 			}
 			else
 			{
-				foreach (GameObject obj in toKill)
+				foreach (GameObject enemy in toKill)
 				{
-					if (obj != null)
+					if (enemy != null)
 					{
-						obj.SendMessage("OnDeath", SendMessageOptions.DontRequireReceiver);
+						enemy.SendMessage("OnDeath", SendMessageOptions.DontRequireReceiver);
 					}
 				}
 				Player.main.currentRoom.KillAll();
