@@ -50,10 +50,10 @@ public class Terminal : MonoBehaviour
 		{
 			interactActivate.Invoke();
 			online = false;
-			RoomEntity component = GetComponent<RoomEntity>();
-			GameManager.main.terminals.Add(component.uuid);
+			RoomEntity entity = GetComponent<RoomEntity>();
+			GameManager.main.terminals.Add(entity.uuid);
 			collider.enabled = true;
-			Object.Destroy(screen);
+			Destroy(screen);
 		});
 	}
 
