@@ -146,8 +146,8 @@ public class Gun : MonoBehaviour {
 		if (Particles == null || bulletPrefab != null) {
 			var shootFrom = Player.main.transform.position;
 			for (int i=0; i<bulletCount; i++) {
-				var bulletObj = Instantiate(bulletPrefab, Muzzle.transform.position, Quaternion.LookRotation(Target.transform.position - Muzzle.transform.position), Player.main.transform.parent);
-				var bullet = bulletObj.GetComponent<Bullet>();
+				var bulletObject = Instantiate(bulletPrefab, Muzzle.transform.position, Quaternion.LookRotation(Target.transform.position - Muzzle.transform.position), Player.main.transform.parent);
+				var bullet = bulletObject.GetComponent<Bullet>();
 				bullet.fireIndex = i;
 				// Only positive damage is doubled.
 				if (bullet.Damage > 0 && Player.main.powerBlaster) { // 2x damage for power blaster

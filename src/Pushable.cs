@@ -26,6 +26,8 @@ public class Pushable : MonoBehaviour {
 		collider = GetComponent<BoxCollider>();
 		roomEntity = GetComponent<RoomEntity>();
 
+		Room room = roomEntity.room;
+
 		// A saved position replaces x and z; y stays as placed.
 		if (SaveManager.currentGame != null && SaveManager.currentGame.pushBlocks.ContainsKey(roomEntity.uuid))
 		{
